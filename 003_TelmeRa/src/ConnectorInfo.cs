@@ -1,0 +1,18 @@
+/*
+ * A value type that groups the left and top offsets and size of a designer item with a connector's
+ * point and orientation.
+ */
+using System.Windows;
+using System.Windows.Controls;
+
+namespace TelmeRa
+{
+    internal struct ConnectorInfo
+    {
+        public double DesignerItemLeft { get; set; }
+        public double DesignerItemTop{ get; set; }
+        public Size DesignerItemSize { get; set; }
+        public Point Position { get; set; }
+        public ConnectorOrientation Orientation { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace TelmeRa
+{
+    /// <summary>
+    /// IRImageProcess.xaml 的交互逻辑
+    /// </summary>
+    public partial class IRImageProcess : Window
+    {
+        public IRImageProcess()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,18 @@
+/*
+ * Code-behind for a window that holds only the testPro progress bar; it just loads the XAML.
+ */
+using System.Windows;
+using System.Windows.Controls;
+namespace TelmeRa
+{
+    /// <summary>
+    /// ProgressWin.xaml 的交互逻辑
+    /// </summary>
+    public partial class ProgressWin : System.Windows.Window
+    {
+        public ProgressWin()
+        {
+            InitializeComponent();
+        }
+    }
+}
