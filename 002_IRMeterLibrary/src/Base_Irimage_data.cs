@@ -2,7 +2,8 @@
  * Reads an infrared image file whose last four bytes hold the file offset of its header. OpenImage
  * marshals the header struct from that offset, fills default overlay zooms for files that left
  * them as 0 or 65535, and then moves nowdatanum just past the header so derived classes can read
- * the sections that follow. The protected helpers pull raw byte ranges through irFileInfo and turn
+ * the sections that follow; it returns false, instead, for a file that is no such image (no trailer
+ * pointing at a header, a zero size, or sections that overrun the file). The protected helpers pull raw byte ranges through irFileInfo and turn
  * them into a bitmap, sound bytes or custom data. irFileInfo is set only in OpenImage, so it must
  * be called before any helper.
  */
@@ -16,7 +17,7 @@ namespace IRMeterLibrary
 {
     public class Base_Irimage_data
     {
-        public void OpenImage(string path)
+        public bool OpenImage(string path)
         {
             filePath = path;
             // The name is the text after the last backslash; with no backslash LastIndexOf gives
@@ -26,18 +27,32 @@ namespace IRMeterLibrary
 
             //初始化的数据实际是文件的长度减去4  文件长度减去4表示 标记数据 存储了数据结构的开始位置
             //减去4 就是倒数第 4，3，2，1
+            // A file too short for a trailer and header, or whose trailer points outside it, is
+            // not a .Hir.
+            int length = irFileInfo.FileLength;
+            int headsize = Marshal.SizeOf(typeof(IR160struct.File_Para_t));
+            if (length < 4 + headsize)
+                return false;
             byte[] datanum = irFileInfo.file2byte(irFileInfo.FileLength - 4, 4);
             // BitConverter reads the four bytes in the machine's byte order.
             Int32 num = BitConverter.ToInt32(datanum, 0);
+            if (num < 0 || num > length - 4 - headsize)
+                return false;
             nowdatanum = num;
             //headdata包含所有的图像信息
             headdata = (IR160struct.File_Para_t)BytesToStruct(typeof(IR160struct.File_Para_t), nowdatanum);
+            // The header must give a size and sections that fit between it and the trailer.
+            IR160struct.File_Para_t h = headdata;
+            if (h.IR_Width == 0 || h.IR_Height == 0 || h.IR_Data_Len < h.IR_Width * h.IR_Height * 2 || h.Visible_Len < 0 || h.Sound_Len < 0 || h.User_Len < 0 || h.Text_Len < 0
+                || (long)num + headsize + h.IR_Data_Len + h.Visible_Len + h.Sound_Len + h.User_Len + h.Text_Len > length - 4)
+                return false;
             // Defaults are written into headdata before the offset moves, so any later reader and
             // isMerge see the filled zoom values.
             possOldIRFile();
             // nowdatanum now points just past the header; for example, a header at 1000 with a
             // 200-byte struct leaves it at 1200.
             nowdatanum += Marshal.SizeOf(headdata);
+            return true;
         }
 
 
