@@ -43,7 +43,7 @@ namespace IRMeterLibrary
             headdata = (IR160struct.File_Para_t)BytesToStruct(typeof(IR160struct.File_Para_t), nowdatanum);
             // The header must give a size and sections that fit between it and the trailer.
             IR160struct.File_Para_t h = headdata;
-            if (h.IR_Width == 0 || h.IR_Height == 0 || h.IR_Data_Len < h.IR_Width * h.IR_Height * 2 || h.Visible_Len < 0 || h.Sound_Len < 0 || h.User_Len < 0 || h.Text_Len < 0
+            if (h.IR_Width == 0 || h.IR_Height == 0 || h.IR_Data_Len < (long)h.IR_Width * h.IR_Height * 2 || h.Visible_Len < 0 || h.Sound_Len < 0 || h.User_Len < 0 || h.Text_Len < 0
                 || (long)num + headsize + h.IR_Data_Len + h.Visible_Len + h.Sound_Len + h.User_Len + h.Text_Len > length - 4)
                 return false;
             // Defaults are written into headdata before the offset moves, so any later reader and

@@ -129,7 +129,7 @@ public class HirTests
         Assert.True(lib.OpenImage(path));
         Func<int, Color> colour = i => Color.FromArgb(lib.ColorArray[i, 0], lib.ColorArray[i, 1], lib.ColorArray[i, 2]);
 
-        lib.ColorType = 2;
+        lib.ColorType = 6;
         Assert.Equal(colour(0).ToArgb(), last.GetPixel(0, 0).ToArgb());
         Assert.Equal(colour(255).ToArgb(), last.GetPixel(10, 0).ToArgb());
         Assert.Equal(colour(127).ToArgb(), last.GetPixel(5, 0).ToArgb());
