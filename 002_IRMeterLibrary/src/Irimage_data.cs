@@ -51,6 +51,7 @@ namespace IRMeterLibrary
         private Point maxPoint, minPoint, midPoint;
         private TempTable table;
         private int colorType, userLevel, userSpan;
+        private int[,] colorArray = (int[,])Colordata.getColorArray(0).Clone();
         private float levelSpanMin, levelSpanMax;
 
         /// <summary>
@@ -154,16 +155,19 @@ namespace IRMeterLibrary
             set
             {
                 colorType = value;
+                colorArray = (int[,])Colordata.getColorArray(value).Clone();
                 Render();
             }
         }
 
         /// <summary>
-        /// The 256 × 3 RGB table of the current palette, index 255 the hot end.
+        /// The 256 × 3 RGB table of the current palette, index 255 the hot end, that the renderer
+        /// uses. Each reader has its own copy, so colours painted into it (isotherms) change only
+        /// this reader's image, from the next render on.
         /// </summary>
         public int[,] ColorArray
         {
-            get { return Colordata.getColorArray(colorType); }
+            get { return colorArray; }
         }
 
         /// <summary>

@@ -149,6 +149,12 @@ public class HirTests
         Assert.Equal(colour(255).ToArgb(), last.GetPixel(10, 0).ToArgb());
         Near(100, lib.MaxTempHead());
         Near(0, lib.MinTempHead());
+
+        // Colours painted into the table (isotherms) show in this reader's next render only.
+        lib.ColorArray[255, 0] = 1;
+        lib.RefreshBitmap();
+        Assert.Equal(1, last.GetPixel(10, 0).R);
+        Assert.NotEqual(1, new IrImageLibrary { ColorType = 6 }.ColorArray[255, 0]);
     }
 
     [Fact]
