@@ -12,9 +12,12 @@ using IRMeterLibrary.IR160struct;
 
 static class HirFile
 {
+    /// <summary>The folder of the test files, emptied after each test.</summary>
+    public static readonly string Dir = Path.Combine(Path.GetTempPath(), "IRMeterLibrary.Tests");
+
     /// <summary>
     /// A w × h frame whose AD value is ad(x, y), with the given header and optional sections; the
-    /// user record is left empty. Returns the path of a new temporary file.
+    /// user record is left empty. Returns the path of a new file in Dir.
     /// </summary>
     public static string Write(int w, int h, Func<int, int, int> ad, IR_Header_t header, byte[] visible = null, byte[] wav = null, string text = null)
     {
@@ -39,7 +42,7 @@ static class HirFile
         Put(ms, wav);
         Put(ms, txt);
         Put(ms, BitConverter.GetBytes(offset));
-        string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".Hir");
+        string path = Path.Combine(Dir, Guid.NewGuid() + ".Hir");
         File.WriteAllBytes(path, ms.ToArray());
         return path;
     }

@@ -12,8 +12,18 @@ using IRMeterLibrary.IR160struct;
 using IRMeterLibrary.IRObject;
 using Xunit;
 
-public class HirTests
+public class HirTests : IDisposable
 {
+    public HirTests()
+    {
+        Directory.CreateDirectory(HirFile.Dir);
+    }
+
+    public void Dispose()
+    {
+        Directory.Delete(HirFile.Dir, true);
+    }
+
     /// <summary>AD = 1200 + 10·x + y: 20 °C at (0,0), rising 1 °C per column, 0.1 °C per row.</summary>
     static int Ramp(int x, int y)
     {
@@ -178,7 +188,7 @@ public class HirTests
     [Fact]
     public void OpenReturnsFalseForFilesThatAreNoHir()
     {
-        string dir = Path.GetTempPath();
+        string dir = HirFile.Dir;
         string jpg = Path.Combine(dir, Guid.NewGuid() + ".jpg");
         File.WriteAllBytes(jpg, HirFile.Jpeg(40, 30));
         string tiny = Path.Combine(dir, Guid.NewGuid() + ".Hir");
