@@ -306,13 +306,13 @@ namespace TelmeRa
             switch (Common.TempUnit)
             {
                 case "°C":
-                    irbox.IrTempType = TempType.cel;
+                    irbox.IrTempType = TempType.Celsius;
                     break;
                 case "K":
-                    irbox.IrTempType = TempType.Kel;
+                    irbox.IrTempType = TempType.Kelvin;
                     break;
                 case "°F":
-                    irbox.IrTempType = TempType.fah;
+                    irbox.IrTempType = TempType.Fahrenheit;
                     break;
             }
 

@@ -172,7 +172,7 @@ namespace TelmeRa
                         irbox.PenLineWidth = 2;
                         bool res = irbox.OpenImage(path);
 
-                        irbox.ShowIrObjType = IRObjShowType.ALL;
+                        irbox.ShowIrObjType = IRObjShowType.All;
                         irbox.ImageShowType = 0;
 
                         if (mainWindow.pagelist.PageContentList.ContainsKey(mainWindow.pagelist.lstImgList[i]))

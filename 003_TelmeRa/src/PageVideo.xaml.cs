@@ -1119,16 +1119,16 @@ namespace TelmeRa
             int count = 0;
             switch (BaseObj.Type)
             {
-                case IRObjType.IRObjPoint:
+                case IRObjType.Point:
                     count = pointcount;
                     break;
-                case IRObjType.IRObjLine:
+                case IRObjType.Line:
                     count = pointcount + linecount;
                     break;
-                case IRObjType.IRObjRect:
+                case IRObjType.Rect:
                     count = pointcount + linecount + rectcount;
                     break;
-                case IRObjType.IRObjLinePoinToPoint:
+                case IRObjType.PointToPoint:
                     count = pointcount + linecount + rectcount + diffcount;
                     break;
                 default:
@@ -1323,7 +1323,7 @@ namespace TelmeRa
             {
                 irImage.ShowIrObjType = IRObjShowType.Point;
             }
-            irImage.DrawMode = IRObjType.IRObjPoint;
+            irImage.DrawMode = IRObjType.Point;
             IsSaved = false;
         }
 
@@ -1334,7 +1334,7 @@ namespace TelmeRa
             {
                 irImage.ShowIrObjType = IRObjShowType.Line;
             }
-            irImage.DrawMode = IRObjType.IRObjLine;
+            irImage.DrawMode = IRObjType.Line;
             IsSaved = false;
         }
 
@@ -1345,7 +1345,7 @@ namespace TelmeRa
             {
                 irImage.ShowIrObjType = IRObjShowType.IRObjLinePoinToPoint;
             }
-            irImage.DrawMode = IRObjType.IRObjLinePoinToPoint;
+            irImage.DrawMode = IRObjType.PointToPoint;
             IsSaved = false;
         }
 
@@ -1356,14 +1356,14 @@ namespace TelmeRa
             {
                 irImage.ShowIrObjType = IRObjShowType.Rect;
             }
-            irImage.DrawMode = IRObjType.IRObjRect;
+            irImage.DrawMode = IRObjType.Rect;
             IsSaved = false;
         }
 
         private void btn_Select_Click_1(object sender, RoutedEventArgs e)
         {
             IRPictureBoxLibrary irImage = (IRPictureBoxLibrary)wifIR.Child;
-            irImage.DrawMode = IRObjType.IRObjNull;
+            irImage.DrawMode = IRObjType.None;
         }
 
         private void btn_Voice_Click_1(object sender, RoutedEventArgs e)
@@ -1819,11 +1819,11 @@ namespace TelmeRa
                 IRPictureBoxLibrary irImage = (IRPictureBoxLibrary)wifIR.Child;
                 switch (selectObj.Type)
                 {
-                    case IRObjType.IRObjLinePoinToPoint:
+                    case IRObjType.PointToPoint:
                         zedPanel.Visibility = Visibility.Visible;
                         lblAxis.Visibility = Visibility.Visible;
                         IRPointToPointObj selects = (IRPointToPointObj)selectObj;
-                        List<System.Drawing.PointF> pfList = selects.getAllPoint();
+                        List<System.Drawing.PointF> pfList = selects.getAllPoint().Select(ap => (System.Drawing.PointF)ap).ToList();
                         List<float> listDiff = new List<float>();
                         for (int i = 0; i < pfList.Count; i++)
                         {
@@ -1831,11 +1831,11 @@ namespace TelmeRa
                         }
                         line(zedGraphControl, listDiff, irImage.ListPointToPoint[0].Index);
                         break;
-                    case IRObjType.IRObjPoint:
+                    case IRObjType.Point:
                         zedPanel.Visibility = Visibility.Visible;
                         lblAxis.Visibility = Visibility.Visible;
                         IRPointObj selectp = (IRPointObj)selectObj;
-                        List<System.Drawing.PointF> pfListp = selectp.getAllPoint();
+                        List<System.Drawing.PointF> pfListp = selectp.getAllPoint().Select(ap => (System.Drawing.PointF)ap).ToList();
                         List<float> listPoint = new List<float>();
                         for (int i = 0; i < pfListp.Count; i++)
                         {
@@ -1843,10 +1843,10 @@ namespace TelmeRa
                         }
                         point(zedGraphControl, listPoint, irImage.ListPoint[0].Index);
                         break;
-                    case IRObjType.IRObjLine:
+                    case IRObjType.Line:
                         zedPanel.Visibility = Visibility.Visible;
                         IRLineObj selecta = (IRLineObj)selectObj;
-                        List<System.Drawing.PointF> pfLista = selecta.getAllPoint();
+                        List<System.Drawing.PointF> pfLista = selecta.getAllPoint().Select(ap => (System.Drawing.PointF)ap).ToList();
                         List<float> listLine = new List<float>();
                         for (int i = 0; i < pfLista.Count; i++)
                         {
@@ -1854,11 +1854,11 @@ namespace TelmeRa
                         }
                         line(zedGraphControl, listLine, irImage.ListLine[0].Index);
                         break;
-                    case IRObjType.IRObjRect:
+                    case IRObjType.Rect:
                         zedPanel.Visibility = Visibility.Visible;
                         int[,] colorarray = irImage.IRImageLibrary.ColorArray;
                         IRRectObj select1 = (IRRectObj)selectObj;
-                        List<System.Drawing.PointF> pfRect = select1.getAllPoint();
+                        List<System.Drawing.PointF> pfRect = select1.getAllPoint().Select(ap => (System.Drawing.PointF)ap).ToList();
                         var pflist1 = pfRect.ToArray();
                         List<int> pflist = new List<int>();
                         for (var i = 0; i < pflist1.Length; i++)
@@ -2221,7 +2221,7 @@ namespace TelmeRa
                 {
                     switch (newObj.Type)
                     {
-                        case IRObjType.IRObjPoint:
+                        case IRObjType.Point:
                             IRPointObj pointobj = newObj as IRPointObj;
                             float eObj = itemData.Emis;
                             float tObj = pointobj.Tempobj.Offset;
@@ -2235,7 +2235,7 @@ namespace TelmeRa
                             itemData.MaxTemp = Common.GetTemp(newObj.Tempobj.MaxTemp).ToString("0.0") + Common.TempUnit;
                             itemData.MinTemp = Common.GetTemp(newObj.Tempobj.MinTemp).ToString("0.0") + Common.TempUnit;
                             break;
-                        case IRObjType.IRObjLine:
+                        case IRObjType.Line:
                             IRLineObj iRLine = newObj as IRLineObj;
                             float eObjl = itemData.Emis;
                             float tObjl = iRLine.Tempobj.Offset;
@@ -2249,7 +2249,7 @@ namespace TelmeRa
                             itemData.MaxTemp = Common.GetTemp(newObj.Tempobj.MaxTemp).ToString("0.0") + Common.TempUnit;
                             itemData.MinTemp = Common.GetTemp(newObj.Tempobj.MinTemp).ToString("0.0") + Common.TempUnit;
                             break;
-                        case IRObjType.IRObjRect:
+                        case IRObjType.Rect:
                             IRRectObj iRRect = newObj as IRRectObj;
                             float eObjrR = itemData.Emis;
                             float tObjrR = iRRect.Tempobj.Offset;
@@ -2263,7 +2263,7 @@ namespace TelmeRa
                             itemData.MaxTemp = Common.GetTemp(newObj.Tempobj.MaxTemp).ToString("0.0") + Common.TempUnit;
                             itemData.MinTemp = Common.GetTemp(newObj.Tempobj.MinTemp).ToString("0.0") + Common.TempUnit;
                             break;
-                        case IRObjType.IRObjLinePoinToPoint:
+                        case IRObjType.PointToPoint:
                             IRPointToPointObj iRDiff = newObj as IRPointToPointObj;
                             float eObjiRdiff = itemData.Emis;
                             float tObjiRdiff = iRDiff.Tempobj.Offset;
@@ -2398,7 +2398,7 @@ namespace TelmeRa
                 ListViewData select = (ListViewData)listView1.SelectedItem;
                 IRDrawBaseObj selectObj = (IRDrawBaseObj)select.IrDrawObj;
 
-                if (selectObj.Type == IRObjType.IRObjLine)
+                if (selectObj.Type == IRObjType.Line)
                 {
                     double scal = irPic.Width * 1.0 / irPic.IRImageLibrary.FilePara.IR_Width;
                     double scalh = irPic.Height * 1.0 / irPic.IRImageLibrary.FilePara.IR_Height;
@@ -2419,7 +2419,7 @@ namespace TelmeRa
                     if (selectObj.isContainsPoint((float)x, (float)y))
                     {
                         //重绘Zedgraph中线条回亮功能
-                        List<System.Drawing.PointF> ListAll = selectObj.getAllPoint();
+                        List<System.Drawing.PointF> ListAll = selectObj.getAllPoint().Select(ap => (System.Drawing.PointF)ap).ToList();
                         int fixedIndex = -1;
                         double fixedSpan = 65535.0;
 
