@@ -521,6 +521,7 @@ namespace IRImageView
             // The previous overlay is disposed before it is replaced.
             if (IRtransparencyImage != null)
                 IRtransparencyImage.Dispose();
+            IRtransparencyImage = null;
             if (IrImageRect.Width > 0 && IrImageRect.Height > 0)
             {
                 // Forces alpha on a copy of the full thermal bitmap, scales it to the rectangle

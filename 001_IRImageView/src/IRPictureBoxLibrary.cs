@@ -101,7 +101,6 @@ namespace IRImageView
                 // the bitmaps are disposed below and the control never paints a disposed bitmap.
                 this.Image = null;
                 ClearAllObj();
-                this.IrImage = null;
                 irdata.CloseImage();
                 if (visibleImage != null)
                     visibleImage.Dispose();
@@ -230,7 +229,8 @@ namespace IRImageView
                             d.Islock = ir_Point_Struct.Lock == 1;
                             d.PointX = ir_Point_Struct.PointX;
                             d.PointY = ir_Point_Struct.PointY;
-                            d.Tempobj.AvgTemp = ir_Point_Struct.Temp;
+                            d.Tempobj.AvgTemp = d.Tempobj.MaxTemp = d.Tempobj.MinTemp = ir_Point_Struct.Temp;
+                            d.Tempobj.ShowAvgTemp = ir_Point_Struct.ShowPoint == 1;
 
                             d.Tempobj.Dist = ir_Point_Struct.Dist;
                             // Emissivity is stored as a whole percentage, so 95 becomes 0.95; a
@@ -534,7 +534,7 @@ namespace IRImageView
         /// <returns></returns>
         public bool SaveImage(string path)
         {
-            return SaveImage(path, true);
+            return SaveImage(path, path == this.irdata.FilePath);
         }
         /// <summary>
         /// 保存图片
@@ -848,9 +848,9 @@ namespace IRImageView
             {
                 float x = (e.X - IrImageRect.Left) / IrImageRect.Width * iRImageWith;
                 float y = (e.Y - IrImageRect.Top) / IrImageRect.Height * irImageHight;
-                // Positions left of or above the image are skipped; otherwise the reading comes
-                // from getPointTemp at the truncated pixel.
-                if (x >= 0 && y >= 0)
+                // Positions outside the image are skipped; otherwise the reading comes from
+                // getPointTemp at the truncated pixel.
+                if (x >= 0 && y >= 0 && x < iRImageWith && y < irImageHight)
                 {
                     {
 
