@@ -101,6 +101,7 @@ namespace IRImageView
                 // the bitmaps are disposed below and the control never paints a disposed bitmap.
                 this.Image = null;
                 ClearAllObj();
+                this.IrImage = null;
                 irdata.CloseImage();
                 if (visibleImage != null)
                     visibleImage.Dispose();
