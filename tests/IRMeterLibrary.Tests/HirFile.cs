@@ -12,8 +12,8 @@ using IRMeterLibrary.IR160struct;
 
 static class HirFile
 {
-    /// <summary>The folder of the test files, emptied after each test.</summary>
-    public static readonly string Dir = Path.Combine(Path.GetTempPath(), "IRMeterLibrary.Tests");
+    /// <summary>The folder of the test files, one for each test assembly.</summary>
+    public static readonly string Dir = Path.Combine(Path.GetTempPath(), typeof(HirFile).Assembly.GetName().Name);
 
     /// <summary>
     /// A w × h frame whose AD value is ad(x, y), with the given header and optional sections; the
@@ -42,6 +42,7 @@ static class HirFile
         Put(ms, wav);
         Put(ms, txt);
         Put(ms, BitConverter.GetBytes(offset));
+        Directory.CreateDirectory(Dir);
         string path = Path.Combine(Dir, Guid.NewGuid() + ".Hir");
         File.WriteAllBytes(path, ms.ToArray());
         return path;
