@@ -191,7 +191,7 @@ namespace IRImageView
                 // run.
                 CloseImage();
                 closeImage = false;
-                this.irdata.OpenImage(imagepath);
+                if (!this.irdata.OpenImage(imagepath)) return false;
                 writeLog("图片类库：3:" + irdata.IRHeader.templibtype);
                 // Kept for getIrImageParameter and later parameter changes.
                 irSetup = irdata.IrParaSetupAll();
