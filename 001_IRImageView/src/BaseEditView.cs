@@ -698,6 +698,13 @@ namespace IRImageView
             }
         }
         /// <summary>
+        /// The values of ImageShowType, for callers that name them.
+        /// </summary>
+        public enum ImageShowTypeEnum
+        {
+            OnlyBtm, OnlyTop, UserFusion, OverlyImage
+        }
+        /// <summary>
         /// 设置图片的显示模式
         /// 0:红外
         /// 1:可见光
