@@ -1229,7 +1229,7 @@ namespace TelmeRa
         #region 页面回调
         /// <summary>
         /// Handles a click on an item in the file browser and dispatches by extension. A `.vir`
-        /// file opens as a recorded MJPG video. A `.hir` file opens in the image editor within the
+        /// file opens as a recorded video pack. A `.hir` file opens in the image editor within the
         /// browsed list. Other extensions are ignored.
         /// </summary>
         public void ImageCallBack(object sender)
@@ -1248,9 +1248,9 @@ namespace TelmeRa
                     lblSelectIndex.Content = string.Format("{0}/{1}", 1, 1);
                     CboIndex.Items.Add(System.IO.Path.GetFileName(imgControl.Path));
                     CboIndex.SelectedIndex = 0;
-                    // The recorded file plays through the MJPG video type, and its path is handed
-                    // to the page.
-                    PageVideo page = new PageVideo(IRVideoPictureBox.VideoTypeEnum.MJPG, imgControl.Path);
+                    // The recorded file plays through the FilePack video type (progress, thumbnails,
+                    // previous/next, recording and statistics), and its path is handed to the page.
+                    PageVideo page = new PageVideo(IRVideoPictureBox.VideoTypeEnum.FilePack, imgControl.Path);
                     TestPanel.Content = page;
                     try
                     {
