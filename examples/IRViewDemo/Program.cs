@@ -16,6 +16,8 @@ namespace IRViewDemo
         [STAThread]
         static int Main(string[] args)
         {
+            if (args.Length > 0 && (args[0] == "--camera" || Path.GetExtension(args[0]).ToLower() == ".vir"))
+                return VideoHost.Run(args[0]);
             string path = args.Length > 0 ? args[0] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sample.Hir");
             Form form = new Form();
             form.Text = "IRViewDemo - " + Path.GetFileName(path);
