@@ -367,7 +367,7 @@ namespace IRImageView
         }
 
         /// <summary>
-        /// irdata must be an Irimage_data, or this cast throws InvalidCastException on every frame.
+        /// A camera frame; shown unless paused.
         /// </summary>
         private void USBCamTools_IrRawEvent(object sendr, byte[] bytes)
         { 
@@ -380,7 +380,8 @@ namespace IRImageView
 
         /// <summary>
         /// Shows one raw frame and writes it while recording; a frame of another size raises
-        /// IrBadRawEvent instead. Called under videoLock.
+        /// IrBadRawEvent instead. Called under videoLock. irdata must be an Irimage_data, or the
+        /// cast throws InvalidCastException on every frame.
         /// </summary>
         void showFrame(byte[] bytes)
         {
