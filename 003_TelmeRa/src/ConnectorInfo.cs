@@ -15,4 +15,16 @@ namespace TelmeRa
         public Point Position { get; set; }
         public ConnectorOrientation Orientation { get; set; }
     }
+
+    /// <summary>
+    /// The side of a designer item that a connector sits on.
+    /// </summary>
+    public enum ConnectorOrientation
+    {
+        None,
+        Left,
+        Top,
+        Right,
+        Bottom
+    }
 }
