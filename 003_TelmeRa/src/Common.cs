@@ -141,7 +141,8 @@ namespace TelmeRa
 
                 encoder.Save(ms);
                 ms.Flush();
-                return System.Drawing.Image.FromStream(ms);
+                // A copy, because an Image read from a stream needs the stream for its whole life.
+                return new System.Drawing.Bitmap(System.Drawing.Image.FromStream(ms));
             }
         }
 
@@ -423,6 +424,18 @@ namespace TelmeRa
         /// </summary>
         /// <param name="image"></param>
         /// <returns></returns>
+        /// <summary>
+        /// The image encoded in format, for libraries that take an image as bytes.
+        /// </summary>
+        public static byte[] ImageToBytes(System.Drawing.Image image, System.Drawing.Imaging.ImageFormat format)
+        {
+            using (MemoryStream ms = new MemoryStream())
+            {
+                image.Save(ms, format);
+                return ms.ToArray();
+            }
+        }
+
         public static byte[] ImageToBytes(System.Drawing.Image image)
         {
             System.Drawing.Imaging.ImageFormat imageFormat = image.RawFormat;
@@ -834,10 +847,10 @@ namespace TelmeRa
             int isClip = 0;
             for (int i = 44; i < size; i += 2)
             {
-                int MAX = 65535;
+                int MAX = 32767;
                 byte low = buf[i];
                 byte high = buf[i + 1];
-                int temp = (int)((high & 0xFF) << 8) | low;
+                int temp = (short)(((high & 0xFF) << 8) | low);
                 temp *= multiple;
                 if (temp > MAX)
                 {
@@ -848,15 +861,15 @@ namespace TelmeRa
             {
                 for (int i = 44; i < size; i += 2)
                 {
-                    int MAX = 65535;
+                    int MAX = 32767;
                     int MIN = -32768;
                     byte low = buf[i];
                     byte high = buf[i + 1];
-                    int temp = (int)((high & 0xFF) << 8) | low;
+                    int temp = (short)(((high & 0xFF) << 8) | low);
                     temp *= multiple;
                     if (temp < MIN)
                     {
-                        temp = -MIN;
+                        temp = MIN;
                     }
                     else if (temp > MAX)
                     {
@@ -896,10 +909,12 @@ namespace TelmeRa
             }
 
             #region 设置边框的颜色为透明
+            object oldBorder = DependencyProperty.UnsetValue;
             try
             {
                 element.Dispatcher.Invoke(DispatcherPriority.Render, new Action(() =>
                 {
+                    oldBorder = element.ReadLocalValue(Control.BorderBrushProperty);
                     //需要把边框设置隐藏了，不然会有边框大小改变的问题
                     element.SetValue(Control.BorderBrushProperty, new SolidColorBrush(Colors.Transparent));
                     element.UpdateLayout();
@@ -936,7 +951,14 @@ namespace TelmeRa
             {
                 element.Dispatcher.Invoke(DispatcherPriority.Render, new Action(() =>
                 {
-                    element.SetValue(Control.BorderBrushProperty, new SolidColorBrush(Colors.Gray));
+                    if (oldBorder == DependencyProperty.UnsetValue)
+                    {
+                        element.ClearValue(Control.BorderBrushProperty);
+                    }
+                    else
+                    {
+                        element.SetValue(Control.BorderBrushProperty, oldBorder);
+                    }
                     element.UpdateLayout();
                 }));
             }

@@ -401,7 +401,7 @@ namespace TelmeRa
             float b = pagesize.Height - y;
 
 
-            iTextSharp.text.Image image = iTextSharp.text.Image.GetInstance(img, System.Drawing.Imaging.ImageFormat.Png);
+            iTextSharp.text.Image image = iTextSharp.text.Image.GetInstance(Common.ImageToBytes(img, System.Drawing.Imaging.ImageFormat.Png));
 
             image.ScaleToFit(width, height);
             iTextSharp.text.pdf.PdfPCell cell = new iTextSharp.text.pdf.PdfPCell(image);

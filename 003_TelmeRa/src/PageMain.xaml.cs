@@ -707,6 +707,11 @@ namespace TelmeRa
                     }
                     break;
                 case "menuRefresh":
+                    // Reloads the selected folder the way selecting it does.
+                    if (image != null)
+                    {
+                        lstFilePath_SelectionChanged(lstFilePath, new SelectionChangedEventArgs(ListBox.SelectionChangedEvent, new List<IRFold>(), new List<IRFold> { image }));
+                    }
                     break;
             }
         }

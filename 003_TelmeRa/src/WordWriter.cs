@@ -182,7 +182,7 @@ namespace TelmeRa
                         IRHeader = irbox.IRImageLibrary.IRHeader;
                         FilePara = irbox.IRImageLibrary.FilePara;
                         var irimage = Common.makeSmallBitmap((System.Drawing.Bitmap)irbox.GetIRDrawImage().Clone(), 200, 200);
-                        iTextSharp.text.Image irSmall = iTextSharp.text.Image.GetInstance(irimage, System.Drawing.Imaging.ImageFormat.Jpeg);
+                        iTextSharp.text.Image irSmall = iTextSharp.text.Image.GetInstance(Common.ImageToBytes(irimage, System.Drawing.Imaging.ImageFormat.Jpeg));
                         irSmall.ScaleToFit(150, 150);
 
                         var visimage = Common.makeSmallBitmap((System.Drawing.Bitmap)irbox.VisibleImage.Clone(), 200, 200);
@@ -311,7 +311,7 @@ namespace TelmeRa
             Rectangle page = PageSize.A4;
             float xPage = x;
             float yPage = page.Height - y;
-            iTextSharp.text.Image image = iTextSharp.text.Image.GetInstance(img, iTextSharp.text.Color.WHITE);
+            iTextSharp.text.Image image = iTextSharp.text.Image.GetInstance(Common.ImageToBytes(img, System.Drawing.Imaging.ImageFormat.Png));
             image.ScaleToFit(width, height);
 
             Cell imageCell = new Cell(image);
