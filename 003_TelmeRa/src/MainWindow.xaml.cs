@@ -781,7 +781,7 @@ namespace TelmeRa
                                     page.chk_IR.IsChecked = rc.IsShowIR;
                                     page.chk_VL.IsChecked = rc.IsShowVL;
                                     page.chk_Data.IsChecked = rc.IsShowData;
-                                    page.chk_Data.IsChecked = rc.IsShowData;
+                                    page.chk_INF.IsChecked = rc.IsShowInfo;
                                     page.chk_Comment.IsChecked = rc.IsShowComment;
                                     page.chk_Fuse.IsChecked = rc.IsShowFuse;
                                     // Each page's delete event goes to the report list, which owns

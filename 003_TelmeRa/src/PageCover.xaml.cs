@@ -332,10 +332,10 @@ namespace TelmeRa
         private void btnExport_Click(object sender, RoutedEventArgs e)
         {
             PDFCover cover = new PDFCover();
-            IEnumerator<FrameworkElement> enumerator = designer.GetEnumerator();
+            IEnumerator<DesignerComponent> enumerator = designer.GetEnumerator();
             while (enumerator.MoveNext())
             {
-                object obj = enumerator.Current;
+                object obj = enumerator.Current.Content;
                 Type type = obj.GetType();
                 if (type == typeof(System.Windows.Controls.Image))
                 {
@@ -361,6 +361,11 @@ namespace TelmeRa
                         textObj.Width = textbox.ActualWidth;
                         textObj.Height = textbox.ActualHeight;
                         textObj.Text = textbox.Text;
+                        textObj.FontSize = textbox.FontSize;
+                        textObj.FontName = textbox.FontFamily.ToString();
+                        textObj.IsBold = textbox.FontWeight == System.Windows.FontWeights.Bold;
+                        textObj.IsItalic = textbox.FontStyle == System.Windows.FontStyles.Italic;
+                        textObj.HorizontalAlignment = (int)textbox.HorizontalContentAlignment;
                         cover.ObjCollect.Add(textObj);
                     
                 }

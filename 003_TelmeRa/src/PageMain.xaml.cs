@@ -1064,7 +1064,7 @@ namespace TelmeRa
                                                             item_.chk_IR.IsChecked = key.IsShowIR;
                                                             item_.chk_VL.IsChecked = key.IsShowVL;
                                                             item_.chk_Data.IsChecked = key.IsShowData;
-                                                            item_.chk_Data.IsChecked = key.IsShowData;
+                                                            item_.chk_INF.IsChecked = key.IsShowInfo;
                                                             item_.chk_Comment.IsChecked = key.IsShowComment;
                                                             item_.chk_Fuse.IsChecked = key.IsShowFuse;
 

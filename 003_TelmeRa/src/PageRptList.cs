@@ -152,7 +152,7 @@ namespace TelmeRa
         {
             SaveFileDialog sf = new SaveFileDialog();
             sf.Title = "Save as";
-            sf.Filter = "*.pdf|*.pdf|*.xlsx|*.xlsx|*.docx|*.docx";
+            sf.Filter = "*.pdf|*.pdf|*.xlsx|*.xlsx|*.rtf|*.rtf";
 
             if (Directory.Exists(Common.SavePath))
             {
@@ -193,6 +193,9 @@ namespace TelmeRa
                             writer.CreatExcel(main, sf.FileName);
                             break;
                         case 3:
+                            WordWriter word = new WordWriter();
+                            word.progressDelegate += Progress;
+                            word.CreatRTF(main, sf.FileName);
                             break;
                     }
                 });
@@ -299,7 +302,10 @@ namespace TelmeRa
                     string exeName = Path.GetFileName(System.Reflection.Assembly.GetEntryAssembly().GetName().Name);
                     string guidDir = tempPath + "\\Temp\\" + exeName;
                     string tempdir = tempPath + "\\" + exeName + "\\defaultTemplate";
-
+                    if (!Directory.Exists(guidDir))
+                    {
+                        Directory.CreateDirectory(guidDir);
+                    }
                     doc.Save(guidDir + "\\cover.xml");
                     InsertImg(guidDir + "\\cover.xml", new RPControl(), tempdir, FileMode.Create);
                 }

@@ -185,7 +185,7 @@ namespace TelmeRa
                         iTextSharp.text.Image irSmall = iTextSharp.text.Image.GetInstance(irimage, System.Drawing.Imaging.ImageFormat.Jpeg);
                         irSmall.ScaleToFit(150, 150);
 
-                        var visimage = Common.makeSmallBitmap((System.Drawing.Bitmap)irbox.VisibleImage.Clone(), 200, 200);
+                        var visimage = irbox.VisibleImage != null ? Common.makeSmallBitmap((System.Drawing.Bitmap)irbox.VisibleImage.Clone(), 200, 200) : null;
                         int pageType = 0;
                         if (resultSubPage.chk_IR.IsChecked == true)
                         {
@@ -320,6 +320,7 @@ namespace TelmeRa
             imageCell.BorderWidth = 0;
             iTextSharp.text.Table tableImg = new iTextSharp.text.Table(1);
             tableImg.AddCell(imageCell);
+            doc.Add(tableImg);
         }
         public void InsetText(RtfWriter2 writer, TextBoxObj TextObj, int width, int height, int x, int y, int pageNum = 1)
         {
@@ -349,6 +350,7 @@ namespace TelmeRa
             textCell.BorderWidth = 0;
             iTextSharp.text.Table tableImg = new iTextSharp.text.Table(1);
             tableImg.AddCell(textCell);
+            doc.Add(tableImg);
         }
         public void page()
         {
