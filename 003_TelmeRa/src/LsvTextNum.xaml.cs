@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Threading;
 
@@ -52,6 +53,12 @@ namespace TelmeRa
             if (e.NewValue == e.OldValue)
                 return;
             LsvTextNum textNum = d as LsvTextNum;
+            // numChange handlers read the row's bound values, so a bound Num reaches its source first.
+            BindingExpression binding = textNum.GetBindingExpression(NumProperty);
+            if (binding != null && e.Property == NumProperty)
+            {
+                binding.UpdateSource();
+            }
             if (textNum.Unit == null)
             {
                 textNum.textNum.Text = textNum.Num.ToString(textNum.format);

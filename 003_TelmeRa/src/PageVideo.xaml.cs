@@ -2311,9 +2311,9 @@ namespace TelmeRa
                     float refl = Common.SetTemp(data.RefTemp);
                     float dist = Common.GetLength(float.Parse((data.DistNum + 0.0001f).ToString("F2")), Common.LengthUnit, "m");
                     float humlm = obj.Tempobj.Env;
-                    float huml = data.Emis;
+                    float huml = data.HumNum;
                     //设置物体参数
-                    irPic.setObjParameter(obj, data.Emis, dist, tObj, huml, humlm, refl);
+                    irPic.setObjParameter(obj, data.Emis, dist, tObj, humlm, huml, refl);
                     data.AvgTemp = Common.GetTemp(obj.Tempobj.AvgTemp).ToString("0.0") + Common.TempUnit;
                     data.MaxTemp = Common.GetTemp(obj.Tempobj.MaxTemp).ToString("0.0") + Common.TempUnit;
                     data.MinTemp = Common.GetTemp(obj.Tempobj.MinTemp).ToString("0.0") + Common.TempUnit;
@@ -2353,9 +2353,9 @@ namespace TelmeRa
                 {
                     irPic.setClickObjParameter(Back_IRPara.Emiss);
                     item.Emis = Back_IRPara.Emiss;
-                    item.RefTemp = Back_IRPara.Reflec;
+                    item.RefTemp = Common.GetTemp(Back_IRPara.Reflec);
                     item.HumNum = Convert.ToInt32(Back_IRPara.Humid * 100f);
-                    item.DistNum = Back_IRPara.Dist; ;
+                    item.DistNum = Common.GetLength(Back_IRPara.Dist);
                 }
             }
             IsSaved = false;
@@ -2868,7 +2868,7 @@ namespace TelmeRa
 
                     case 3:
                         count = zedMonitor.GraphPane.CurveList.Count;
-                        var maxlength = zedMonitor.GraphPane.CurveList.Max(o => o.Points.Count);
+                        var maxlength = zedMonitor.GraphPane.CurveList.Select(o => o.Points.Count).DefaultIfEmpty(0).Max();
                         dataMaxIndex = zedMonitor.GraphPane.CurveList.FindIndex(o => o.Points.Count == maxlength);
 
                         DataTable dt = new DataTable();
