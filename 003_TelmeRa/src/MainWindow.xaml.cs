@@ -1304,7 +1304,8 @@ namespace TelmeRa
                             TestPanel.RemoveBackEntry();
                     }
                     catch { }
-                    IndexPage = PageTypeEnum.EditOne;
+                    // The image is one of the browsed folder's list, so previous/next step through it.
+                    IndexPage = PageTypeEnum.Edit;
                     UIVisibility();
                     lblMode.Visibility = Visibility.Collapsed;
                     CboMode.Visibility = Visibility.Collapsed;
