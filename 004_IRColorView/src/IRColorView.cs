@@ -71,6 +71,8 @@ namespace IRColorView
             ClipToBounds = true;
             Loaded += IRColorView_Loaded;
             Unloaded += IRColorView_Unloaded;
+            // A hidden view skips the counting, so it counts again when it is shown.
+            IsVisibleChanged += (sender, e) => UpdataColor();
         }
 
         /// <summary>

@@ -1,0 +1,2224 @@
+/*
+ * The editor of one .hir image, the still-image counterpart of PageVideo (which was made from it):
+ * the image opens in an IRPictureBoxLibrary hosted in wifIR, and the page offers PageVideo's
+ * still-image tools with the same handlers: display mode, palette and isotherms, global and
+ * per-object parameters, the measuring tools and their list, the profile/histogram graph, level
+ * and span, voice and text annotation, the colour distribution view and the right-click save,
+ * copy and temperature export. Every edit clears IsSaved; btnSave writes the measurements and view
+ * settings back into the file (irPic.SaveImage()) and sets it again. MainWindow asks to save an
+ * unsaved image before it leaves the page, and calls SyncSetting after the settings change.
+ */
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Data;
+using System.Drawing;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Media;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+using ZedGraph;
+using System.Windows.Forms;
+
+using System.Threading.Tasks;
+using IRImageView;
+using IRImageView.DrawIRObj;
+using IRMeterLibrary;
+
+using Color = System.Drawing.Color;
+using ContextMenu = System.Windows.Forms.ContextMenu;
+using MessageBox = System.Windows.MessageBox;
+using Button = System.Windows.Controls.Button;
+using RadioButton = System.Windows.Controls.RadioButton;
+using KeyEventArgs = System.Windows.Input.KeyEventArgs;
+
+
+namespace TelmeRa
+{
+    /// <summary>
+    /// PageImg.xaml 的交互逻辑
+    /// </summary>
+    public partial class PageImg : Page
+    {
+        public delegate void TextNumChange(object sender);
+        public event TextNumChange textNumChange;
+        public delegate void TextNumReflChange(object sender);
+        public event TextNumReflChange textNumReflChange;
+
+        public IRPictureBoxLibrary irPic;
+        ContextMenu cmCopy;
+        public IR160struct._IR_Para_Setup Back_IRPara;
+
+        public double bakRangSliderMaxValue;
+        public double bakRangSliderMinValue;
+
+        public string FileName { get; set; }
+        public int ColorType = 0;
+        public bool IsSaved = true;
+
+        public bool IsAutoLevelSpan = true;
+        public double currentMaxNum;
+        public double currentMinNum;
+        public double bakMaxNum;
+        public double bakMinNum;
+
+
+        public PageImg(string path)
+        {
+            InitializeComponent();
+
+            lblPixel.Text = "Pixel";
+            switch (Common.TempUnit)
+            {
+                case "°C": lblTempAxis.Text = "T[°C]"; break;
+                case "°F": lblTempAxis.Text = "T[°F]"; break;
+                case "K": lblTempAxis.Text = "T[K]"; break;
+                default: break;
+            }
+            FileName = path;
+
+            rangeSlider.PressChanged += RangeSlider_PressChanged;
+        }
+
+        private void rangeSlider_MouseLeave(object sender, System.Windows.Input.MouseEventArgs e)
+        {
+            Console.WriteLine("rangeSlider_MouseLeave");
+            PopupRange.IsOpen = false;
+        }
+
+        private void RangeSlider_PressChanged(object sender, EventArgs e)
+        {
+            var thumbIndex = (int)sender;
+            System.Windows.Point p = Mouse.GetPosition(rangeSlider);
+
+            PopupRange.IsOpen = true;
+            Rect rect = PopupRange.PlacementRectangle;
+            PopupRange.PlacementRectangle = new Rect(p.X, 0, 100, 100);
+
+            float min = (float)bakRangSliderMinValue;
+            float max = (float)bakRangSliderMaxValue;
+            float interval = 0f;
+
+            interval = max - min;
+            float lowerTemp = (float)(min + interval * rangeSlider.LowerValue * 0.01);
+            float upperTemp = (float)(min + interval * rangeSlider.UpperValue * 0.01);
+            if (thumbIndex == 0)
+            {
+                lblRange.Content = string.Format("{0} {1}", Common.GetTemp(lowerTemp, "°C").ToString("F1"), Common.TempUnit);
+            }
+            else
+            {
+                lblRange.Content = string.Format("{0} {1}", Common.GetTemp(upperTemp, "°C").ToString("F1"), Common.TempUnit);
+            }
+        }
+
+        /// <summary>
+        /// 鼠标右键菜单文字汉化
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void ZedGraphControl_ContextMenuBuilder(ZedGraphControl sender, ContextMenuStrip menuStrip, System.Drawing.Point mousePt, ZedGraphControl.ContextMenuObjectState objState)
+        {
+            // 通过name来找想要的项    
+            foreach (var i in menuStrip.Items)
+            {
+                ToolStripMenuItem item = (ToolStripMenuItem)i;
+                switch (item.Name)
+                {
+                    case "copied_to_clip":
+                        item.Text = FindResource("Zcopied_to_clip").ToString();
+                        break;
+                    case "copy":
+                        item.Text = FindResource("Zcopy").ToString();
+                        break;
+                    case "page_setup":
+                        item.Text = FindResource("Zpage_setup").ToString();
+                        break;
+                    case "print":
+                        item.Text = FindResource("Zprint").ToString();
+                        break;
+                    case "save_as":
+                        item.Text = FindResource("Zsave_as").ToString();
+                        break;
+                    case "set_default":
+                        item.Text = FindResource("Zset_default").ToString();
+                        break;
+                    case "show_val":
+                        item.Text = FindResource("Zshow_val").ToString();
+                        break;
+                    case "title_def":
+                        item.Text = FindResource("Ztitle_def").ToString();
+                        break;
+                    case "undo_all":
+                        item.Text = FindResource("Zundo_all").ToString();
+                        break;
+                    case "unpan":
+                        item.Text = FindResource("Zunpan").ToString();
+                        break;
+                    case "unzoom":
+                        item.Text = FindResource("Zunzoom").ToString();
+                        break;
+                    case "x_title_def":
+                        item.Text = FindResource("Zx_title_def").ToString();
+                        break;
+                    case "y_title_def":
+                        item.Text = FindResource("Zy_title_def").ToString();
+                        break;
+                    default:
+                        break;
+                }
+            }
+        }
+
+
+        /// <summary>
+        /// 同步配置参数设置: applies Common's settings (pen, unit, colours, flags) to the picture,
+        /// shows the parameters, level/span and isotherm bounds in the current units, and resets
+        /// the isotherms.
+        /// </summary>
+        public void SyncSetting()
+        {
+            irPic.PenLineWidth = Common.BrushWidth;
+            switch (Common.TempUnit)
+            {
+                case "°C":
+                    irPic.IrTempType = TempType.Celsius;
+                    lblTempAxis.Text = "T[°C]";
+                    break;
+                case "K":
+                    irPic.IrTempType = TempType.Kelvin;
+                    lblTempAxis.Text = "T[K]";
+                    break;
+                case "°F":
+                    irPic.IrTempType = TempType.Fahrenheit;
+                    lblTempAxis.Text = "T[°F]";
+                    break;
+                default:
+                    irPic.IrTempType = TempType.Celsius;
+                    break;
+            }
+
+            irPic.MaxTempColor = System.Drawing.ColorTranslator.FromHtml(Common.MaxTempColor);
+            irPic.MinTempColor = System.Drawing.ColorTranslator.FromHtml(Common.MinTempColor);
+            irPic.DrawIRRecColor = System.Drawing.ColorTranslator.FromHtml(Common.BorderColor);
+            irPic.DrawIRobjSelectColor = System.Drawing.ColorTranslator.FromHtml(Common.SelectColor);
+            irPic.DrawIRobjColor = System.Drawing.ColorTranslator.FromHtml(Common.UnSelColor);
+            irPic.DoubleLock = false;
+            irPic.ShowTemp = Common.ShowTemp;
+            irPic.ShowDefaulGlobal = true;
+            irPic.ShowRectMaxTemp = Common.ShowMaxTemp;
+            irPic.ShowRectMinTemp = Common.ShowMinTemp;
+            irPic.Refresh();
+
+            UpdataListViewDataAll();
+            ShowParameter(irPic.IRImageLibrary.IrParaSetupAll());
+            InitLevelSpan();
+
+            minAnalysis1.numChange -= minAnalysis1_NumChange;
+            maxAnalysis1.numChange -= maxAnalysis1_NumChange;
+            minAnalysis1.Unit = Common.TempUnit;
+            maxAnalysis1.Unit = Common.TempUnit;
+            minAnalysis1.Num = Common.GetTemp(irPic.IRImageLibrary.RectMinTemp);
+            maxAnalysis1.Num = Common.GetTemp(irPic.IRImageLibrary.RectMaxTemp);
+            minAnalysis1.MinNum = Common.GetTemp(irPic.IRImageLibrary.RectMinTemp);
+            maxAnalysis1.MinNum = Common.GetTemp(irPic.IRImageLibrary.RectMinTemp + 0.05f);
+            minAnalysis1.MaxNum = Common.GetTemp(irPic.IRImageLibrary.RectMaxTemp);
+            maxAnalysis1.MaxNum = Common.GetTemp(irPic.IRImageLibrary.RectMaxTemp);
+            minAnalysis1.numChange += minAnalysis1_NumChange;
+            maxAnalysis1.numChange += maxAnalysis1_NumChange;
+            chk_Analysis1.IsChecked = false;
+            colorView1.onIrEqualTempUpdata -= colorView_onIrEqualTempUpdata;
+            colorView1.UpataEqualTemp(0, false, Common.SetTemp(minAnalysis1.Num), Common.SetTemp(maxAnalysis1.Num), System.Windows.Media.Colors.Transparent, EqualTempObj.EqualMode.Between);
+            colorView1.UpataEqualTemp(1, false, Common.SetTemp(minAnalysis1.Num), Common.SetTemp(maxAnalysis1.Num), System.Windows.Media.Colors.Transparent, EqualTempObj.EqualMode.Between);
+            colorView1.onIrEqualTempUpdata += colorView_onIrEqualTempUpdata;
+            UpdataZedGraph();
+        }
+
+        /// <summary>
+        /// Shows the whole-image parameters in the current units, without treating it as an edit.
+        /// </summary>
+        private void ShowParameter(IR160struct._IR_Para_Setup irPara)
+        {
+            TextNumEmiss.numChange -= TextNumEmiss_numChange;
+            TextNum2.numChange -= TextNumEmiss_numChange;
+            TextNum3.numChange -= TextNumEmiss_numChange;
+            TextNum4.numChange -= TextNumEmiss_numChange;
+            TextNum5.numChange -= TextNumEmiss_numChange;
+            TextNumEmiss.Num = irPara.Emiss;
+            TextNum2.Unit = Common.TempUnit;
+            TextNum2.Num = Common.GetTemp(irPara.Env);
+            TextNum3.Unit = Common.TempUnit;
+            TextNum3.Num = Common.GetTemp(irPara.Reflec);
+            TextNum4.Num = irPara.Humid * 100f;
+            TextNum5.Unit = Common.LengthUnit;
+            TextNum5.Num = Common.GetLength(irPara.Dist);
+            TextNumEmiss.numChange += TextNumEmiss_numChange;
+            TextNum2.numChange += TextNumEmiss_numChange;
+            TextNum3.numChange += TextNumEmiss_numChange;
+            TextNum4.numChange += TextNumEmiss_numChange;
+            TextNum5.numChange += TextNumEmiss_numChange;
+        }
+
+        /// <summary>
+        /// Shows the palette window the image has: automatic, or the user's window saved in the
+        /// file or set on this page.
+        /// </summary>
+        private void InitLevelSpan()
+        {
+            IrImageLibrary lib = irPic.IRImageLibrary;
+            TextNumMax.Unit = Common.TempUnit;
+            TextNumMin.Unit = Common.TempUnit;
+            if (lib.UserLevel == 0 && lib.UserSpan == 0)
+            {
+                btn_Auto_Click(null, new RoutedEventArgs());
+                return;
+            }
+            IsAutoLevelSpan = false;
+            bakRangSliderMaxValue = Math.Max(lib.MaxTempHead(), lib.LevelSpanMaxTemp);
+            bakRangSliderMinValue = Math.Min(lib.MinTempHead(), lib.LevelSpanMinTemp);
+            currentMaxNum = Common.GetTemp(lib.LevelSpanMaxTemp);
+            currentMinNum = Common.GetTemp(lib.LevelSpanMinTemp);
+            bakMaxNum = currentMaxNum;
+            bakMinNum = currentMinNum;
+            TextNumMax.numChange -= TextNumMax_numChange;
+            TextNumMin.numChange -= TextNumMin_numChange;
+            TextNumMax.Num = (float)currentMaxNum;
+            TextNumMin.Num = (float)currentMinNum;
+            RangeSliderUpdate();
+            TextNumMax.numChange += TextNumMax_numChange;
+            TextNumMin.numChange += TextNumMin_numChange;
+        }
+
+        private void cmCopy_Popup(object sender, EventArgs e)
+        {
+        }
+
+        private void SaveData(object sender, EventArgs e)
+        {
+            SaveFileDialog sf = new SaveFileDialog();
+            sf.Filter = "*.xlsx|*.xlsx|*.csv|*.csv|*.txt|*.txt";
+            if (sf.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            {
+                #region 后台保存
+
+                MainWindow mainWindow = null;
+                DependencyObject PageParentWindow = VisualTreeHelper.GetParent(this);
+                while (!(PageParentWindow is MainWindow) && PageParentWindow != null) { PageParentWindow = VisualTreeHelper.GetParent(PageParentWindow); }
+                mainWindow = (PageParentWindow as MainWindow);
+
+                ProgressWin pro = new ProgressWin();
+                pro.Owner = mainWindow;
+                pro.ShowInTaskbar = false;
+                pro.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+
+                string file = sf.FileName;
+                IrImageLibrary irImage = irPic.IRImageLibrary;
+                int width = irImage.IrImage.Width;
+                int height = irImage.IrImage.Height;
+                Task.Factory.StartNew(() =>
+                {
+                    DataTable dt = new DataTable("");
+                    for (int i = 0; i < width; i++)
+                    {
+                        dt.Columns.Add(new DataColumn());
+                    }
+                    for (int y = 0; y < height; y++)
+                    {
+                        this.Dispatcher.BeginInvoke(new Action(() => { pro.testPro.Value = y * 100.0 / height; }));
+                        DataRow dataRow = dt.NewRow();
+                        for (int x = 0; x < width; x++)
+                        {
+                            float temp = irImage.getPointTemp(x, y);
+                            dataRow[x] = Common.GetTemp((float)temp).ToString("F1") + Common.TempUnit;
+                        }
+                        dt.Rows.Add(dataRow);
+                    }
+                    switch (sf.FilterIndex)
+                    {
+                        case 1:
+                            NPOIHelper.ExportDTtoExcel(dt, null, file, false);
+                            break;
+                        case 2:
+                            CsvHelper.dt2csv(dt, file, false);
+                            break;
+                        case 3:
+                            TxtHelper.dt2txt(dt, file, false);
+                            break;
+                    }
+                    this.Dispatcher.BeginInvoke(new Action(() => { pro.Close(); }));
+                });
+                pro.ShowDialog();
+                #endregion
+            }
+        }
+
+        private void CopyImg(object sender, EventArgs e)
+        {
+            try
+            {
+                #region 获取预览控件大小
+                int imgWidth;
+                int imgHeight;
+                switch (irPic.ImageShowType)
+                {
+                    case ((int)BaseEditView.ImageShowTypeEnum.OnlyBtm):
+                    case ((int)BaseEditView.ImageShowTypeEnum.UserFusion):
+                    case ((int)BaseEditView.ImageShowTypeEnum.OverlyImage):
+                        //方式1
+                        imgWidth = irPic.IrImage.Width;
+                        imgHeight = irPic.IrImage.Height;
+                        break;
+                    case ((int)BaseEditView.ImageShowTypeEnum.OnlyTop):
+                        //方式1
+                        if (irPic.VisibleImage != null)
+                        {
+                            imgWidth = irPic.VisibleImage.Width;
+                            imgHeight = irPic.VisibleImage.Height;
+                        }
+                        else
+                        {
+                            imgWidth = irPic.Width;
+                            imgHeight = irPic.Height;
+                        }
+                        break;
+                    default:
+                        //方式1
+                        imgWidth = irPic.IrImage.Width;
+                        imgHeight = irPic.IrImage.Height;
+                        break;
+
+                }
+                #endregion
+
+                #region 获取原大小img
+                double scalImg = (double)((double)imgWidth / (double)imgHeight);
+                int width = irPic.Width;
+                int height = irPic.Height;
+                double scal = (double)((double)(width) / (double)(height));
+
+                int imgNewWidth = 0;
+                int imgNewHeight = 0;
+                int edges = 0; //垂直边距
+
+                if (scalImg > scal)
+                {
+                    imgNewWidth = irPic.Width - edges * 2;
+                    imgNewHeight = imgHeight * imgNewWidth / imgWidth - edges * 2;
+
+                    var v = new System.Drawing.Bitmap(irPic.Width, irPic.Height);
+                    irPic.DrawToBitmap(v, new System.Drawing.Rectangle(0, 0, irPic.Width, irPic.Height));
+                    var v1 = new System.Drawing.Bitmap(imgNewWidth, imgNewHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+                    System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(v1);
+                    //把原始图像绘制成上面所设置宽高的缩小图
+                    g.DrawImage(v, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle(0, (irPic.Height - imgNewHeight) / 2, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
+                    g.Dispose();
+                    System.Windows.Forms.Clipboard.SetImage(v1);
+                }
+                else
+                {
+
+                    imgNewHeight = irPic.Height - edges * 2;
+                    imgNewWidth = imgWidth * imgNewHeight / imgHeight - edges * 2;
+
+                    var v = new System.Drawing.Bitmap(irPic.Width, irPic.Height);
+                    irPic.DrawToBitmap(v, new System.Drawing.Rectangle(0, 0, irPic.Width, irPic.Height));
+                    var v1 = new System.Drawing.Bitmap(imgNewWidth, imgNewHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+                    System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(v1);
+                    //把原始图像绘制成上面所设置宽高的缩小图
+                    g.DrawImage(v, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle((irPic.Width - imgNewWidth) / 2, 0, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
+                    g.Dispose();
+                    System.Windows.Forms.Clipboard.SetImage(v1);
+                }
+                #endregion
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
+        }
+
+        private void saveImg(object sender, EventArgs e)
+        {
+            try
+            {
+                SaveFileDialog sf = new SaveFileDialog();
+                sf.Filter = "*.jpg|*.jpg";
+                if (sf.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                {
+                    #region 获取预览控件大小
+                    int imgWidth;
+                    int imgHeight;
+                    switch (irPic.ImageShowType)
+                    {
+                        case ((int)BaseEditView.ImageShowTypeEnum.OnlyBtm):
+                        case ((int)BaseEditView.ImageShowTypeEnum.UserFusion):
+                        case ((int)BaseEditView.ImageShowTypeEnum.OverlyImage):
+                            //方式1
+                            imgWidth = irPic.IrImage.Width;
+                            imgHeight = irPic.IrImage.Height;
+                            break;
+                        case ((int)BaseEditView.ImageShowTypeEnum.OnlyTop):
+                            //方式1
+                            if (irPic.VisibleImage != null)
+                            {
+                                imgWidth = irPic.VisibleImage.Width;
+                                imgHeight = irPic.VisibleImage.Height;
+                            }
+                            else
+                            {
+                                imgWidth = irPic.Width;
+                                imgHeight = irPic.Height;
+                            }
+                            break;
+                        default:
+                            //方式1
+                            imgWidth = irPic.IrImage.Width;
+                            imgHeight = irPic.IrImage.Height;
+                            break;
+                    }
+                    #endregion
+
+                    #region 获取原大小img
+                    double scalImg = (double)((double)imgWidth / (double)imgHeight);
+                    int width = irPic.Width;
+                    int height = irPic.Height;
+                    double scal = (double)((double)(width) / (double)(height));
+
+                    int imgNewWidth = 0;
+                    int imgNewHeight = 0;
+                    int edges = 0; //垂直边距
+
+                    if (scalImg <= scal)
+                    {
+
+                        imgNewHeight = irPic.Height - edges * 2;
+                        imgNewWidth = imgWidth * imgNewHeight / imgHeight - edges * 2;
+
+                        var v = new System.Drawing.Bitmap(irPic.Width, irPic.Height);
+                        irPic.DrawToBitmap(v, new System.Drawing.Rectangle(0, 0, irPic.Width, irPic.Height));
+                        var v1 = new System.Drawing.Bitmap(imgNewWidth, imgNewHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+                        System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(v1);
+                        //把原始图像绘制成上面所设置宽高的缩小图
+                        g.DrawImage(v, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle((irPic.Width - imgNewWidth) / 2, 0, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
+                        g.Dispose();
+                        v1.Save(sf.FileName);
+                    }
+                    else
+                    {
+                        imgNewWidth = irPic.Width - edges * 2;
+                        imgNewHeight = imgHeight * imgNewWidth / imgWidth - edges * 2;
+
+                        var v = new System.Drawing.Bitmap(irPic.Width, irPic.Height);
+                        irPic.DrawToBitmap(v, new System.Drawing.Rectangle(0, 0, irPic.Width, irPic.Height));
+                        var v1 = new System.Drawing.Bitmap(imgNewWidth, imgNewHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+                        System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(v1);
+                        //把原始图像绘制成上面所设置宽高的缩小图
+                        g.DrawImage(v, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle(0, (irPic.Height - imgNewHeight) / 2, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
+                        g.Dispose();
+                        v1.Save(sf.FileName);
+                    }
+
+                    #endregion
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
+        }
+
+
+
+        private void Page_Loaded(object sender, RoutedEventArgs e)
+        {
+            // Loaded comes again whenever the page re-enters the tree; the image opens once.
+            if (irPic != null)
+            {
+                return;
+            }
+
+            this.textNumChange += new TextNumChange(PageImg_textNumChange);
+            this.textNumReflChange += new TextNumReflChange(PageImg_textNumReflChange);
+
+            irPic = new IRPictureBoxLibrary();
+            irPic.Width = 200;
+            irPic.Height = 200;
+
+            irPic.PenLineWidth = Common.BrushWidth;
+
+            wifIR.Child = irPic;
+
+            irPic.onDrawClickObj += IrViewClickEvent;
+            irPic.onDrawDeleteObj += IrViewDelEvent;
+            irPic.onDrawMoveObj += IrViewMoveEvent;
+            irPic.ondrawOverObj += ListViewAddData;
+            irPic.MouseUp += IrImgMouseUp;
+            irPic.MouseMove += IrPic_MouseMove;
+
+            colorView1.setIRLibrary(irPic);
+
+            bool result = irPic.OpenImage(FileName);
+            if (result == false)
+            {
+                BtnCloseImg_Click(null, new RoutedEventArgs());
+                string s = FindResource("msgError") as string;
+                System.Windows.MessageBox.Show(s, "", MessageBoxButton.OK, MessageBoxImage.Hand);
+            }
+            else
+            {
+                if (irPic.IRImageLibrary.EnableIrMapTemp)
+                {
+                    lblAnalysis.Visibility = Visibility.Collapsed;
+                    btnHigh.Visibility = Visibility.Collapsed;
+                    btnBetween.Visibility = Visibility.Collapsed;
+                    btnLow.Visibility = Visibility.Collapsed;
+
+                }
+                else
+                {
+                    lblAnalysis.Visibility = Visibility.Visible;
+                    btnHigh.Visibility = Visibility.Visible;
+                    btnBetween.Visibility = Visibility.Visible;
+                    btnLow.Visibility = Visibility.Visible;
+                }
+
+                txtFusion.Num = irPic.ZoomVisibleImage * 100;
+                txtFusion.numChange += txtFusion_numChange;
+                if (irPic.VisibleImage == null)
+                {
+                    btnVisible.Visibility = Visibility.Hidden;
+                    btnFusion.Visibility = Visibility.Hidden;
+                    btnPIP.Visibility = Visibility.Hidden;
+                    slider.Visibility = Visibility.Hidden;
+                }
+
+                try
+                {
+                    byte[] audioBytes = irPic.IRImageLibrary.AudioFile;
+                    if (audioBytes == null)
+                    {
+                        btn_Voice.Visibility = Visibility.Collapsed;
+                    }
+                    string userStr = irPic.IRImageLibrary.getUserStr;
+                    if (userStr == "" || userStr == null)
+                    {
+                        btn_Text.Visibility = Visibility.Collapsed;
+                    }
+                }
+                catch { }
+
+                colorView1.onIrEqualTempUpdata += colorView_onIrEqualTempUpdata;
+                colorView1.AddEqualTemp(new EqualTempObj());
+                colorView1.AddEqualTemp(new EqualTempObj());
+
+                cmCopy = new ContextMenu();
+                cmCopy.MenuItems.Add(FindResource("menuItemSave").ToString());
+                cmCopy.MenuItems[0].Click += new EventHandler(saveImg);
+                cmCopy.MenuItems.Add(FindResource("menuItemCopy").ToString());
+                cmCopy.MenuItems[1].Click += new EventHandler(CopyImg);
+                cmCopy.MenuItems.Add(FindResource("menuItemSaveData").ToString());
+                cmCopy.MenuItems[2].Click += new EventHandler(SaveData);
+                cmCopy.Popup += new EventHandler(cmCopy_Popup);
+                irPic.ContextMenu = cmCopy;
+
+                zedGraphControl.IsShowCopyMessage = false;
+                zedGraphControl.ContextMenuBuilder += ZedGraphControl_ContextMenuBuilder;
+
+                Back_IRPara = new IR160struct._IR_Para_Setup();
+                Back_IRPara = irPic.IRImageLibrary.IrParaSetupAll();
+
+                // The measurements saved in the file become rows of the object list.
+                foreach (IRDrawBaseObj obj in irPic.ListPoint.Cast<IRDrawBaseObj>().Concat(irPic.ListLine).Concat(irPic.ListRect).Concat(irPic.ListPointToPoint).ToList())
+                {
+                    ListViewAddData(irPic, obj);
+                }
+
+                // Units, colours, parameters, level/span and isotherm bounds.
+                SyncSetting();
+
+                switch (irPic.ImageShowType)
+                {
+                    case (int)BaseEditView.ImageShowTypeEnum.OnlyBtm:
+                        btnIR.IsChecked = true;
+                        break;
+                    case (int)BaseEditView.ImageShowTypeEnum.OnlyTop:
+                        btnVisible.IsChecked = true;
+                        break;
+                    case (int)BaseEditView.ImageShowTypeEnum.UserFusion:
+                        btnFusion.IsChecked = true;
+                        break;
+                    case (int)BaseEditView.ImageShowTypeEnum.OverlyImage:
+                        btnPIP.IsChecked = true;
+                        break;
+                }
+
+                lbl1.Content = irPic.IRImageLibrary.byte2str(irPic.IRImageLibrary.FilePara.Flag).Replace('\xF8F5', ' ').TrimEnd('\0');
+                lbl2.Content = irPic.IRImageLibrary.FilePara.Serial_Num.Replace('\xF8F5', ' ').TrimEnd('\0');
+                lbl3.Content = irPic.IRImageLibrary.FilePara.IR_Width + "*" + irPic.IRImageLibrary.FilePara.IR_Height;
+                lbl5.Content = Common.GetTime(irPic.IRImageLibrary.FilePara.Save_Time);
+                IsSaved = true;
+            }
+        }
+
+        /// <summary>
+        /// 修改发射率
+        /// </summary>
+        private void TextNumEmiss_numChange()
+        {
+            IR160struct._IR_Para_Setup irPara = new IR160struct._IR_Para_Setup();
+            irPara = Back_IRPara;
+
+            irPara.Dist = Common.GetLength(float.Parse((TextNum5.Num + 0.0001f).ToString("F2")), Common.LengthUnit, "m");
+            irPara.Humid = TextNum4.Num / 100.0f;
+            irPara.Env = Common.SetTemp(TextNum2.Num);
+            irPara.Emiss = TextNumEmiss.Num;
+            irPara.Reflec = Common.SetTemp(TextNum3.Num);
+            irPic.setIrImageParameter(irPara);
+
+            Console.WriteLine("setIrPara Emiss:" + irPara.Emiss);
+
+            Console.WriteLine(String.Format("levelSpanMax:{0} levelSpanMin:{1} RectMaxTemp: {2} RectMinTemp:{3}", irPic.IRImageLibrary.MaxTempHead(), irPic.IRImageLibrary.MinTempHead(), irPic.IRImageLibrary.RectMaxTemp, irPic.IRImageLibrary.RectMinTemp));
+            UpdataListViewDataAll();
+            InitLevelSpan();
+            IsSaved = false;
+        }
+
+        private void btnRestore_Click(object sender, RoutedEventArgs e)
+        {
+            TextNumEmiss.Num = Back_IRPara.Emiss;
+            TextNum2.Num = Common.GetTemp(Back_IRPara.Env);
+            TextNum3.Num = Common.GetTemp(Back_IRPara.Reflec);
+            TextNum4.Num = Back_IRPara.Humid * 100f;
+            TextNum5.Num = Common.GetLength(Back_IRPara.Dist);
+            irPic.setIrImageParameter(Back_IRPara);
+            UpdataListViewDataAll();
+            InitLevelSpan();
+            IsSaved = false;
+        }
+
+
+        public void SetLabelColorSpan()
+        {
+            float[] a = new float[256];
+            for (var i = 0; i < 256; i++)
+            {
+                float b = (irPic.IRImageLibrary.RectMaxTempSrc - irPic.IRImageLibrary.RectMinTempSrc) / 255.0f * i + irPic.IRImageLibrary.RectMinTempSrc;
+                a[i] = b;
+            }
+
+            int[] d = new int[256];
+            for (var i = 0; i < 256; i++)
+            {
+                int m = irPic.IRImageLibrary.TempToAD(a[i]);
+                d[i] = (int)m;
+            }
+
+            int[] c = new int[256];
+            int level, span;
+            if (irPic.IRImageLibrary.UserLevel == 0 && irPic.IRImageLibrary.UserSpan == 0)
+            {
+                level = irPic.IRImageLibrary.IRHeader.FPGA_Level;
+                span = irPic.IRImageLibrary.IRHeader.FPGA_Span;
+            }
+            else
+            {
+                level = irPic.IRImageLibrary.UserLevel;
+                span = irPic.IRImageLibrary.UserSpan;
+            }
+            for (var i = 0; i < 256; i++)
+            {
+                var newTemp = (int)((d[i] - level) * 255.0 / span);
+                c[i] = newTemp;
+            }
+            Console.WriteLine(String.Format("UserLevel:{0},UserSpan:{1}", level, span));
+            var arrayColor = irPic.IRImageLibrary.ColorArray;
+            if (arrayColor == null)
+                return;
+            List<System.Windows.Media.Color> colors = new List<System.Windows.Media.Color>();
+            for (var i = 0; i < arrayColor.GetLength(0); i++)
+            {
+                colors.Add(System.Windows.Media.Color.FromRgb(Convert.ToByte(arrayColor[i, 0]), Convert.ToByte(arrayColor[i, 1]), Convert.ToByte(arrayColor[i, 2])));
+            }
+
+            int Distemp = 0;
+            var gscnew = new GradientStopCollection();
+            for (var i = 0; i < 256; i++)
+            {
+                //超出范围部分取最大值 255
+                if (c[i] > 255)
+                {
+                    c[i] = 255;
+                    Distemp++;//统计索引
+
+                }
+                if (c[i] < 0)
+                    c[i] = 0;
+                gscnew.Add(new GradientStop(colors[c[i]], i * 0.0039));
+            }
+            System.Windows.Media.Brush bnew = new System.Windows.Media.LinearGradientBrush(gscnew, 90);
+            System.Windows.Media.RotateTransform myRotateTransform = new System.Windows.Media.RotateTransform(180);
+            color.Background = bnew;
+            color.LayoutTransform = myRotateTransform;
+        }
+        /// <summary>
+        /// 添加listdata
+        /// </summary>
+        private void ListViewAddData(object sendr, IRDrawBaseObj BaseObj)
+        {
+
+            ObservableCollection<ListViewData> itemsSource;
+            if (listView1.ItemsSource != null)
+            {
+                itemsSource = (ObservableCollection<ListViewData>)listView1.ItemsSource;
+            }
+            else
+            {
+                itemsSource = new ObservableCollection<ListViewData>();
+                listView1.ItemsSource = itemsSource;
+            }
+            ListViewData newData = new ListViewData();
+            newData.IrDrawObj = BaseObj;
+
+            setListViewItem(ref newData);
+            int pointcount = irPic.ListPoint.Count;
+            int linecount = irPic.ListLine.Count;
+            int rectcount = irPic.ListRect.Count;
+            int diffcount = irPic.ListPointToPoint.Count;
+            int count = 0;
+            switch (BaseObj.Type)
+            {
+                case IRObjType.Point:
+                    count = pointcount;
+                    break;
+                case IRObjType.Line:
+                    count = pointcount + linecount;
+                    break;
+                case IRObjType.Rect:
+                    count = pointcount + linecount + rectcount;
+                    break;
+                case IRObjType.PointToPoint:
+                    count = pointcount + linecount + rectcount + diffcount;
+                    break;
+                default:
+                    break;
+            }
+            count = count - 1;
+
+
+
+            itemsSource.Add(newData);
+            if (irPic.ClickObj != null)
+            {
+                btn_Select.IsChecked = true;
+                selectListObj(BaseObj);
+                IsSaved = false;
+            }
+        }
+
+        private void IrViewMoveEvent(object sendr, IRDrawBaseObj BaseObj)
+        {
+            ListViewData select = selectListObj(BaseObj);
+            if (select != null)
+            {
+                setListViewItem(ref select);
+                IsSaved = false;
+            }
+        }
+
+        private void IrViewDelEvent(object sendr, IRDrawBaseObj BaseObj)
+        {
+            ListViewData select = selectListObj(BaseObj);
+            if (select != null)
+            {
+                if (listView1.ItemsSource != null)
+                {
+                    ObservableCollection<ListViewData> itemsSource = (ObservableCollection<ListViewData>)listView1.ItemsSource;
+                    itemsSource.Remove(select);
+                }
+                zedPanel.Visibility = Visibility.Hidden;
+                lblAxis.Visibility = Visibility.Hidden;
+                IsSaved = false;
+            }
+        }
+        /// <summary>
+        /// ir选中点击Obj事件
+        /// </summary>
+        /// <param name="BaseObj"></param>
+        private void IrViewClickEvent(object sendr, IRDrawBaseObj BaseObj)
+        {
+            selectListObj(BaseObj);
+        }
+
+        private ListViewData selectListObj(IRDrawBaseObj BaseObj)
+        {
+            ListViewData listDataSel = null;
+            if (BaseObj != null)
+            {
+                ObservableCollection<ListViewData> itemsSource = (ObservableCollection<ListViewData>)listView1.ItemsSource;
+                foreach (ListViewData item in itemsSource)
+                {
+                    if (item.Index == BaseObj.Key)
+                    {
+                        listDataSel = item;
+                        listView1.SelectedItem = item;
+                        break;
+                    }
+                }
+            }
+            return listDataSel;
+        }
+
+        private void setListViewItem(ref ListViewData listdata)
+        {
+            IRDrawBaseObj obj = (IRDrawBaseObj)listdata.IrDrawObj;
+            if (obj != null)
+            {
+                if (obj is IRPointObj)
+                {
+                    IRPointObj iRPoint = (IRPointObj)obj;
+                    listdata.Name = "P" + iRPoint.Index.ToString();
+                    listdata.Index = iRPoint.Key;
+                    listdata.AvgTemp = Common.GetTemp(iRPoint.Tempobj.AvgTemp).ToString("0.0") + Common.TempUnit;
+                    listdata.MaxTemp = Common.GetTemp(iRPoint.Tempobj.MaxTemp).ToString("0.0") + Common.TempUnit;
+                    listdata.MinTemp = Common.GetTemp(iRPoint.Tempobj.MinTemp).ToString("0.0") + Common.TempUnit;
+                    listdata.RefTemp = Common.GetTemp(iRPoint.Tempobj.Reflec);
+                    listdata.RefTempUnit = Common.TempUnit;
+                    listdata.HumNum = Convert.ToInt32(iRPoint.Tempobj.Humid);
+                    listdata.Type = (int)iRPoint.Type;
+                    listdata.Emis = iRPoint.Tempobj.Eess;
+                    listdata.DistNum = Common.GetLength(iRPoint.Tempobj.Dist);
+                    listdata.DistNumUnit = Common.LengthUnit;
+                }
+                else if (obj is IRLineObj)
+                {
+                    IRLineObj iRLine = (IRLineObj)obj;
+                    listdata.Name = "L" + iRLine.Index.ToString();
+                    listdata.Index = iRLine.Key;
+                    listdata.AvgTemp = Common.GetTemp(iRLine.Tempobj.AvgTemp).ToString("0.0") + Common.TempUnit;
+                    listdata.MaxTemp = Common.GetTemp(iRLine.Tempobj.MaxTemp).ToString("0.0") + Common.TempUnit;
+                    listdata.MinTemp = Common.GetTemp(iRLine.Tempobj.MinTemp).ToString("0.0") + Common.TempUnit;
+                    listdata.RefTemp = Common.GetTemp(iRLine.Tempobj.Reflec);
+                    listdata.RefTempUnit = Common.TempUnit;
+                    listdata.HumNum = Convert.ToInt32(iRLine.Tempobj.Humid);
+                    listdata.Type = (int)iRLine.Type;
+                    listdata.Emis = iRLine.Tempobj.Eess;
+                    listdata.DistNum = Common.GetLength(iRLine.Tempobj.Dist);
+                    listdata.DistNumUnit = Common.LengthUnit;
+                }
+                else if (obj is IRPointToPointObj)
+                {
+                    IRPointToPointObj iRDiff = (IRPointToPointObj)obj;
+                    listdata.Name = "D" + iRDiff.Index.ToString();
+                    listdata.Index = iRDiff.Key;
+                    listdata.AvgTemp = Common.GetTemp(iRDiff.Tempobj.AvgTemp).ToString("0.0") + Common.TempUnit;
+                    listdata.MaxTemp = Common.GetTemp(iRDiff.Tempobj.MaxTemp).ToString("0.0") + Common.TempUnit;
+                    listdata.MinTemp = Common.GetTemp(iRDiff.Tempobj.MinTemp).ToString("0.0") + Common.TempUnit;
+                    listdata.RefTemp = Common.GetTemp(iRDiff.Tempobj.Reflec);
+                    listdata.RefTempUnit = Common.TempUnit;
+                    listdata.HumNum = Convert.ToInt32(iRDiff.Tempobj.Humid);
+                    listdata.Type = (int)iRDiff.Type;
+                    listdata.Emis = iRDiff.Tempobj.Eess;
+                    listdata.DistNum = Common.GetLength(iRDiff.Tempobj.Dist);
+                    listdata.DistNumUnit = Common.LengthUnit;
+                }
+                else if (obj is IRRectObj)
+                {
+                    IRRectObj iRRect = (IRRectObj)obj;
+                    listdata.Name = "R" + iRRect.Index.ToString();
+                    listdata.Index = iRRect.Key;
+                    listdata.AvgTemp = Common.GetTemp(iRRect.Tempobj.AvgTemp).ToString("0.0") + Common.TempUnit;
+                    listdata.MaxTemp = Common.GetTemp(iRRect.Tempobj.MaxTemp).ToString("0.0") + Common.TempUnit;
+                    listdata.MinTemp = Common.GetTemp(iRRect.Tempobj.MinTemp).ToString("0.0") + Common.TempUnit;
+                    listdata.RefTemp = Common.GetTemp(iRRect.Tempobj.Reflec);
+                    listdata.RefTempUnit = Common.TempUnit;
+                    listdata.HumNum = Convert.ToInt32(iRRect.Tempobj.Humid);
+                    listdata.Type = (int)iRRect.Type;
+                    listdata.Emis = iRRect.Tempobj.Eess;
+                    listdata.DistNum = Common.GetLength(iRRect.Tempobj.Dist);
+                    listdata.DistNumUnit = Common.LengthUnit;
+                }
+            }
+        }
+
+        private void IrImgMouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
+        {
+            UpdataZedGraph();
+
+        }
+
+        private void UpdataListViewDataAll()
+        {
+            if (listView1.ItemsSource != null)
+            {
+                ObservableCollection<ListViewData> itemsSource = (ObservableCollection<ListViewData>)listView1.ItemsSource;
+                for (int i = 0; i < itemsSource.Count; i++)
+                {
+                    ListViewData obj = itemsSource[i];
+                    setListViewItem(ref obj);
+                }
+            }
+        }
+
+        private void btn_All_Click_1(object sender, RoutedEventArgs e)
+        {
+            IRPictureBoxLibrary irImage = irPic;
+            List<IRObjShowType> irlist = new List<IRObjShowType>();
+            irlist.Add(IRObjShowType.GlobalTemperature);
+            if (irImage.ShowIrObjType == IRObjShowType.GlobalTemperature)
+            {
+                irImage.ShowIrObjType = IRObjShowType.CloseTemperature;
+            }
+            else if (irImage.ShowIrObjType == IRObjShowType.CloseTemperature)
+            {
+                irImage.ShowIrObjType = IRObjShowType.GlobalTemperature;
+            }
+            else
+            {
+                irImage.ShowIrObjType = IRObjShowType.GlobalTemperature;
+            }
+            btn_Select.IsChecked = true;
+            IsSaved = false;
+        }
+
+        private void btn_Point_Click_1(object sender, RoutedEventArgs e)
+        {
+            IRPictureBoxLibrary irImage = irPic;
+            if (irImage.ShowIrObjType != IRObjShowType.GlobalTemperature && irImage.ShowIrObjType != IRObjShowType.Point)
+            {
+                irImage.ShowIrObjType = IRObjShowType.Point;
+            }
+            irImage.DrawMode = IRObjType.Point;
+            IsSaved = false;
+        }
+
+        private void btn_Line_Click_1(object sender, RoutedEventArgs e)
+        {
+            IRPictureBoxLibrary irImage = irPic;
+            if (irImage.ShowIrObjType != IRObjShowType.GlobalTemperature && irImage.ShowIrObjType != IRObjShowType.Line)
+            {
+                irImage.ShowIrObjType = IRObjShowType.Line;
+            }
+            irImage.DrawMode = IRObjType.Line;
+            IsSaved = false;
+        }
+
+        private void btn_Diff_Click_1(object sender, RoutedEventArgs e)
+        {
+            IRPictureBoxLibrary irImage = irPic;
+            if (irImage.ShowIrObjType != IRObjShowType.GlobalTemperature && irImage.ShowIrObjType != IRObjShowType.IRObjLinePoinToPoint)
+            {
+                irImage.ShowIrObjType = IRObjShowType.IRObjLinePoinToPoint;
+            }
+            irImage.DrawMode = IRObjType.PointToPoint;
+            IsSaved = false;
+        }
+
+        private void btn_Rect_Click_1(object sender, RoutedEventArgs e)
+        {
+            IRPictureBoxLibrary irImage = irPic;
+            if (irImage.ShowIrObjType != IRObjShowType.GlobalTemperature && irImage.ShowIrObjType != IRObjShowType.Rect)
+            {
+                irImage.ShowIrObjType = IRObjShowType.Rect;
+            }
+            irImage.DrawMode = IRObjType.Rect;
+            IsSaved = false;
+        }
+
+        private void btn_Select_Click_1(object sender, RoutedEventArgs e)
+        {
+            IRPictureBoxLibrary irImage = (IRPictureBoxLibrary)wifIR.Child;
+            irImage.DrawMode = IRObjType.None;
+        }
+
+        private void btn_Voice_Click_1(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                long s = irPic.IRImageLibrary.AudioFile.Length;
+                byte[] Bytes = new byte[s];
+                for (int i = 0; i < s; i++)
+                {
+                    Bytes[i] = irPic.IRImageLibrary.AudioFile[i];
+                }
+                if (Bytes != null)
+                {
+                    Common.RaiseVolume(Bytes, Bytes.Length, 5);
+                    using (MemoryStream ms = new MemoryStream(Bytes))
+                    {
+                        Common.player = new SoundPlayer(ms);
+                        Common.player.Play();
+                    }
+                    Bytes = null;
+                }
+            }
+            catch { }
+        }
+
+        private void btn_Text_Click_1(object sender, RoutedEventArgs e)
+        {
+            string userstr = irPic.IRImageLibrary.getUserStr;
+            if (userstr != "" && userstr != null)
+            {
+                var title = FindResource("TxtAnnotation") as string;
+                System.Windows.Forms.MessageBox.Show(userstr, title + "                    ", System.Windows.Forms.MessageBoxButtons.OK);
+            }
+        }
+
+        private void btn_Clear_Click_1(object sender, RoutedEventArgs e)
+        {
+            IRPictureBoxLibrary irImage = (IRPictureBoxLibrary)wifIR.Child;
+            if (irImage.ClickObj != null)
+            {
+                irImage.RemoveDrawObj(irImage.ClickObj);
+            }
+            IsSaved = false;
+        }
+
+
+
+        /// <summary>
+        /// zed画像打点方法
+        /// </summary>
+        /// <param name="zgc">传进来相应的zedgraph控件</param>
+        /// <param name="DataList">数据集</param>
+        /// <param name="index">编号</param>
+        public void point(ZedGraphControl zedGraphControl, List<float> DataList, int index)
+        {
+            zedGraphControl.GraphPane.CurveList.Clear();
+            zedGraphControl.GraphPane.GraphObjList.Clear();
+            //灰线坐标轴字体
+            Color color = Color.FromArgb(173, 175, 178);
+            //分割线
+            Color color1 = Color.FromArgb(122, 122, 122);
+            PointPairList list1 = new PointPairList();
+            for (int i = 0; i < DataList.Count; i++)
+            {
+                list1.Add((double)(i + 1), (double)(Common.GetTemp(DataList[i])));
+            }
+            var myPanel = zedGraphControl.GraphPane;
+            myPanel.Chart.Fill.IsVisible = false; //不显示背景填充色
+            myPanel.Chart.Border.IsVisible = false; //不显示边框颜色
+            myPanel.Legend.IsVisible = false;
+            myPanel.XAxis.Title.FontSpec.Size = 26;
+            myPanel.XAxis.Title.FontSpec.IsAntiAlias = true;
+            //是否为粗体
+            myPanel.XAxis.Title.FontSpec.IsBold = false;
+            myPanel.XAxis.Title.FontSpec.FontColor = color;
+            myPanel.XAxis.Scale.FontSpec.Size = 24;
+            myPanel.XAxis.Scale.FontSpec.FontColor = color;
+            myPanel.XAxis.MajorTic.Color = color;
+            myPanel.XAxis.MajorTic.IsInside = false; //去除小点点的那条线
+            myPanel.XAxis.MajorTic.IsOutside = false; //去除小点点的那条线
+            myPanel.XAxis.MajorTic.IsOpposite = false;
+
+            switch (Common.TempUnit)
+            {
+                case "°C":
+                    myPanel.YAxis.Title.Text = "T[°C]";
+                    break;
+                case "°F":
+                    myPanel.YAxis.Title.Text = "T[°F]";
+                    break;
+                case "K":
+                    myPanel.YAxis.Title.Text = "T[K]";
+                    break;
+            }
+            myPanel.YAxis.MajorTic.IsOpposite = false;
+            myPanel.YAxis.MajorTic.IsInside = false; //去除小点点的那条线
+            myPanel.YAxis.MajorTic.IsOutside = false; //去除小点点的那条线
+            myPanel.YAxis.Title.FontSpec.FontColor = color;
+            myPanel.YAxis.Scale.FontSpec.Size = 24;
+            myPanel.YAxis.MajorGrid.IsVisible = true;
+            myPanel.YAxis.MajorGrid.Color = color1;
+            myPanel.YAxis.MajorTic.Color = color;
+            myPanel.YAxis.Title.FontSpec.Size = 26;
+            myPanel.YAxis.Title.FontSpec.IsAntiAlias = true;
+            myPanel.YAxis.Scale.FontSpec.FontColor = color;
+            myPanel.YAxis.Type = AxisType.Linear;  //Y坐标是线性的   
+            myPanel.XAxis.Type = (AxisType)9;
+
+
+            #region  主窗体消息提示标题及字体颜色设置
+
+            myPanel.Title.Text = "";
+
+            #endregion
+            LineItem curve1 = zedGraphControl.GraphPane.AddCurve("My Curve", list1, Color.FromArgb(196, 250, 10));
+            curve1.Symbol = new Symbol(SymbolType.Circle, Color.FromArgb(196, 250, 10));
+            myPanel.Fill = new Fill(System.Drawing.Color.Black);
+            myPanel.XAxis.Color = color;
+            myPanel.YAxis.Color = color;
+            myPanel.Border.IsVisible = true;
+            myPanel.XAxis.Title.IsVisible = false;
+            lblAxis.Content = "Pxl";
+            lblAxis.Visibility = Visibility.Visible;
+            zedGraphControl.AxisChange();
+            zedGraphControl.Refresh();
+        }
+
+        /// <summary>
+        /// zed画像打点方法
+        /// </summary>
+        /// <param name="zgc">传进来相应的zedgraph控件</param>
+        /// <param name="DataList">数据集</param>
+        /// <param name="index">编号</param>
+        public void line(ZedGraphControl zedGraphControl, List<float> DataList, int index)
+        {
+            //清除列表
+            zedGraphControl.GraphPane.CurveList.Clear();
+            zedGraphControl.GraphPane.GraphObjList.Clear();
+            //灰线坐标轴字体
+            Color color = Color.FromArgb(173, 175, 178);
+
+            //分割线
+            Color color1 = Color.FromArgb(122, 122, 122);
+            PointPairList list1 = new PointPairList();
+
+            for (int i = 0; i < DataList.Count; i++)
+            {
+                list1.Add((double)(i + 1), (double)(Common.GetTemp(DataList[i])));
+            }
+
+            var myPanel = zedGraphControl.GraphPane;
+            myPanel.Chart.Fill.IsVisible = false; //不显示背景填充色
+            myPanel.Chart.Border.IsVisible = false; //不显示边框颜色
+            myPanel.Legend.IsVisible = false;
+            myPanel.XAxis.Title.FontSpec.Size = 26;
+            myPanel.XAxis.Title.FontSpec.IsAntiAlias = true;
+            //是否为粗体
+            myPanel.XAxis.Title.FontSpec.IsBold = false;
+            myPanel.XAxis.Title.FontSpec.FontColor = color;
+            myPanel.XAxis.Scale.FontSpec.Size = 24;
+            myPanel.XAxis.Scale.FontSpec.FontColor = color;
+            myPanel.XAxis.MajorTic.Color = color;
+            myPanel.XAxis.MajorTic.IsInside = false; //去除小点点的那条线
+            myPanel.XAxis.MajorTic.IsOutside = false; //去除小点点的那条线
+            myPanel.XAxis.MajorTic.IsOpposite = false;
+
+            switch (Common.TempUnit)
+            {
+                case "°C":
+                    myPanel.YAxis.Title.Text = "T[°C]";
+                    break;
+                case "°F":
+                    myPanel.YAxis.Title.Text = "T[°F]";
+                    break;
+                case "K":
+                    myPanel.YAxis.Title.Text = "T[K]";
+                    break;
+            }
+            myPanel.YAxis.MajorTic.IsOpposite = false;
+            myPanel.YAxis.MajorTic.IsInside = false; //去除小点点的那条线
+            myPanel.YAxis.MajorTic.IsOutside = false; //去除小点点的那条线
+            myPanel.YAxis.Title.FontSpec.FontColor = color;
+            myPanel.YAxis.Scale.FontSpec.Size = 24;
+            myPanel.YAxis.MajorGrid.IsVisible = true;
+            myPanel.YAxis.MajorGrid.Color = color1;
+            myPanel.YAxis.MajorTic.Color = color;
+            myPanel.YAxis.Title.FontSpec.Size = 26;
+            myPanel.YAxis.Title.FontSpec.IsAntiAlias = true;
+            myPanel.YAxis.Scale.FontSpec.FontColor = color;
+            myPanel.YAxis.Type = AxisType.Linear;  //Y坐标是线性的   
+            myPanel.XAxis.Type = (AxisType)9;
+
+
+            #region  主窗体消息提示标题及字体颜色设置
+
+            myPanel.Title.Text = "";
+
+            #endregion
+            LineItem curve1 = zedGraphControl.GraphPane.AddCurve("My Curve", list1, Color.FromArgb(196, 250, 10));
+            curve1.Symbol = new Symbol(SymbolType.None, Color.FromArgb(196, 250, 10));
+            myPanel.Fill = new Fill(System.Drawing.Color.Black);
+            myPanel.XAxis.Color = color;
+            myPanel.YAxis.Color = color;
+            myPanel.Border.IsVisible = true;
+            myPanel.XAxis.Title.IsVisible = false;
+            lblAxis.Content = "Pxl";
+            lblAxis.Visibility = Visibility.Visible;
+            zedGraphControl.AxisChange();
+            zedGraphControl.Refresh();
+        }
+
+        /// <summary>
+        /// zed矩形图分析
+        /// </summary>
+        /// <param name="zgc">传进来相应的zedgraph控件</param>
+        /// <param name="DataList">数据集</param>
+        /// <param name="maxTemp">分析区域的最大温度,API采集</param>
+        /// <param name="minTemp">分析区域的最低温度,API采集</param>
+        /// <param name="median">分析区域的平均温度,API采集</param>
+        /// <param name="index">从0开始的tag编号</param>
+        public void RectGraph(ZedGraphControl zedGraphControl, List<int> DataList, float maxTemp, float minTemp,
+            int[,] colorArray, int index)
+        {
+            zedGraphControl.GraphPane.CurveList.Clear();
+            zedGraphControl.GraphPane.GraphObjList.Clear();
+            PointPairList list1 = new PointPairList();
+            PointPairList list2 = new PointPairList();
+            PointPairList list3 = new PointPairList();
+            PointPairList list4 = new PointPairList();
+            PointPairList list5 = new PointPairList();
+            var colorArray1 = colorArray;
+            if (colorArray1 == null)
+                return;
+            List<Color> colors = new List<Color>();
+            for (var i = 0; i < colorArray1.GetLength(0); i++)
+            {
+                colors.Add(Color.FromArgb(colorArray1[i, 0], colorArray1[i, 1], colorArray1[i, 2]));
+            }
+            var maxTemp1 = maxTemp;
+            var minTemp1 = minTemp;
+            var span = (maxTemp1 - minTemp1) / 5.0f;
+            var max1 = DataList.Max();
+            var min1 = DataList.Min();
+            var num = (max1 - (int)min1) / 5;
+            var low = 0;
+            var lowMid1 = 0;
+            var lowMid2 = 0;
+            var highMid1 = 0;
+            var high = 0;
+            foreach (var c in DataList)
+            {
+                var value = (ushort)c;
+                if (min1 <= value && value < min1 + num)
+                {
+                    low++;
+                    continue;
+                }
+                else if (min1 + num <= value && value < min1 + num * 2)
+                {
+                    lowMid1++;
+                    continue;
+                }
+                else if (min1 + num * 2 <= value && value < min1 + num * 3)
+                {
+                    lowMid2++;
+                    continue;
+                }
+                else if (min1 + num * 3 <= value && value < min1 + num * 4)
+                {
+                    highMid1++;
+                    continue;
+                }
+                else
+                {
+                    high++;
+                    continue;
+                }
+            }
+            list1.Add((double)minTemp1, (double)low);
+            list2.Add((double)(minTemp1 + span), (double)lowMid1);
+            list3.Add((double)(minTemp1 + (span * 2)), (double)lowMid2);
+            list4.Add((double)(minTemp1 + (span * 3)), (double)highMid1);
+            list5.Add((double)maxTemp1, (double)high);
+
+            //灰线坐标轴字体
+            Color color = Color.FromArgb(173, 175, 178);
+
+            //图表
+            var myPanel = zedGraphControl.GraphPane;
+            myPanel.Chart.Fill.IsVisible = false; //不显示背景填充色
+            myPanel.Chart.Border.IsVisible = false; //不显示边框颜色
+            myPanel.Legend.IsVisible = false;
+
+
+            //X，Y坐标文字样式
+            switch (Common.TempUnit)
+            {
+                case "°C":
+                    myPanel.XAxis.Title.Text = "T[°C]";
+                    break;
+                case "°F":
+                    myPanel.XAxis.Title.Text = "T[°F]";
+                    break;
+                case "K":
+                    myPanel.XAxis.Title.Text = "T[K]";
+                    break;
+            }
+            myPanel.XAxis.Title.FontSpec.Size = 24;
+            myPanel.XAxis.Title.FontSpec.IsAntiAlias = true;
+            myPanel.XAxis.Title.FontSpec.IsBold = false; //是否为粗体
+            myPanel.XAxis.Title.FontSpec.FontColor = color;
+
+            myPanel.XAxis.MajorTic.Color = color;
+            myPanel.YAxis.MajorTic.Color = Color.Red; //坐标上小点点的颜色
+            myPanel.XAxis.MajorTic.IsInside = false; //去除小点点的那条线
+            myPanel.XAxis.MajorTic.IsOutside = false; //去除小点点的那条线
+            myPanel.XAxis.MajorTic.IsOpposite = false;
+            myPanel.YAxis.MajorTic.IsOpposite = false;
+            myPanel.YAxis.MajorTic.IsInside = false; //去除小点点的那条线
+            myPanel.YAxis.MajorTic.IsOutside = false; //去除小点点的那条线
+
+            #region y轴 图片上传显示设置
+
+            myPanel.YAxis.Title.IsVisible = true;
+            #endregion
+
+            myPanel.XAxis.Scale.FontSpec.Size = 26;
+            myPanel.YAxis.Scale.FontSpec.Size = 26;
+            myPanel.YAxis.Scale.FontSpec.FontColor = color; //Y坐标被上面的代码弄成红色了，所以要在重新设置过来
+            myPanel.XAxis.Color = color;
+            myPanel.YAxis.Color = color;
+            myPanel.Title.Text = "  ";
+            myPanel.YAxis.Title.Text = "Pxl";
+            myPanel.YAxis.Title.FontSpec.Size = 26;
+            myPanel.YAxis.Title.FontSpec.FontColor = color; //y上面的标识 例如像素个数
+
+            myPanel.YAxis.MajorGrid.IsVisible = true;
+            myPanel.YAxis.MajorGrid.Color = Color.FromArgb(66, 65, 66);
+            myPanel.XAxis.Type = AxisType.Text;
+            myPanel.BarSettings.Type = BarType.Cluster;
+
+            TextObj[] Text = new TextObj[5];
+            for (int i = 0; i < 5; i++)
+            {
+                Text[i] = new TextObj();
+                Text[i].Text = Common.GetTemp((float)(minTemp1 + (span * i))).ToString("0.0");
+                Text[i].FontSpec.Size = 24;
+                Text[i].FontSpec.Border.IsVisible = false;
+                Text[i].FontSpec.Fill = new ZedGraph.Fill(System.Drawing.Color.FromArgb(0, 225, 225, 225));
+                Text[i].FontSpec.FontColor = color;
+                Text[i].Location = new ZedGraph.Location(0.6 + (0.175) * i, -5, ZedGraph.CoordType.AxisXYScale);
+                myPanel.GraphObjList.Add(Text[i]);
+            }
+            string[] interval = new string[] { "1", "2", "3", "4", "5" };
+            myPanel.XAxis.Type = AxisType.Text; //彩色柱状图是200 300使用文本类型 
+            myPanel.XAxis.Scale.FontSpec.FontColor = color;
+            myPanel.XAxis.Title.IsVisible = false;
+
+            BarItem curve2 = zedGraphControl.GraphPane.AddBar("My Curve", list1, Color.Red);
+            curve2.Bar.Fill = new Fill(colors[10], colors[21], colors[43]);
+
+            BarItem curve3 = zedGraphControl.GraphPane.AddBar("My Curve2", list2, Color.Red);
+            curve3.Bar.Fill = new Fill(colors[44], colors[66], colors[86]);
+
+            BarItem curve4 = zedGraphControl.GraphPane.AddBar("My Curve3", list3, Color.GreenYellow);
+            curve4.Bar.Fill = new Fill(colors[87], colors[106], colors[126]);
+
+            BarItem curve5 = zedGraphControl.GraphPane.AddBar("My Curve4", list4, Color.Gray);
+            curve5.Bar.Fill = new Fill(colors[127], colors[149], colors[169]);
+
+            BarItem curve6 = zedGraphControl.GraphPane.AddBar("My Curve5", list5, Color.Green);
+            curve6.Bar.Fill = new Fill(colors[170], colors[192], colors[255]);
+
+            myPanel.Fill = new Fill(System.Drawing.Color.Black);
+            lblAxis.Content = myPanel.XAxis.Title.Text;
+            lblAxis.Visibility = Visibility.Visible;
+            zedGraphControl.AxisChange();
+            zedGraphControl.Refresh();
+        }
+
+        private void btnColorStats_Checked(object sender, RoutedEventArgs e)
+        {
+            gridColorView.Visibility = Visibility.Visible;
+        }
+
+        private void btnColorStats_Unchecked(object sender, RoutedEventArgs e)
+        {
+            gridColorView.Visibility = Visibility.Collapsed;
+        }
+
+        private void slider_ValueChanged_1(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            irPic.IrTransparency = Convert.ToInt32(slider.Value);
+        }
+
+        private void btnIR_Checked(object sender, RoutedEventArgs e)
+        {
+            if (irPic.ImageShowType != (int)BaseEditView.ImageShowTypeEnum.OnlyBtm)
+            {
+                irPic.ImageShowType = (int)BaseEditView.ImageShowTypeEnum.OnlyBtm;
+                IsSaved = false;
+            }
+            slider.IsEnabled = false;
+
+            StackMove.Visibility = Visibility.Collapsed;
+        }
+
+        private void btnVisible_Checked(object sender, RoutedEventArgs e)
+        {
+            if (irPic.ImageShowType != (int)BaseEditView.ImageShowTypeEnum.OnlyTop)
+            {
+                irPic.ImageShowType = (int)BaseEditView.ImageShowTypeEnum.OnlyTop;
+                IsSaved = false;
+            }
+            slider.IsEnabled = false;
+
+            StackMove.Visibility = Visibility.Collapsed;
+        }
+
+        private void btnFusion_Checked(object sender, RoutedEventArgs e)
+        {
+            if (irPic.ImageShowType != (int)BaseEditView.ImageShowTypeEnum.UserFusion)
+            {
+                irPic.ImageShowType = (int)BaseEditView.ImageShowTypeEnum.UserFusion;
+                IsSaved = false;
+            }
+            slider.Value = irPic.IrTransparency;
+            slider.IsEnabled = true;
+            StackMove.Visibility = Visibility.Visible;
+
+        }
+
+        private void btnPIP_Checked(object sender, RoutedEventArgs e)
+        {
+            if (irPic.ImageShowType != (int)BaseEditView.ImageShowTypeEnum.OverlyImage)
+            {
+                irPic.ImageShowType = (int)BaseEditView.ImageShowTypeEnum.OverlyImage;
+                IsSaved = false;
+            }
+            slider.Value = irPic.IrTransparency;
+            slider.IsEnabled = true;
+            StackMove.Visibility = Visibility.Visible;
+
+        }
+
+        public void UpdataZedGraph()
+        {
+            if (listView1.SelectedItem != null)
+            {
+                ListViewData select = (ListViewData)listView1.SelectedItem;
+                IRDrawBaseObj selectObj = (IRDrawBaseObj)select.IrDrawObj;
+                IRPictureBoxLibrary irImage = (IRPictureBoxLibrary)wifIR.Child;
+                switch (selectObj.Type)
+                {
+                    case IRObjType.PointToPoint:
+                        zedPanel.Visibility = Visibility.Visible;
+                        lblAxis.Visibility = Visibility.Visible;
+                        IRPointToPointObj selects = (IRPointToPointObj)selectObj;
+                        List<System.Drawing.PointF> pfList = selects.getAllPoint().Select(ap => (System.Drawing.PointF)ap).ToList();
+                        List<float> listDiff = new List<float>();
+                        for (int i = 0; i < pfList.Count; i++)
+                        {
+                            listDiff.Add(irImage.IRImageLibrary.getPointTemp(Convert.ToInt32(pfList[i].X), Convert.ToInt32(pfList[i].Y)));
+                        }
+                        line(zedGraphControl, listDiff, irImage.ListPointToPoint[0].Index);
+                        break;
+                    case IRObjType.Point:
+                        zedPanel.Visibility = Visibility.Visible;
+                        lblAxis.Visibility = Visibility.Visible;
+                        IRPointObj selectp = (IRPointObj)selectObj;
+                        List<System.Drawing.PointF> pfListp = selectp.getAllPoint().Select(ap => (System.Drawing.PointF)ap).ToList();
+                        List<float> listPoint = new List<float>();
+                        for (int i = 0; i < pfListp.Count; i++)
+                        {
+                            listPoint.Add(irImage.IRImageLibrary.getPointTemp(Convert.ToInt32(pfListp[i].X), Convert.ToInt32(pfListp[i].Y)));
+                        }
+                        point(zedGraphControl, listPoint, irImage.ListPoint[0].Index);
+                        break;
+                    case IRObjType.Line:
+                        zedPanel.Visibility = Visibility.Visible;
+                        IRLineObj selecta = (IRLineObj)selectObj;
+                        List<System.Drawing.PointF> pfLista = selecta.getAllPoint().Select(ap => (System.Drawing.PointF)ap).ToList();
+                        List<float> listLine = new List<float>();
+                        for (int i = 0; i < pfLista.Count; i++)
+                        {
+                            listLine.Add(irImage.IRImageLibrary.getPointTemp(Convert.ToInt32(pfLista[i].X), Convert.ToInt32(pfLista[i].Y)));
+                        }
+                        line(zedGraphControl, listLine, irImage.ListLine[0].Index);
+                        break;
+                    case IRObjType.Rect:
+                        zedPanel.Visibility = Visibility.Visible;
+                        int[,] colorarray = irImage.IRImageLibrary.ColorArray;
+                        IRRectObj select1 = (IRRectObj)selectObj;
+                        List<System.Drawing.PointF> pfRect = select1.getAllPoint().Select(ap => (System.Drawing.PointF)ap).ToList();
+                        var pflist1 = pfRect.ToArray();
+                        List<int> pflist = new List<int>();
+                        for (var i = 0; i < pflist1.Length; i++)
+                        {
+                            float x = pflist1[i].X;
+                            pflist.Add(irImage.IRImageLibrary.PointToAD(Convert.ToInt32(pflist1[i].X), Convert.ToInt32(pflist1[i].Y)));
+                        }
+                        RectGraph(zedGraphControl, pflist, select1.Tempobj.MaxTemp, select1.Tempobj.MinTemp, colorarray, select1.Index);
+                        break;
+                    default:
+                        break;
+                }
+                irImage.ClickObj = selectObj;
+                irImage.Refresh();
+            }
+        }
+
+        private void listView1_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            UpdataZedGraph();
+        }
+
+        private void btnIron_Checked(object sender, RoutedEventArgs e)
+        {
+            IsSaved = false;
+            var render = sender as RadioButton;
+            switch (render.Name)
+            {
+                case "btnIron":
+                    GrpAnalysis.Visibility = Visibility.Collapsed;
+                    ImgScrroll.VerticalScrollBarVisibility = System.Windows.Controls.ScrollBarVisibility.Hidden;
+                    chk_Analysis1.IsChecked = false;
+                    irPic.ColorType = 0;
+                    UpdataZedGraph();
+                    break;
+                case "btnRainbow":
+                    GrpAnalysis.Visibility = Visibility.Collapsed;
+                    ImgScrroll.VerticalScrollBarVisibility = System.Windows.Controls.ScrollBarVisibility.Hidden;
+                    chk_Analysis1.IsChecked = false;
+                    irPic.ColorType = 1;
+                    UpdataZedGraph();
+                    break;
+                case "btnGrey":
+                    GrpAnalysis.Visibility = Visibility.Collapsed;
+                    ImgScrroll.VerticalScrollBarVisibility = System.Windows.Controls.ScrollBarVisibility.Hidden;
+                    chk_Analysis1.IsChecked = false;
+                    irPic.ColorType = 2;
+                    UpdataZedGraph();
+                    break;
+                case "btnGreyInverted":
+                    GrpAnalysis.Visibility = Visibility.Collapsed;
+                    ImgScrroll.VerticalScrollBarVisibility = System.Windows.Controls.ScrollBarVisibility.Hidden;
+                    chk_Analysis1.IsChecked = false;
+                    irPic.ColorType = 3;
+                    UpdataZedGraph();
+                    break;
+                case "btnSepia":
+                    GrpAnalysis.Visibility = Visibility.Collapsed;
+                    ImgScrroll.VerticalScrollBarVisibility = System.Windows.Controls.ScrollBarVisibility.Hidden;
+                    chk_Analysis1.IsChecked = false;
+                    irPic.ColorType = 4;
+                    UpdataZedGraph();
+                    break;
+                case "btnBlue_Red":
+                    GrpAnalysis.Visibility = Visibility.Collapsed;
+                    ImgScrroll.VerticalScrollBarVisibility = System.Windows.Controls.ScrollBarVisibility.Hidden;
+                    chk_Analysis1.IsChecked = false;
+                    irPic.ColorType = 5;
+                    UpdataZedGraph();
+                    break;
+                case "btnHot_Cold":
+                    GrpAnalysis.Visibility = Visibility.Collapsed;
+                    ImgScrroll.VerticalScrollBarVisibility = System.Windows.Controls.ScrollBarVisibility.Hidden;
+                    chk_Analysis1.IsChecked = false;
+                    irPic.ColorType = 6;
+                    UpdataZedGraph();
+                    break;
+                case "btnFeather":
+                    GrpAnalysis.Visibility = Visibility.Collapsed;
+                    ImgScrroll.VerticalScrollBarVisibility = System.Windows.Controls.ScrollBarVisibility.Hidden;
+                    chk_Analysis1.IsChecked = false;
+                    irPic.ColorType = 7;
+                    UpdataZedGraph();
+                    break;
+
+                case "btnHigh":
+                    GrpAnalysis.Visibility = Visibility.Visible;
+                    ImgScrroll.VerticalScrollBarVisibility = System.Windows.Controls.ScrollBarVisibility.Visible;
+                    chk_Analysis1.IsChecked = true;
+                    ColorPicker1.SelectedColor = System.Windows.Media.Colors.Red;
+                    cbo_Analysis1.SelectedIndex = 0;
+                    ColorType = irPic.ColorType;
+                    irPic.ColorType = 2;
+                    break;
+                case "btnBetween":
+                    GrpAnalysis.Visibility = Visibility.Visible;
+                    ImgScrroll.VerticalScrollBarVisibility = System.Windows.Controls.ScrollBarVisibility.Visible;
+                    chk_Analysis1.IsChecked = true;
+                    ColorPicker1.SelectedColor = System.Windows.Media.Colors.Yellow;
+                    cbo_Analysis1.SelectedIndex = 1;
+                    ColorType = irPic.ColorType;
+                    irPic.ColorType = 2;
+                    break;
+                case "btnLow":
+                    GrpAnalysis.Visibility = Visibility.Visible;
+                    ImgScrroll.VerticalScrollBarVisibility = System.Windows.Controls.ScrollBarVisibility.Visible;
+                    chk_Analysis1.IsChecked = true;
+                    ColorPicker1.SelectedColor = System.Windows.Media.Colors.Blue;
+                    cbo_Analysis1.SelectedIndex = 2;
+                    ColorType = irPic.ColorType;
+                    irPic.ColorType = 2;
+                    break;
+                default:
+                    break;
+            }
+            SetLabelColorSpan();
+        }
+
+        private void Popup1_Opened(object sender, EventArgs e)
+        {
+            if (chk_Analysis1.IsChecked == false)
+            {
+                switch (irPic.ColorType)
+                {
+                    case 0:
+                        btnIron.IsChecked = true;
+                        break;
+                    case 1:
+                        btnRainbow.IsChecked = true;
+                        break;
+                    case 2:
+                        btnGrey.IsChecked = true;
+                        break;
+                    case 3:
+                        btnGreyInverted.IsChecked = true;
+                        break;
+                    case 4:
+                        btnSepia.IsChecked = true;
+                        break;
+                    case 5:
+                        btnBlue_Red.IsChecked = true;
+                        break;
+                    case 6:
+                        btnHot_Cold.IsChecked = true;
+                        break;
+                    case 7:
+                        btnFeather.IsChecked = true;
+                        break;
+                    default:
+                        break;
+                }
+            }
+            else
+            {
+                switch (cbo_Analysis1.SelectedIndex)
+                {
+                    case 0:
+                        btnHigh.IsChecked = true;
+                        break;
+                    case 1:
+                        btnBetween.IsChecked = true;
+                        break;
+                    case 2:
+                        btnLow.IsChecked = true;
+                        break;
+                    default:
+                        break;
+                }
+            }
+        }
+
+        /// <summary>
+        /// 保存: writes the measurements and view settings back into the file, whatever changed.
+        /// </summary>
+        private void btnSave_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                if (irPic.SaveImage(FileName, false))
+                {
+                    IsSaved = true;
+                }
+            }
+            catch (Exception ex)
+            {
+
+                logging logging = new logging();
+                logging.WriterLine(ex.Message, true);
+
+            }
+        }
+
+        private void cbo_Analysis1_SelectionChanged_1(object sender, SelectionChangedEventArgs e)
+        {
+            if (chk_Analysis1.IsChecked == true)
+            {
+                switch (cbo_Analysis1.SelectedIndex)
+                {
+                    case 0:
+                        minAnalysis1.numChange -= minAnalysis1_NumChange;
+                        maxAnalysis1.numChange -= maxAnalysis1_NumChange;
+                        minAnalysis1.MinNum = -0x7fffffff;
+                        minAnalysis1.MaxNum = 0x7fffffff;
+                        maxAnalysis1.Visibility = Visibility.Collapsed;
+                        minAnalysis1.Num = irPic.IRImageLibrary.MinTempHead();
+                        minAnalysis1.numChange += minAnalysis1_NumChange;
+                        maxAnalysis1.Num = 0x7fffffff;
+                        break;
+                    case 1:
+                        minAnalysis1.numChange -= minAnalysis1_NumChange;
+                        maxAnalysis1.numChange -= maxAnalysis1_NumChange;
+                        minAnalysis1.MinNum = -0x7fffffff;
+                        maxAnalysis1.MaxNum = 0x7fffffff;
+                        minAnalysis1.Num = irPic.IRImageLibrary.MinTempHead();
+                        maxAnalysis1.Num = irPic.IRImageLibrary.MaxTempHead();
+                        minAnalysis1.numChange += minAnalysis1_NumChange;
+                        maxAnalysis1.numChange += maxAnalysis1_NumChange;
+                        break;
+                    case 2:
+                        minAnalysis1.numChange -= minAnalysis1_NumChange;
+                        maxAnalysis1.numChange -= maxAnalysis1_NumChange;
+                        minAnalysis1.MinNum = -0x7fffffff;
+                        minAnalysis1.MaxNum = 0x7fffffff;
+                        maxAnalysis1.Visibility = Visibility.Collapsed;
+                        minAnalysis1.Num = irPic.IRImageLibrary.MaxTempHead();
+                        minAnalysis1.numChange += minAnalysis1_NumChange;
+                        maxAnalysis1.Num = 0x7fffffff;
+                        break;
+                }
+                EquAnalysisUpdata();
+                BtnAnalysis1_IsEnable();
+            }
+        }
+
+        private void cboColor_Analysis1_Unchecked_1(object sender, RoutedEventArgs e)
+        {
+            EquAnalysisUpdata();
+        }
+
+        private void chk_Analysis1_Checked_1(object sender, RoutedEventArgs e)
+        {
+            EquAnalysisUpdata();
+            BtnAnalysis1_IsEnable();
+        }
+
+        private void chk_Analysis1_Unchecked_1(object sender, RoutedEventArgs e)
+        {
+            colorView1.UpataEqualTemp(0, false, Common.SetTemp(minAnalysis1.Num), Common.SetTemp(maxAnalysis1.Num), System.Windows.Media.Colors.Transparent, EqualTempObj.EqualMode.Between);
+            minAnalysis1.IsEnabled = false;
+            maxAnalysis1.IsEnabled = false;
+        }
+
+        private void BtnAnalysis1_IsEnable()
+        {
+        }
+
+        private void minAnalysis1_NumChange()
+        {
+            maxAnalysis1.MinNum = Common.GetTemp(Common.SetTemp(minAnalysis1.Num) + 0.05f);
+            if (chk_Analysis1.IsChecked == true)
+            {
+                EquAnalysisUpdata();
+            }
+        }
+
+        private void maxAnalysis1_NumChange()
+        {
+            minAnalysis1.MaxNum = Common.GetTemp(Common.SetTemp(maxAnalysis1.Num));
+            if (chk_Analysis1.IsChecked == true)
+            {
+                EquAnalysisUpdata();
+            }
+        }
+
+        private void EquAnalysisUpdata()
+        {
+            EqualTempObj.EqualMode model = EqualTempObj.EqualMode.Between;
+            System.Windows.Media.Color co = ((System.Windows.Media.SolidColorBrush)cboColor_Analysis1.Background).Color;
+            System.Windows.Media.Color newCo = System.Windows.Media.Color.FromArgb(co.A, co.R, co.G, co.B);
+            switch (cbo_Analysis1.SelectedIndex)
+            {
+                case 0:
+                    model = EqualTempObj.EqualMode.High;
+                    colorView1.UpataEqualTemp(0, true, Common.SetTemp(minAnalysis1.Num), 0, newCo, model);
+                    break;
+                case 1:
+                    model = EqualTempObj.EqualMode.Between;
+                    colorView1.UpataEqualTemp(0, true, Common.SetTemp(minAnalysis1.Num), Common.SetTemp(maxAnalysis1.Num), newCo, model);
+                    break;
+                case 2:
+                    model = EqualTempObj.EqualMode.Low;
+                    colorView1.UpataEqualTemp(0, true, 0, Common.SetTemp(minAnalysis1.Num), newCo, model);
+                    break;
+                default:
+                    break;
+            }
+        }
+
+
+
+        private void colorView_onIrEqualTempUpdata(uint fileHandle, string fileName, EqualTempObj eobj)
+        {
+            if (eobj.Index == 0)
+            {
+                if (Common.SetTemp(minAnalysis1.Num) == eobj.Temp1 && Common.SetTemp(maxAnalysis1.Num) != eobj.Temp2)
+                {
+                    minAnalysis1.MaxNum = Common.GetTemp(eobj.Temp2 - 0.1f);
+                    maxAnalysis1.Num = Common.GetTemp(eobj.Temp2);
+                }
+                else if (Common.SetTemp(minAnalysis1.Num) != eobj.Temp1 && Common.SetTemp(maxAnalysis1.Num) == eobj.Temp2)
+                {
+                    maxAnalysis1.MinNum = Common.GetTemp(eobj.Temp1 + 0.1f);
+                    minAnalysis1.Num = Common.GetTemp(eobj.Temp1);
+                }
+                else
+                {
+                    var maxbak = eobj.Temp2;
+                    minAnalysis1.Num = Common.GetTemp(eobj.Temp1);
+                    minAnalysis1.MaxNum = Common.GetTemp(maxbak - 0.1f);
+                    maxAnalysis1.MinNum = Common.GetTemp(eobj.Temp1 + 0.1f);
+                    maxAnalysis1.Num = Common.GetTemp(maxbak);
+                }
+            }
+        }
+
+        /// <summary>
+        ///  最高温度值修改
+        /// </summary>
+        private void TextNum1_numChange(object sender)
+        {
+            if (textNumChange != null)
+            {
+                textNumChange(sender);
+            }
+        }
+
+        private void TextNumRefl_numChange(object sender)
+        {
+            if (textNumReflChange != null)
+            {
+                textNumReflChange(sender);
+            }
+        }
+
+        private void PageImg_textNumReflChange(object sender)
+        {
+            PageImg_textNumChange(sender);
+        }
+
+        private void TextNum1_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            try
+            {
+                ListViewData itemData = (ListViewData)(sender as LsvTextNum).DataContext;
+                listView1.SelectedItem = itemData;
+            }
+            catch { }
+
+        }
+
+        /// <summary>
+        /// 修改物体参数: applies a row's emissivity, reflected temperature, distance and humidity
+        /// to its object and shows the new readings.
+        /// </summary>
+        private void PageImg_textNumChange(object sender)
+        {
+            ListViewData data = (sender as FrameworkElement).DataContext as ListViewData;
+            if (data == null)
+                return;
+            IRDrawBaseObj obj = data.IrDrawObj as IRDrawBaseObj;
+            if (obj != null)
+            {
+                float tObj = obj.Tempobj.Offset;
+                float refl = Common.SetTemp(data.RefTemp);
+                float dist = Common.GetLength(float.Parse((data.DistNum + 0.0001f).ToString("F2")), Common.LengthUnit, "m");
+                float env = obj.Tempobj.Env;
+                float huml = data.HumNum;
+                // A row that is shown or re-labelled hands back its object's own values: no edit.
+                if (obj.Tempobj.Eess == data.Emis && Math.Abs(obj.Tempobj.Reflec - refl) < 0.05f
+                    && Math.Abs(obj.Tempobj.Dist - dist) < 0.01f && Math.Abs(obj.Tempobj.Humid - huml) < 0.5f)
+                {
+                    return;
+                }
+                //设置物体参数
+                irPic.setObjParameter(obj, data.Emis, dist, tObj, env, huml, refl);
+                data.AvgTemp = Common.GetTemp(obj.Tempobj.AvgTemp).ToString("0.0") + Common.TempUnit;
+                data.MaxTemp = Common.GetTemp(obj.Tempobj.MaxTemp).ToString("0.0") + Common.TempUnit;
+                data.MinTemp = Common.GetTemp(obj.Tempobj.MinTemp).ToString("0.0") + Common.TempUnit;
+                UpdataZedGraph();
+                IsSaved = false;
+            }
+        }
+
+        private void btnUP_Click(object sender, RoutedEventArgs e)
+        {
+            irPic.IRUserOffsetY -= 1;
+            IsSaved = false;
+        }
+
+        private void btnDown_Click(object sender, RoutedEventArgs e)
+        {
+            irPic.IRUserOffsetY += 1;
+            IsSaved = false;
+        }
+
+        private void btnLeft_Click(object sender, RoutedEventArgs e)
+        {
+            irPic.IRUserOffsetX -= 1;
+            IsSaved = false;
+        }
+
+        private void btnRight_Click(object sender, RoutedEventArgs e)
+        {
+            irPic.IRUserOffsetX += 1;
+            IsSaved = false;
+        }
+
+        private void btnRestore_Click_1(object sender, RoutedEventArgs e)
+        {
+            var item = (sender as Button).DataContext as ListViewData;
+            listView1.SelectedItem = item;
+            IRDrawBaseObj obj = irPic.ClickObj;
+            if (obj != null)
+            {
+                if (item != null)
+                {
+                    irPic.setClickObjParameter(Back_IRPara.Emiss);
+                    item.Emis = Back_IRPara.Emiss;
+                    item.RefTemp = Common.GetTemp(Back_IRPara.Reflec);
+                    item.HumNum = Convert.ToInt32(Back_IRPara.Humid * 100f);
+                    item.DistNum = Common.GetLength(Back_IRPara.Dist);
+                }
+            }
+            IsSaved = false;
+        }
+
+        private void Page_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (wifIR.IsFocused == true)
+            {
+                switch (e.Key)
+                {
+                    case Key.Left:
+                        irPic.updataSelectObjPos(-1, 0);
+                        break;
+                    case Key.Up:
+                        irPic.updataSelectObjPos(0, -1);
+                        break;
+                    case Key.Right:
+                        irPic.updataSelectObjPos(1, 0);
+                        break;
+                    case Key.Down:
+                        irPic.updataSelectObjPos(0, 1);
+                        break;
+                    default:
+                        break;
+                }
+                wifIR.Focus();
+            }
+        }
+
+        private void Page_PreviewGotKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
+        {
+
+        }
+
+        private void IrPic_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
+        {
+            if (listView1.SelectedItem != null && e.Button != System.Windows.Forms.MouseButtons.Left)
+            {
+                ListViewData select = (ListViewData)listView1.SelectedItem;
+                IRDrawBaseObj selectObj = (IRDrawBaseObj)select.IrDrawObj;
+
+                if (selectObj.Type == IRObjType.Line)
+                {
+                    double scal = irPic.Width * 1.0 / irPic.IRImageLibrary.FilePara.IR_Width;
+                    double scalh = irPic.Height * 1.0 / irPic.IRImageLibrary.FilePara.IR_Height;
+                    double offsetY = 0;
+                    double offsetX = 0;
+                    if (scal > scalh)
+                    {
+                        offsetX = (irPic.Width - irPic.IRImageLibrary.FilePara.IR_Width * scalh) / 2;
+                        scal = scalh;
+                    }
+                    else
+                    {
+                        offsetY = (irPic.Height - irPic.IRImageLibrary.FilePara.IR_Height * scal) / 2;
+                        scalh = scal;
+                    }
+                    double x = ((e.X - offsetX) / scal);
+                    double y = ((e.Y - offsetY) / scalh);
+                    if (selectObj.isContainsPoint((float)x, (float)y))
+                    {
+                        //重绘Zedgraph中线条回亮功能
+                        List<System.Drawing.PointF> ListAll = selectObj.getAllPoint().Select(ap => (System.Drawing.PointF)ap).ToList();
+                        int fixedIndex = -1;
+                        double fixedSpan = 65535.0;
+
+                        for (int i = 0; i < ListAll.Count; i++)
+                        {
+                            double span = Math.Sqrt(Math.Pow(ListAll[i].X - x, 2) + Math.Pow(ListAll[i].Y - y, 2));
+                            if (span < fixedSpan)
+                            {
+                                fixedIndex = i;
+                                fixedSpan = span;
+                            }
+                        }
+                        Color color = Color.Red;
+                        BoxObj box = new BoxObj(fixedIndex + 1, zedGraphControl.GraphPane.YAxis.Scale.Max, 0.001, zedGraphControl.GraphPane.YAxis.Scale.Max - zedGraphControl.GraphPane.YAxis.Scale.Min, color, color);
+                        box.Fill = new Fill(color);
+                        box.ZOrder = ZOrder.F_BehindGrid;
+                        zedGraphControl.GraphPane.GraphObjList.Clear();
+                        zedGraphControl.GraphPane.GraphObjList.Add(box);
+                        zedGraphControl.Refresh();
+
+                    }
+
+                }
+            }
+        }
+
+        private void BtnCloseImg_Click(object sender, RoutedEventArgs e)
+        {
+            MainWindow mainWindow = null;
+            DependencyObject PageParentWindow = VisualTreeHelper.GetParent(this);
+            while (!(PageParentWindow is MainWindow) && PageParentWindow != null) { PageParentWindow = VisualTreeHelper.GetParent(PageParentWindow); }
+            mainWindow = (PageParentWindow as MainWindow);
+            mainWindow.PageImageClose();
+        }
+
+
+
+        private void txtFusion_numChange()
+        {
+            irPic.ZoomVisibleImage = txtFusion.Num / 100.0f;
+        }
+
+
+        private void rangeSlider_ValueRouted(object sender, RoutedEventArgs e)
+        {
+            Console.WriteLine(string.Format("-----rangeSlider_ValueRouted:{0}", DateTime.Now.ToString("HHmmss.fff")));
+            RangeSlider rangeSlider = sender as RangeSlider;
+            double min = bakRangSliderMinValue + (bakRangSliderMaxValue - bakRangSliderMinValue) * rangeSlider.LowerValue * 0.01;
+            double max = bakRangSliderMinValue + (bakRangSliderMaxValue - bakRangSliderMinValue) * rangeSlider.UpperValue * 0.01;
+
+            TextNumMax.Num = (float)(Common.GetTemp((float)max));
+            TextNumMin.Num = (float)(Common.GetTemp((float)min));
+            RangeSliderUpdate();
+        }
+
+        private void TextNumMax_numChange()
+        {
+            Console.WriteLine(string.Format("-----TextNumMaX_numChange:{0}", DateTime.Now.ToString("HHmmss.fff")));
+            IsAutoLevelSpan = false;
+            IsSaved = false;
+            TextNumMax.numChange -= TextNumMax_numChange;
+
+
+            currentMaxNum = TextNumMax.Num;
+
+            double tempSpan = currentMaxNum - bakMinNum;
+            if (tempSpan < 0)
+            {
+                currentMaxNum = bakMinNum;
+            }
+
+            TextNumMax.Num = (float)currentMaxNum;
+
+            bakMaxNum = currentMaxNum;
+
+            double spanS = (Common.SetTemp((float)currentMaxNum) - bakRangSliderMaxValue);
+            if (spanS > 0)
+            {
+                bakRangSliderMaxValue = Common.SetTemp((float)currentMaxNum);
+            }
+            RangeSliderUpdate();
+            TextNumMax.numChange += TextNumMax_numChange;
+            
+        }
+
+        private void TextNumMin_numChange()
+        {
+            Console.WriteLine(string.Format("-----TextNumMin_numChange:{0}", DateTime.Now.ToString("HHmmss.fff")));
+            IsAutoLevelSpan = false;
+            IsSaved = false;
+            TextNumMin.numChange -= TextNumMin_numChange;
+
+
+
+            currentMinNum = TextNumMin.Num;
+
+            double tempSpan = bakMaxNum - currentMinNum;
+            if (tempSpan < 0)
+            {
+                currentMinNum = bakMaxNum;
+            }
+
+            TextNumMin.Num = (float)currentMinNum;
+            bakMinNum = currentMinNum;
+
+
+            double spanS = (Common.SetTemp((float)currentMinNum) - bakRangSliderMinValue);
+            if (spanS < 0)
+            {
+                bakRangSliderMinValue = Common.SetTemp((float)currentMinNum);
+            }
+            RangeSliderUpdate();
+            TextNumMin.numChange += TextNumMin_numChange;
+        }
+
+        /// <summary>
+        /// 更新ＲａｎｇｅＳｌｉｄｅｒ
+        /// </summary>
+        private void RangeSliderUpdate()
+        {
+            if (bakRangSliderMaxValue > bakRangSliderMinValue)
+            {
+                double span = bakRangSliderMaxValue - bakRangSliderMinValue;
+
+                double LowerSpan = Common.SetTemp((float)currentMinNum) - bakRangSliderMinValue;
+
+                double UpperSpan = Common.SetTemp((float)currentMaxNum) - bakRangSliderMinValue;
+                double LowerSpanPec = LowerSpan / span;
+                double UpperSpanPec = UpperSpan / span;
+
+                rangeSlider.LowerValue = LowerSpanPec * 100 < 0 ? 0 : LowerSpanPec * 100;
+                rangeSlider.UpperValue = UpperSpanPec * 100 > 100 ? 100 : UpperSpanPec * 100;
+
+                float max = Common.SetTemp((float)TextNumMax.Num);
+                float min = Common.SetTemp((float)TextNumMin.Num);
+
+                if (IsAutoLevelSpan == false)
+                {
+                    Console.WriteLine(string.Format("-----RangeSliderUpdate:ID:{0}max{1},{2}", System.Threading.Thread.CurrentThread.ManagedThreadId, max, DateTime.Now.ToString("HHmmss.fff")));
+                    irPic.IRImageLibrary.SetLevel_Span((float)min, (float)max);
+                }
+
+
+                SetLabelColorSpan();
+            }
+        }
+
+        private void btn_Auto_Click(object sender, RoutedEventArgs e)
+        {
+            this.Dispatcher.Invoke(new Action(() =>
+            {
+                IsAutoLevelSpan = true;
+                irPic.IRImageLibrary.DefaultLevel_Span();
+                bakRangSliderMaxValue = irPic.IRImageLibrary.MaxTempHead();
+                bakRangSliderMinValue = irPic.IRImageLibrary.MinTempHead();
+
+
+                currentMaxNum = Common.GetTemp((float)bakRangSliderMaxValue);
+                currentMinNum = Common.GetTemp((float)bakRangSliderMinValue);
+
+
+                bakMaxNum = currentMaxNum;
+                bakMinNum = currentMinNum;
+
+              
+                TextNumMax.numChange -= TextNumMax_numChange;
+                TextNumMin.numChange -= TextNumMin_numChange;
+                TextNumMax.Num = (float)currentMaxNum;
+                TextNumMin.Num = (float)currentMinNum;
+                RangeSliderUpdate();
+                TextNumMax.numChange += TextNumMax_numChange;
+                TextNumMin.numChange += TextNumMin_numChange;
+
+            }));
+            // Only the button is an edit; the page itself calls this to show the automatic window.
+            if (sender != null)
+            {
+                IsSaved = false;
+            }
+        }
+
+
+        private void color_MouseMove(object sender, System.Windows.Input.MouseEventArgs e)
+        {
+            System.Windows.Point p = e.GetPosition(color);
+            PopupColor1.IsOpen = true;
+            Rect rect = PopupRange.PlacementRectangle;
+            PopupColor1.PlacementRectangle = new Rect(0, p.Y - 25, 100, 100);
+
+            double showtemp = TextNumMin.Num + (TextNumMax.Num - TextNumMin.Num) * (p.Y / color.ActualHeight);
+            lblColor1.Content = string.Format("{0} {1}", showtemp.ToString("F1"), TextNumMin.Unit);
+        }
+
+        private void color_MouseLeave(object sender, System.Windows.Input.MouseEventArgs e)
+        {
+            PopupColor1.IsOpen = false;
+        }
+
+    }
+}
