@@ -12,8 +12,18 @@ using IRMeterLibrary.IR160struct;
 using IRMeterLibrary.IRObject;
 using Xunit;
 
-public class HirTests
+public class HirTests : IDisposable
 {
+    public HirTests()
+    {
+        Directory.CreateDirectory(HirFile.Dir);
+    }
+
+    public void Dispose()
+    {
+        Directory.Delete(HirFile.Dir, true);
+    }
+
     /// <summary>AD = 1200 + 10·x + y: 20 °C at (0,0), rising 1 °C per column, 0.1 °C per row.</summary>
     static int Ramp(int x, int y)
     {
@@ -129,7 +139,7 @@ public class HirTests
         Assert.True(lib.OpenImage(path));
         Func<int, Color> colour = i => Color.FromArgb(lib.ColorArray[i, 0], lib.ColorArray[i, 1], lib.ColorArray[i, 2]);
 
-        lib.ColorType = 2;
+        lib.ColorType = 6;
         Assert.Equal(colour(0).ToArgb(), last.GetPixel(0, 0).ToArgb());
         Assert.Equal(colour(255).ToArgb(), last.GetPixel(10, 0).ToArgb());
         Assert.Equal(colour(127).ToArgb(), last.GetPixel(5, 0).ToArgb());
@@ -149,6 +159,12 @@ public class HirTests
         Assert.Equal(colour(255).ToArgb(), last.GetPixel(10, 0).ToArgb());
         Near(100, lib.MaxTempHead());
         Near(0, lib.MinTempHead());
+
+        // Colours painted into the table (isotherms) show in this reader's next render only.
+        lib.ColorArray[255, 0] = 1;
+        lib.RefreshBitmap();
+        Assert.Equal(1, last.GetPixel(10, 0).R);
+        Assert.NotEqual(1, new IrImageLibrary { ColorType = 6 }.ColorArray[255, 0]);
     }
 
     [Fact]
@@ -172,7 +188,7 @@ public class HirTests
     [Fact]
     public void OpenReturnsFalseForFilesThatAreNoHir()
     {
-        string dir = Path.GetTempPath();
+        string dir = HirFile.Dir;
         string jpg = Path.Combine(dir, Guid.NewGuid() + ".jpg");
         File.WriteAllBytes(jpg, HirFile.Jpeg(40, 30));
         string tiny = Path.Combine(dir, Guid.NewGuid() + ".Hir");
