@@ -781,7 +781,7 @@ namespace TelmeRa
                                     page.chk_IR.IsChecked = rc.IsShowIR;
                                     page.chk_VL.IsChecked = rc.IsShowVL;
                                     page.chk_Data.IsChecked = rc.IsShowData;
-                                    page.chk_Data.IsChecked = rc.IsShowData;
+                                    page.chk_INF.IsChecked = rc.IsShowInfo;
                                     page.chk_Comment.IsChecked = rc.IsShowComment;
                                     page.chk_Fuse.IsChecked = rc.IsShowFuse;
                                     // Each page's delete event goes to the report list, which owns
@@ -1304,7 +1304,8 @@ namespace TelmeRa
                             TestPanel.RemoveBackEntry();
                     }
                     catch { }
-                    IndexPage = PageTypeEnum.EditOne;
+                    // The image is one of the browsed folder's list, so previous/next step through it.
+                    IndexPage = PageTypeEnum.Edit;
                     UIVisibility();
                     lblMode.Visibility = Visibility.Collapsed;
                     CboMode.Visibility = Visibility.Collapsed;

@@ -707,6 +707,11 @@ namespace TelmeRa
                     }
                     break;
                 case "menuRefresh":
+                    // Reloads the selected folder the way selecting it does.
+                    if (image != null)
+                    {
+                        lstFilePath_SelectionChanged(lstFilePath, new SelectionChangedEventArgs(ListBox.SelectionChangedEvent, new List<IRFold>(), new List<IRFold> { image }));
+                    }
                     break;
             }
         }
@@ -1064,7 +1069,7 @@ namespace TelmeRa
                                                             item_.chk_IR.IsChecked = key.IsShowIR;
                                                             item_.chk_VL.IsChecked = key.IsShowVL;
                                                             item_.chk_Data.IsChecked = key.IsShowData;
-                                                            item_.chk_Data.IsChecked = key.IsShowData;
+                                                            item_.chk_INF.IsChecked = key.IsShowInfo;
                                                             item_.chk_Comment.IsChecked = key.IsShowComment;
                                                             item_.chk_Fuse.IsChecked = key.IsShowFuse;
 
