@@ -206,7 +206,7 @@ namespace TelmeRa
             string[] headers = { "rpt_No", "rpt_MaxTemp", "rpt_MinTemp", "rpt_AvgTemp", "rpt_Emiss", "rpt_RefTemp", "rpt_Hum", "rpt_Distance" };
             for (int i = 0; i < headers.Length; i++)
             {
-                view.Columns.Add(new GridViewColumn() { Header = Caption(headers[i]), DisplayMemberBinding = new Binding("[" + i + "]") });
+                view.Columns.Add(new GridViewColumn() { Header = TryFindResource(headers[i]), DisplayMemberBinding = new Binding("[" + i + "]") });
             }
             return new ListView() { View = view, Background = System.Windows.Media.Brushes.White };
         }
@@ -260,7 +260,7 @@ namespace TelmeRa
 
         private string Caption(string key)
         {
-            return (TryFindResource(key) as string) + " ";
+            return (TryFindResource(key) as string) + ": ";
         }
 
         /// <summary>
