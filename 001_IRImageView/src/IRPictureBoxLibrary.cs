@@ -101,6 +101,7 @@ namespace IRImageView
                 // the bitmaps are disposed below and the control never paints a disposed bitmap.
                 this.Image = null;
                 ClearAllObj();
+                this.IrImage = null;
                 irdata.CloseImage();
                 if (visibleImage != null)
                     visibleImage.Dispose();
@@ -190,7 +191,7 @@ namespace IRImageView
                 // run.
                 CloseImage();
                 closeImage = false;
-                this.irdata.OpenImage(imagepath);
+                if (!this.irdata.OpenImage(imagepath)) return false;
                 writeLog("图片类库：3:" + irdata.IRHeader.templibtype);
                 // Kept for getIrImageParameter and later parameter changes.
                 irSetup = irdata.IrParaSetupAll();
