@@ -2069,7 +2069,7 @@ namespace TelmeRa
                         minAnalysis1.MinNum = -0x7fffffff;
                         minAnalysis1.MaxNum = 0x7fffffff;
                         maxAnalysis1.Visibility = Visibility.Collapsed;
-                        minAnalysis1.Num = irPic.IRImageLibrary.MinTempHead();
+                        minAnalysis1.Num = Common.GetTemp(irPic.IRImageLibrary.MinTempHead());
                         minAnalysis1.numChange += minAnalysis1_NumChange;
                         maxAnalysis1.Num = 0x7fffffff;
                         break;
@@ -2078,8 +2078,9 @@ namespace TelmeRa
                         maxAnalysis1.numChange -= maxAnalysis1_NumChange;
                         minAnalysis1.MinNum = -0x7fffffff;
                         maxAnalysis1.MaxNum = 0x7fffffff;
-                        minAnalysis1.Num = irPic.IRImageLibrary.MinTempHead();
-                        maxAnalysis1.Num = irPic.IRImageLibrary.MaxTempHead();
+                        maxAnalysis1.Visibility = Visibility.Visible;
+                        minAnalysis1.Num = Common.GetTemp(irPic.IRImageLibrary.MinTempHead());
+                        maxAnalysis1.Num = Common.GetTemp(irPic.IRImageLibrary.MaxTempHead());
                         minAnalysis1.numChange += minAnalysis1_NumChange;
                         maxAnalysis1.numChange += maxAnalysis1_NumChange;
                         break;
@@ -2089,7 +2090,7 @@ namespace TelmeRa
                         minAnalysis1.MinNum = -0x7fffffff;
                         minAnalysis1.MaxNum = 0x7fffffff;
                         maxAnalysis1.Visibility = Visibility.Collapsed;
-                        minAnalysis1.Num = irPic.IRImageLibrary.MaxTempHead();
+                        minAnalysis1.Num = Common.GetTemp(irPic.IRImageLibrary.MaxTempHead());
                         minAnalysis1.numChange += minAnalysis1_NumChange;
                         maxAnalysis1.Num = 0x7fffffff;
                         break;
