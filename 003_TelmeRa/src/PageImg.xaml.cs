@@ -1551,7 +1551,8 @@ namespace TelmeRa
 
         private void btnIron_Checked(object sender, RoutedEventArgs e)
         {
-            IsSaved = false;
+            // Popup1_Opened checks the current palette's button too, which is no edit.
+            int oldColorType = irPic.ColorType;
             var render = sender as RadioButton;
             switch (render.Name)
             {
@@ -1641,6 +1642,10 @@ namespace TelmeRa
                     break;
                 default:
                     break;
+            }
+            if (irPic.ColorType != oldColorType)
+            {
+                IsSaved = false;
             }
             SetLabelColorSpan();
         }

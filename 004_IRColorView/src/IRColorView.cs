@@ -53,7 +53,7 @@ namespace IRColorView
         private readonly List<EqualTempObj> equalTemps = new List<EqualTempObj>();
 
         private int[] histogram = new int[Bins];
-        private float chartMin, chartMax;
+        private float chartMin = 0, chartMax = 1;
 
         private int[,] paintedTable;
         private int[,] paintedCopy;
