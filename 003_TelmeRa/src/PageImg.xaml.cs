@@ -1882,6 +1882,24 @@ namespace TelmeRa
             PageImg_textNumChange(sender);
         }
 
+        /// <summary>
+        /// Joins an editable cell of the object list to the row handlers named by its Tag. The cell
+        /// type is this assembly's own, which a cell template cannot hook events on, so its known
+        /// wrapper does it when the row appears.
+        /// </summary>
+        private void LsvCell_Loaded(object sender, RoutedEventArgs e)
+        {
+            ContentControl wrapper = sender as ContentControl;
+            LsvTextNum cell = wrapper.Content as LsvTextNum;
+            LsvTextNum.NumChange handler = (string)wrapper.Tag == "TextNumRefl_numChange"
+                ? new LsvTextNum.NumChange(TextNumRefl_numChange)
+                : new LsvTextNum.NumChange(TextNum1_numChange);
+            cell.numChange -= handler;
+            cell.numChange += handler;
+            cell.PreviewMouseLeftButtonDown -= TextNum1_PreviewMouseLeftButtonDown;
+            cell.PreviewMouseLeftButtonDown += TextNum1_PreviewMouseLeftButtonDown;
+        }
+
         private void TextNum1_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             try
