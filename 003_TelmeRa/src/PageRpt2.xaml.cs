@@ -102,6 +102,10 @@ namespace TelmeRa
                 irPic.Dispose();
             }
             chk_Changed(null, null);
+            // Laid out at once, so the writers can render the items of a page that was never shown.
+            System.Windows.Size size = new System.Windows.Size(canvas.Width + 160, canvas.Height);
+            Measure(size);
+            Arrange(new Rect(size));
         }
 
         /// <summary>
