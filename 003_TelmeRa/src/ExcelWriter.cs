@@ -370,7 +370,7 @@ namespace TelmeRa
             {
                 //插入IR图像
                 byte[] byteIR = this.ImageToByte(bitmapIR);
-                int pictureIndexIR = workbook.AddPicture(byteIR, PictureType.JPEG);
+                int pictureIndexIR = workbook.AddPicture(byteIR, PictureType.PNG);
                 IDrawing drawingIR = sheet.CreateDrawingPatriarch();
                 IClientAnchor anchorIR = drawingIR.CreateAnchor(14300 * 9, 14300 * 9, 0, 0, imagePlacePosionX, RowCount, imagePlacePosionX + 5, RowCount + 1);
                 anchorIR.AnchorType = AnchorType.MoveDontResize;
@@ -389,7 +389,7 @@ namespace TelmeRa
                 int pictureIndexVis = 0;
                 if (byteVis != null)
                 {
-                    pictureIndexVis = workbook.AddPicture(byteVis, PictureType.JPEG);
+                    pictureIndexVis = workbook.AddPicture(byteVis, PictureType.PNG);
                     IDrawing drawingVis = sheet.CreateDrawingPatriarch();
                     IClientAnchor anchorVis = drawingVis.CreateAnchor(0, 14300 * 9, 0, 0, imagePlacePosionX, RowCount, imagePlacePosionX + 5, RowCount + 1);
                     anchorVis.AnchorType = AnchorType.MoveAndResize;
@@ -408,7 +408,7 @@ namespace TelmeRa
                 int pictureIndexFusion = 0;
                 if (byteFusion != null)
                 {
-                    pictureIndexFusion = workbook.AddPicture(byteFusion, PictureType.JPEG);
+                    pictureIndexFusion = workbook.AddPicture(byteFusion, PictureType.PNG);
                     IDrawing drawingFusion = sheet.CreateDrawingPatriarch();
                     IClientAnchor anchorFusion = drawingFusion.CreateAnchor(0, 14300 * 9, 0, 0, imagePlacePosionX, RowCount, imagePlacePosionX + 5, RowCount + 1);
                     anchorFusion.AnchorType = AnchorType.MoveAndResize;
@@ -908,7 +908,7 @@ namespace TelmeRa
 
             MemoryStream memStream = new MemoryStream();
             newImage.Save(memStream, ImageFormat.Png);
-            smallPictureBin = memStream.GetBuffer();
+            smallPictureBin = memStream.ToArray();
             return smallPictureBin;
         }
 
