@@ -413,11 +413,9 @@ namespace TelmeRa
             pdfPTable.AddCell(cell);
 
             PdfContentByte cb = writer.DirectContent;
-            cb.BeginText();
             pdfPTable.TotalWidth = width;
             pdfPTable.LockedWidth = true;
             pdfPTable.WriteSelectedRows(0, 1, a, b, cb);
-            cb.EndText();
             pdfPTable.DeleteBodyRows();
         }
 
@@ -428,7 +426,6 @@ namespace TelmeRa
             float b = pagesize.Height - y;
 
             PdfContentByte cb = writer.DirectContent;
-            cb.BeginText();
             BaseFont bf = null;
             bf = GetFontPath(TextObj.Text, TextObj.FontName);
             cb.SetFontAndSize(bf, (float)TextObj.FontSize);
@@ -458,7 +455,6 @@ namespace TelmeRa
             pdfPTable.TotalWidth = width;
             pdfPTable.LockedWidth = true;
             pdfPTable.WriteSelectedRows(0, 1, a, b, cb);
-            cb.EndText();
             int border = 400;
             int pageBorder = 50;
             PdfContentByte canvas = writer.DirectContent;
