@@ -207,21 +207,16 @@ namespace IRColorView
             int level, span;
             GetLevelSpan(lib, out level, out span);
 
-            // Each band as an AD range, thresholds included.
-            List<int[]> ranges = new List<int[]>();
+            // The painting depends on the bands' AD thresholds, the window and the table.
             System.Text.StringBuilder key = new System.Text.StringBuilder();
             foreach (EqualTempObj obj in equalTemps)
             {
-                if (!obj.Enable)
+                if (obj.Enable)
                 {
-                    continue;
+                    key.AppendFormat("{0},{1},{2},{3};", obj.Mode, lib.TempToAD(obj.Temp1), lib.TempToAD(obj.Temp2), obj.Color.ToArgb());
                 }
-                int lo = obj.Mode == EqualTempObj.EqualMode.Low ? int.MinValue : lib.TempToAD(obj.Temp1);
-                int hi = obj.Mode == EqualTempObj.EqualMode.High ? int.MaxValue : lib.TempToAD(obj.Temp2);
-                ranges.Add(new int[] { lo, hi, obj.Color.ToArgb() });
-                key.AppendFormat("{0},{1},{2};", lo, hi, obj.Color.ToArgb());
             }
-            if (ranges.Count > 0)
+            if (key.Length > 0)
             {
                 key.AppendFormat("{0},{1},{2}", level, span, table.GetHashCode());
             }
@@ -231,27 +226,11 @@ namespace IRColorView
             }
 
             RestorePalette();
-            if (ranges.Count > 0)
+            if (key.Length > 0)
             {
                 paintedTable = table;
                 paintedCopy = (int[,])table.Clone();
-                for (int i = 0; i < 256; i++)
-                {
-                    // The AD at the middle of palette step i.
-                    double ad = level + (i + 0.5) * span / 255.0;
-                    foreach (int[] r in ranges)
-                    {
-                        if (ad >= r[0] && ad <= r[1] + 1)
-                        {
-                            System.Drawing.Color c = System.Drawing.Color.FromArgb(r[2]);
-                            for (int k = 0; k < 3; k++)
-                            {
-                                int band = k == 0 ? c.R : (k == 1 ? c.G : c.B);
-                                table[i, k] = (band * c.A + paintedCopy[i, k] * (255 - c.A)) / 255;
-                            }
-                        }
-                    }
-                }
+                EqualTempObj.PaintPalette(table, paintedCopy, level, span, equalTemps, lib.TempToAD);
             }
             paintedKey = key.ToString();
             lib.RefreshBitmap();
