@@ -164,7 +164,8 @@ namespace IRColorView
 
         private void Updata()
         {
-            if (irLibrary == null || !isLoaded)
+            // A disposed picture control has no reader any more.
+            if (irLibrary == null || !isLoaded || irLibrary.IRImageLibrary == null)
             {
                 return;
             }
@@ -326,7 +327,7 @@ namespace IRColorView
         {
             double w = ActualWidth, h = ActualHeight;
             dc.DrawRectangle(Brushes.Black, null, new Rect(0, 0, w, h));
-            if (irLibrary == null || w < 1 || h < 1)
+            if (irLibrary == null || irLibrary.IRImageLibrary == null || w < 1 || h < 1)
             {
                 return;
             }
