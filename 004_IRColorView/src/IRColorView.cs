@@ -5,10 +5,10 @@
  * over its temperature range. A Between band can be dragged by an edge or by its middle; the new
  * thresholds are raised through onIrEqualTempUpdata.
  *
- * The bands are painted by the library's own renderer: every palette index whose AD step falls in
- * an enabled band (under the current level/span) is replaced in the palette table by the band's
- * colour, blended by its alpha, and the image is re-rendered. The palette tables are shared, so the
- * painted table is put back from a copy before every repaint and when the control is unloaded.
+ * The bands are painted by the library's own renderer: the reader's palette table gets the bands'
+ * colours on the steps they cover under the current level/span (EqualTempObj.PaintPalette), and
+ * the image is re-rendered. The painted table is put back from a copy before every repaint and
+ * when the control is unloaded.
  *
  * UpdataColor may be called from any thread; the work is posted to the control's dispatcher, and
  * calls that arrive while one is pending are merged. Every render of the library also posts one, so
