@@ -5,10 +5,10 @@
  * over its temperature range. A Between band can be dragged by an edge or by its middle; the new
  * thresholds are raised through onIrEqualTempUpdata.
  *
- * The bands are painted by the library's own renderer: every palette index whose AD step falls in
- * an enabled band (under the current level/span) is replaced in the palette table by the band's
- * colour, blended by its alpha, and the image is re-rendered. The palette tables are shared, so the
- * painted table is put back from a copy before every repaint and when the control is unloaded.
+ * The bands are painted by the library's own renderer: the reader's palette table gets the bands'
+ * colours on the steps they cover under the current level/span (EqualTempObj.PaintPalette), and
+ * the image is re-rendered. The painted table is put back from a copy before every repaint and
+ * when the control is unloaded.
  *
  * UpdataColor may be called from any thread; the work is posted to the control's dispatcher, and
  * calls that arrive while one is pending are merged. Every render of the library also posts one, so
@@ -164,7 +164,8 @@ namespace IRColorView
 
         private void Updata()
         {
-            if (irLibrary == null || !isLoaded)
+            // A disposed picture control has no reader any more.
+            if (irLibrary == null || !isLoaded || irLibrary.IRImageLibrary == null)
             {
                 return;
             }
@@ -207,21 +208,16 @@ namespace IRColorView
             int level, span;
             GetLevelSpan(lib, out level, out span);
 
-            // Each band as an AD range, thresholds included.
-            List<int[]> ranges = new List<int[]>();
+            // The painting depends on the bands' AD thresholds, the window and the table.
             System.Text.StringBuilder key = new System.Text.StringBuilder();
             foreach (EqualTempObj obj in equalTemps)
             {
-                if (!obj.Enable)
+                if (obj.Enable)
                 {
-                    continue;
+                    key.AppendFormat("{0},{1},{2},{3};", obj.Mode, lib.TempToAD(obj.Temp1), lib.TempToAD(obj.Temp2), obj.Color.ToArgb());
                 }
-                int lo = obj.Mode == EqualTempObj.EqualMode.Low ? int.MinValue : lib.TempToAD(obj.Temp1);
-                int hi = obj.Mode == EqualTempObj.EqualMode.High ? int.MaxValue : lib.TempToAD(obj.Temp2);
-                ranges.Add(new int[] { lo, hi, obj.Color.ToArgb() });
-                key.AppendFormat("{0},{1},{2};", lo, hi, obj.Color.ToArgb());
             }
-            if (ranges.Count > 0)
+            if (key.Length > 0)
             {
                 key.AppendFormat("{0},{1},{2}", level, span, table.GetHashCode());
             }
@@ -231,27 +227,11 @@ namespace IRColorView
             }
 
             RestorePalette();
-            if (ranges.Count > 0)
+            if (key.Length > 0)
             {
                 paintedTable = table;
                 paintedCopy = (int[,])table.Clone();
-                for (int i = 0; i < 256; i++)
-                {
-                    // The AD at the middle of palette step i.
-                    double ad = level + (i + 0.5) * span / 255.0;
-                    foreach (int[] r in ranges)
-                    {
-                        if (ad >= r[0] && ad <= r[1] + 1)
-                        {
-                            System.Drawing.Color c = System.Drawing.Color.FromArgb(r[2]);
-                            for (int k = 0; k < 3; k++)
-                            {
-                                int band = k == 0 ? c.R : (k == 1 ? c.G : c.B);
-                                table[i, k] = (band * c.A + paintedCopy[i, k] * (255 - c.A)) / 255;
-                            }
-                        }
-                    }
-                }
+                EqualTempObj.PaintPalette(table, paintedCopy, level, span, equalTemps, lib.TempToAD);
             }
             paintedKey = key.ToString();
             lib.RefreshBitmap();
@@ -347,7 +327,7 @@ namespace IRColorView
         {
             double w = ActualWidth, h = ActualHeight;
             dc.DrawRectangle(Brushes.Black, null, new Rect(0, 0, w, h));
-            if (irLibrary == null || w < 1 || h < 1)
+            if (irLibrary == null || irLibrary.IRImageLibrary == null || w < 1 || h < 1)
             {
                 return;
             }
