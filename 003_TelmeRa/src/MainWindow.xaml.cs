@@ -1876,19 +1876,24 @@ namespace TelmeRa
         /// <param name="e"></param>
         private void menuSetting_Click(object sender, RoutedEventArgs e)
         {
-            // Opens the settings dialog modally. Once it closes, an image being edited in `Edit`
-            // state is refreshed with the new settings.
+            // Opens the settings dialog modally. Once it closes, the image or video page on show
+            // is refreshed with the new settings.
             SetDialog set = new SetDialog();
             set.Owner = this;
             set.ShowInTaskbar = false;
             // The call waits until the dialog closes, so the settings are saved before the sync
             // below reads them.
             set.ShowDialog();
-            // Only the `Edit` state is refreshed. In other states the shown page is not synced.
-            if (IndexPage == PageTypeEnum.Edit)
+            // The image or video page on show takes the new settings, whether it was opened from
+            // the list (`Edit`) or alone (`EditOne`).
+            if (TestPanel.Content is PageImg)
             {
                 pageImg = TestPanel.Content as PageImg;
                 pageImg.SyncSetting();
+            }
+            else if (TestPanel.Content is PageVideo)
+            {
+                (TestPanel.Content as PageVideo).SyncSetting();
             }
         }
         /// <summary>

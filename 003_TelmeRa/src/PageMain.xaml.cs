@@ -131,7 +131,9 @@ namespace TelmeRa
                             ImageManage.FileList.Add(irFile);
                         }
                         this.ImgList.Add(imgControl);
-                        if (ImageEvent != null && file != null)
+                        // Only the editor on show reopens its image, to refresh its file list;
+                        // from the browser or a report, a change on disk opens nothing.
+                        if (ImageEvent != null && file != null && (Application.Current.MainWindow as MainWindow)?.TestPanel.Content is PageImg)
                         {
                             ImageEvent(file.ImgControl);
                         }
@@ -173,7 +175,7 @@ namespace TelmeRa
                                         file1.Index = i + 1;
                                         file1.ImgControl.Index = i + 1;
                                     }
-                                    if (ImageEvent != null && file != null)
+                                    if (ImageEvent != null && file != null && (Application.Current.MainWindow as MainWindow)?.TestPanel.Content is PageImg)
                                     {
                                         ImageEvent(file.ImgControl);
                                     }
@@ -1116,6 +1118,11 @@ namespace TelmeRa
 
         private void menurefresh_Click(object sender, RoutedEventArgs e)
         {
+            // The grid shows the selected folder, so its Refresh reloads that folder the way the
+            // folder list's Refresh does.
+            MenuItem item = new MenuItem();
+            item.Name = "menuRefresh";
+            menuDelete_Click(item, e);
         }
     }
 }
