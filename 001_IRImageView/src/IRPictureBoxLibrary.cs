@@ -118,6 +118,7 @@ namespace IRImageView
         /// </summary>
         private void irdata_IrBimapUpdata(uint fileHandle, string filename, Bitmap bmp)
         {
+            Bitmap old = iRImage;
             iRImage = bmp;
             if (this.IsHandleCreated)
             {
@@ -137,6 +138,9 @@ namespace IRImageView
                         this.ImageShowType = imageShowType;//图片更新的时候更新下显示的样式
 
                     }
+                    // The replaced bitmap is disposed here on the UI thread, once nothing shows it.
+                    if (old != null && old != bmp && old != iRImage && old != this.Image && old != visibleImage)
+                        old.Dispose();
                 }));
             }
             else

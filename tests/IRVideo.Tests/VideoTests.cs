@@ -82,6 +82,12 @@ public class VideoTests : IDisposable
         Assert.InRange(lib.getPointTemp(0, 0), 19.9f, 20.1f);
         Assert.InRange(lib.getPointTemp(159, 0), 29.9f, 30.1f);
         Assert.InRange(lib.RectMaxTemp, 60f, 70f);
+        // A shown frame is disposed once newer frames have replaced it; the current one stays.
+        Image shown = pic.Image;
+        int seen = frames;
+        Assert.True(WaitFor(() => frames >= seen + 3));
+        Assert.Throws<ArgumentException>(() => shown.Width);
+        Assert.True(pic.Image.Width > 0);
     }
 
     [Fact]
