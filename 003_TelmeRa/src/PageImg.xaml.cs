@@ -7,6 +7,7 @@
  * copy and temperature export. Every edit clears IsSaved; btnSave writes the measurements and view
  * settings back into the file (irPic.SaveImage()) and sets it again. MainWindow asks to save an
  * unsaved image before it leaves the page, and calls SyncSetting after the settings change.
+ * The object-list row and the profile/histogram graphs are drawn by PageVideo's static helpers.
  */
 using System;
 using System.Collections.Generic;
@@ -783,7 +784,7 @@ namespace TelmeRa
             ListViewData newData = new ListViewData();
             newData.IrDrawObj = BaseObj;
 
-            setListViewItem(ref newData);
+            PageVideo.setListViewItem(ref newData);
             int pointcount = irPic.ListPoint.Count;
             int linecount = irPic.ListLine.Count;
             int rectcount = irPic.ListRect.Count;
@@ -824,7 +825,7 @@ namespace TelmeRa
             ListViewData select = selectListObj(BaseObj);
             if (select != null)
             {
-                setListViewItem(ref select);
+                PageVideo.setListViewItem(ref select);
                 IsSaved = false;
             }
         }
@@ -872,78 +873,6 @@ namespace TelmeRa
             return listDataSel;
         }
 
-        private void setListViewItem(ref ListViewData listdata)
-        {
-            IRDrawBaseObj obj = (IRDrawBaseObj)listdata.IrDrawObj;
-            if (obj != null)
-            {
-                if (obj is IRPointObj)
-                {
-                    IRPointObj iRPoint = (IRPointObj)obj;
-                    listdata.Name = "P" + iRPoint.Index.ToString();
-                    listdata.Index = iRPoint.Key;
-                    listdata.AvgTemp = Common.GetTemp(iRPoint.Tempobj.AvgTemp).ToString("0.0") + Common.TempUnit;
-                    listdata.MaxTemp = Common.GetTemp(iRPoint.Tempobj.MaxTemp).ToString("0.0") + Common.TempUnit;
-                    listdata.MinTemp = Common.GetTemp(iRPoint.Tempobj.MinTemp).ToString("0.0") + Common.TempUnit;
-                    listdata.RefTemp = Common.GetTemp(iRPoint.Tempobj.Reflec);
-                    listdata.RefTempUnit = Common.TempUnit;
-                    listdata.HumNum = Convert.ToInt32(iRPoint.Tempobj.Humid);
-                    listdata.Type = (int)iRPoint.Type;
-                    listdata.Emis = iRPoint.Tempobj.Eess;
-                    listdata.DistNum = Common.GetLength(iRPoint.Tempobj.Dist);
-                    listdata.DistNumUnit = Common.LengthUnit;
-                }
-                else if (obj is IRLineObj)
-                {
-                    IRLineObj iRLine = (IRLineObj)obj;
-                    listdata.Name = "L" + iRLine.Index.ToString();
-                    listdata.Index = iRLine.Key;
-                    listdata.AvgTemp = Common.GetTemp(iRLine.Tempobj.AvgTemp).ToString("0.0") + Common.TempUnit;
-                    listdata.MaxTemp = Common.GetTemp(iRLine.Tempobj.MaxTemp).ToString("0.0") + Common.TempUnit;
-                    listdata.MinTemp = Common.GetTemp(iRLine.Tempobj.MinTemp).ToString("0.0") + Common.TempUnit;
-                    listdata.RefTemp = Common.GetTemp(iRLine.Tempobj.Reflec);
-                    listdata.RefTempUnit = Common.TempUnit;
-                    listdata.HumNum = Convert.ToInt32(iRLine.Tempobj.Humid);
-                    listdata.Type = (int)iRLine.Type;
-                    listdata.Emis = iRLine.Tempobj.Eess;
-                    listdata.DistNum = Common.GetLength(iRLine.Tempobj.Dist);
-                    listdata.DistNumUnit = Common.LengthUnit;
-                }
-                else if (obj is IRPointToPointObj)
-                {
-                    IRPointToPointObj iRDiff = (IRPointToPointObj)obj;
-                    listdata.Name = "D" + iRDiff.Index.ToString();
-                    listdata.Index = iRDiff.Key;
-                    listdata.AvgTemp = Common.GetTemp(iRDiff.Tempobj.AvgTemp).ToString("0.0") + Common.TempUnit;
-                    listdata.MaxTemp = Common.GetTemp(iRDiff.Tempobj.MaxTemp).ToString("0.0") + Common.TempUnit;
-                    listdata.MinTemp = Common.GetTemp(iRDiff.Tempobj.MinTemp).ToString("0.0") + Common.TempUnit;
-                    listdata.RefTemp = Common.GetTemp(iRDiff.Tempobj.Reflec);
-                    listdata.RefTempUnit = Common.TempUnit;
-                    listdata.HumNum = Convert.ToInt32(iRDiff.Tempobj.Humid);
-                    listdata.Type = (int)iRDiff.Type;
-                    listdata.Emis = iRDiff.Tempobj.Eess;
-                    listdata.DistNum = Common.GetLength(iRDiff.Tempobj.Dist);
-                    listdata.DistNumUnit = Common.LengthUnit;
-                }
-                else if (obj is IRRectObj)
-                {
-                    IRRectObj iRRect = (IRRectObj)obj;
-                    listdata.Name = "R" + iRRect.Index.ToString();
-                    listdata.Index = iRRect.Key;
-                    listdata.AvgTemp = Common.GetTemp(iRRect.Tempobj.AvgTemp).ToString("0.0") + Common.TempUnit;
-                    listdata.MaxTemp = Common.GetTemp(iRRect.Tempobj.MaxTemp).ToString("0.0") + Common.TempUnit;
-                    listdata.MinTemp = Common.GetTemp(iRRect.Tempobj.MinTemp).ToString("0.0") + Common.TempUnit;
-                    listdata.RefTemp = Common.GetTemp(iRRect.Tempobj.Reflec);
-                    listdata.RefTempUnit = Common.TempUnit;
-                    listdata.HumNum = Convert.ToInt32(iRRect.Tempobj.Humid);
-                    listdata.Type = (int)iRRect.Type;
-                    listdata.Emis = iRRect.Tempobj.Eess;
-                    listdata.DistNum = Common.GetLength(iRRect.Tempobj.Dist);
-                    listdata.DistNumUnit = Common.LengthUnit;
-                }
-            }
-        }
-
         private void IrImgMouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
         {
             UpdataZedGraph();
@@ -958,7 +887,7 @@ namespace TelmeRa
                 for (int i = 0; i < itemsSource.Count; i++)
                 {
                     ListViewData obj = itemsSource[i];
-                    setListViewItem(ref obj);
+                    PageVideo.setListViewItem(ref obj);
                 }
             }
         }
@@ -1078,341 +1007,6 @@ namespace TelmeRa
             IsSaved = false;
         }
 
-
-
-        /// <summary>
-        /// zed画像打点方法
-        /// </summary>
-        /// <param name="zgc">传进来相应的zedgraph控件</param>
-        /// <param name="DataList">数据集</param>
-        /// <param name="index">编号</param>
-        public void point(ZedGraphControl zedGraphControl, List<float> DataList, int index)
-        {
-            zedGraphControl.GraphPane.CurveList.Clear();
-            zedGraphControl.GraphPane.GraphObjList.Clear();
-            //灰线坐标轴字体
-            Color color = Color.FromArgb(173, 175, 178);
-            //分割线
-            Color color1 = Color.FromArgb(122, 122, 122);
-            PointPairList list1 = new PointPairList();
-            for (int i = 0; i < DataList.Count; i++)
-            {
-                list1.Add((double)(i + 1), (double)(Common.GetTemp(DataList[i])));
-            }
-            var myPanel = zedGraphControl.GraphPane;
-            myPanel.Chart.Fill.IsVisible = false; //不显示背景填充色
-            myPanel.Chart.Border.IsVisible = false; //不显示边框颜色
-            myPanel.Legend.IsVisible = false;
-            myPanel.XAxis.Title.FontSpec.Size = 26;
-            myPanel.XAxis.Title.FontSpec.IsAntiAlias = true;
-            //是否为粗体
-            myPanel.XAxis.Title.FontSpec.IsBold = false;
-            myPanel.XAxis.Title.FontSpec.FontColor = color;
-            myPanel.XAxis.Scale.FontSpec.Size = 24;
-            myPanel.XAxis.Scale.FontSpec.FontColor = color;
-            myPanel.XAxis.MajorTic.Color = color;
-            myPanel.XAxis.MajorTic.IsInside = false; //去除小点点的那条线
-            myPanel.XAxis.MajorTic.IsOutside = false; //去除小点点的那条线
-            myPanel.XAxis.MajorTic.IsOpposite = false;
-
-            switch (Common.TempUnit)
-            {
-                case "°C":
-                    myPanel.YAxis.Title.Text = "T[°C]";
-                    break;
-                case "°F":
-                    myPanel.YAxis.Title.Text = "T[°F]";
-                    break;
-                case "K":
-                    myPanel.YAxis.Title.Text = "T[K]";
-                    break;
-            }
-            myPanel.YAxis.MajorTic.IsOpposite = false;
-            myPanel.YAxis.MajorTic.IsInside = false; //去除小点点的那条线
-            myPanel.YAxis.MajorTic.IsOutside = false; //去除小点点的那条线
-            myPanel.YAxis.Title.FontSpec.FontColor = color;
-            myPanel.YAxis.Scale.FontSpec.Size = 24;
-            myPanel.YAxis.MajorGrid.IsVisible = true;
-            myPanel.YAxis.MajorGrid.Color = color1;
-            myPanel.YAxis.MajorTic.Color = color;
-            myPanel.YAxis.Title.FontSpec.Size = 26;
-            myPanel.YAxis.Title.FontSpec.IsAntiAlias = true;
-            myPanel.YAxis.Scale.FontSpec.FontColor = color;
-            myPanel.YAxis.Type = AxisType.Linear;  //Y坐标是线性的   
-            myPanel.XAxis.Type = (AxisType)9;
-
-
-            #region  主窗体消息提示标题及字体颜色设置
-
-            myPanel.Title.Text = "";
-
-            #endregion
-            LineItem curve1 = zedGraphControl.GraphPane.AddCurve("My Curve", list1, Color.FromArgb(196, 250, 10));
-            curve1.Symbol = new Symbol(SymbolType.Circle, Color.FromArgb(196, 250, 10));
-            myPanel.Fill = new Fill(System.Drawing.Color.Black);
-            myPanel.XAxis.Color = color;
-            myPanel.YAxis.Color = color;
-            myPanel.Border.IsVisible = true;
-            myPanel.XAxis.Title.IsVisible = false;
-            lblAxis.Content = "Pxl";
-            lblAxis.Visibility = Visibility.Visible;
-            zedGraphControl.AxisChange();
-            zedGraphControl.Refresh();
-        }
-
-        /// <summary>
-        /// zed画像打点方法
-        /// </summary>
-        /// <param name="zgc">传进来相应的zedgraph控件</param>
-        /// <param name="DataList">数据集</param>
-        /// <param name="index">编号</param>
-        public void line(ZedGraphControl zedGraphControl, List<float> DataList, int index)
-        {
-            //清除列表
-            zedGraphControl.GraphPane.CurveList.Clear();
-            zedGraphControl.GraphPane.GraphObjList.Clear();
-            //灰线坐标轴字体
-            Color color = Color.FromArgb(173, 175, 178);
-
-            //分割线
-            Color color1 = Color.FromArgb(122, 122, 122);
-            PointPairList list1 = new PointPairList();
-
-            for (int i = 0; i < DataList.Count; i++)
-            {
-                list1.Add((double)(i + 1), (double)(Common.GetTemp(DataList[i])));
-            }
-
-            var myPanel = zedGraphControl.GraphPane;
-            myPanel.Chart.Fill.IsVisible = false; //不显示背景填充色
-            myPanel.Chart.Border.IsVisible = false; //不显示边框颜色
-            myPanel.Legend.IsVisible = false;
-            myPanel.XAxis.Title.FontSpec.Size = 26;
-            myPanel.XAxis.Title.FontSpec.IsAntiAlias = true;
-            //是否为粗体
-            myPanel.XAxis.Title.FontSpec.IsBold = false;
-            myPanel.XAxis.Title.FontSpec.FontColor = color;
-            myPanel.XAxis.Scale.FontSpec.Size = 24;
-            myPanel.XAxis.Scale.FontSpec.FontColor = color;
-            myPanel.XAxis.MajorTic.Color = color;
-            myPanel.XAxis.MajorTic.IsInside = false; //去除小点点的那条线
-            myPanel.XAxis.MajorTic.IsOutside = false; //去除小点点的那条线
-            myPanel.XAxis.MajorTic.IsOpposite = false;
-
-            switch (Common.TempUnit)
-            {
-                case "°C":
-                    myPanel.YAxis.Title.Text = "T[°C]";
-                    break;
-                case "°F":
-                    myPanel.YAxis.Title.Text = "T[°F]";
-                    break;
-                case "K":
-                    myPanel.YAxis.Title.Text = "T[K]";
-                    break;
-            }
-            myPanel.YAxis.MajorTic.IsOpposite = false;
-            myPanel.YAxis.MajorTic.IsInside = false; //去除小点点的那条线
-            myPanel.YAxis.MajorTic.IsOutside = false; //去除小点点的那条线
-            myPanel.YAxis.Title.FontSpec.FontColor = color;
-            myPanel.YAxis.Scale.FontSpec.Size = 24;
-            myPanel.YAxis.MajorGrid.IsVisible = true;
-            myPanel.YAxis.MajorGrid.Color = color1;
-            myPanel.YAxis.MajorTic.Color = color;
-            myPanel.YAxis.Title.FontSpec.Size = 26;
-            myPanel.YAxis.Title.FontSpec.IsAntiAlias = true;
-            myPanel.YAxis.Scale.FontSpec.FontColor = color;
-            myPanel.YAxis.Type = AxisType.Linear;  //Y坐标是线性的   
-            myPanel.XAxis.Type = (AxisType)9;
-
-
-            #region  主窗体消息提示标题及字体颜色设置
-
-            myPanel.Title.Text = "";
-
-            #endregion
-            LineItem curve1 = zedGraphControl.GraphPane.AddCurve("My Curve", list1, Color.FromArgb(196, 250, 10));
-            curve1.Symbol = new Symbol(SymbolType.None, Color.FromArgb(196, 250, 10));
-            myPanel.Fill = new Fill(System.Drawing.Color.Black);
-            myPanel.XAxis.Color = color;
-            myPanel.YAxis.Color = color;
-            myPanel.Border.IsVisible = true;
-            myPanel.XAxis.Title.IsVisible = false;
-            lblAxis.Content = "Pxl";
-            lblAxis.Visibility = Visibility.Visible;
-            zedGraphControl.AxisChange();
-            zedGraphControl.Refresh();
-        }
-
-        /// <summary>
-        /// zed矩形图分析
-        /// </summary>
-        /// <param name="zgc">传进来相应的zedgraph控件</param>
-        /// <param name="DataList">数据集</param>
-        /// <param name="maxTemp">分析区域的最大温度,API采集</param>
-        /// <param name="minTemp">分析区域的最低温度,API采集</param>
-        /// <param name="median">分析区域的平均温度,API采集</param>
-        /// <param name="index">从0开始的tag编号</param>
-        public void RectGraph(ZedGraphControl zedGraphControl, List<int> DataList, float maxTemp, float minTemp,
-            int[,] colorArray, int index)
-        {
-            zedGraphControl.GraphPane.CurveList.Clear();
-            zedGraphControl.GraphPane.GraphObjList.Clear();
-            PointPairList list1 = new PointPairList();
-            PointPairList list2 = new PointPairList();
-            PointPairList list3 = new PointPairList();
-            PointPairList list4 = new PointPairList();
-            PointPairList list5 = new PointPairList();
-            var colorArray1 = colorArray;
-            if (colorArray1 == null)
-                return;
-            List<Color> colors = new List<Color>();
-            for (var i = 0; i < colorArray1.GetLength(0); i++)
-            {
-                colors.Add(Color.FromArgb(colorArray1[i, 0], colorArray1[i, 1], colorArray1[i, 2]));
-            }
-            var maxTemp1 = maxTemp;
-            var minTemp1 = minTemp;
-            var span = (maxTemp1 - minTemp1) / 5.0f;
-            var max1 = DataList.Max();
-            var min1 = DataList.Min();
-            var num = (max1 - (int)min1) / 5;
-            var low = 0;
-            var lowMid1 = 0;
-            var lowMid2 = 0;
-            var highMid1 = 0;
-            var high = 0;
-            foreach (var c in DataList)
-            {
-                var value = (ushort)c;
-                if (min1 <= value && value < min1 + num)
-                {
-                    low++;
-                    continue;
-                }
-                else if (min1 + num <= value && value < min1 + num * 2)
-                {
-                    lowMid1++;
-                    continue;
-                }
-                else if (min1 + num * 2 <= value && value < min1 + num * 3)
-                {
-                    lowMid2++;
-                    continue;
-                }
-                else if (min1 + num * 3 <= value && value < min1 + num * 4)
-                {
-                    highMid1++;
-                    continue;
-                }
-                else
-                {
-                    high++;
-                    continue;
-                }
-            }
-            list1.Add((double)minTemp1, (double)low);
-            list2.Add((double)(minTemp1 + span), (double)lowMid1);
-            list3.Add((double)(minTemp1 + (span * 2)), (double)lowMid2);
-            list4.Add((double)(minTemp1 + (span * 3)), (double)highMid1);
-            list5.Add((double)maxTemp1, (double)high);
-
-            //灰线坐标轴字体
-            Color color = Color.FromArgb(173, 175, 178);
-
-            //图表
-            var myPanel = zedGraphControl.GraphPane;
-            myPanel.Chart.Fill.IsVisible = false; //不显示背景填充色
-            myPanel.Chart.Border.IsVisible = false; //不显示边框颜色
-            myPanel.Legend.IsVisible = false;
-
-
-            //X，Y坐标文字样式
-            switch (Common.TempUnit)
-            {
-                case "°C":
-                    myPanel.XAxis.Title.Text = "T[°C]";
-                    break;
-                case "°F":
-                    myPanel.XAxis.Title.Text = "T[°F]";
-                    break;
-                case "K":
-                    myPanel.XAxis.Title.Text = "T[K]";
-                    break;
-            }
-            myPanel.XAxis.Title.FontSpec.Size = 24;
-            myPanel.XAxis.Title.FontSpec.IsAntiAlias = true;
-            myPanel.XAxis.Title.FontSpec.IsBold = false; //是否为粗体
-            myPanel.XAxis.Title.FontSpec.FontColor = color;
-
-            myPanel.XAxis.MajorTic.Color = color;
-            myPanel.YAxis.MajorTic.Color = Color.Red; //坐标上小点点的颜色
-            myPanel.XAxis.MajorTic.IsInside = false; //去除小点点的那条线
-            myPanel.XAxis.MajorTic.IsOutside = false; //去除小点点的那条线
-            myPanel.XAxis.MajorTic.IsOpposite = false;
-            myPanel.YAxis.MajorTic.IsOpposite = false;
-            myPanel.YAxis.MajorTic.IsInside = false; //去除小点点的那条线
-            myPanel.YAxis.MajorTic.IsOutside = false; //去除小点点的那条线
-
-            #region y轴 图片上传显示设置
-
-            myPanel.YAxis.Title.IsVisible = true;
-            #endregion
-
-            myPanel.XAxis.Scale.FontSpec.Size = 26;
-            myPanel.YAxis.Scale.FontSpec.Size = 26;
-            myPanel.YAxis.Scale.FontSpec.FontColor = color; //Y坐标被上面的代码弄成红色了，所以要在重新设置过来
-            myPanel.XAxis.Color = color;
-            myPanel.YAxis.Color = color;
-            myPanel.Title.Text = "  ";
-            myPanel.YAxis.Title.Text = "Pxl";
-            myPanel.YAxis.Title.FontSpec.Size = 26;
-            myPanel.YAxis.Title.FontSpec.FontColor = color; //y上面的标识 例如像素个数
-
-            myPanel.YAxis.MajorGrid.IsVisible = true;
-            myPanel.YAxis.MajorGrid.Color = Color.FromArgb(66, 65, 66);
-            myPanel.XAxis.Type = AxisType.Text;
-            myPanel.BarSettings.Type = BarType.Cluster;
-
-            TextObj[] Text = new TextObj[5];
-            for (int i = 0; i < 5; i++)
-            {
-                Text[i] = new TextObj();
-                Text[i].Text = Common.GetTemp((float)(minTemp1 + (span * i))).ToString("0.0");
-                Text[i].FontSpec.Size = 24;
-                Text[i].FontSpec.Border.IsVisible = false;
-                Text[i].FontSpec.Fill = new ZedGraph.Fill(System.Drawing.Color.FromArgb(0, 225, 225, 225));
-                Text[i].FontSpec.FontColor = color;
-                Text[i].Location = new ZedGraph.Location(0.6 + (0.175) * i, -5, ZedGraph.CoordType.AxisXYScale);
-                myPanel.GraphObjList.Add(Text[i]);
-            }
-            string[] interval = new string[] { "1", "2", "3", "4", "5" };
-            myPanel.XAxis.Type = AxisType.Text; //彩色柱状图是200 300使用文本类型 
-            myPanel.XAxis.Scale.FontSpec.FontColor = color;
-            myPanel.XAxis.Title.IsVisible = false;
-
-            BarItem curve2 = zedGraphControl.GraphPane.AddBar("My Curve", list1, Color.Red);
-            curve2.Bar.Fill = new Fill(colors[10], colors[21], colors[43]);
-
-            BarItem curve3 = zedGraphControl.GraphPane.AddBar("My Curve2", list2, Color.Red);
-            curve3.Bar.Fill = new Fill(colors[44], colors[66], colors[86]);
-
-            BarItem curve4 = zedGraphControl.GraphPane.AddBar("My Curve3", list3, Color.GreenYellow);
-            curve4.Bar.Fill = new Fill(colors[87], colors[106], colors[126]);
-
-            BarItem curve5 = zedGraphControl.GraphPane.AddBar("My Curve4", list4, Color.Gray);
-            curve5.Bar.Fill = new Fill(colors[127], colors[149], colors[169]);
-
-            BarItem curve6 = zedGraphControl.GraphPane.AddBar("My Curve5", list5, Color.Green);
-            curve6.Bar.Fill = new Fill(colors[170], colors[192], colors[255]);
-
-            myPanel.Fill = new Fill(System.Drawing.Color.Black);
-            lblAxis.Content = myPanel.XAxis.Title.Text;
-            lblAxis.Visibility = Visibility.Visible;
-            zedGraphControl.AxisChange();
-            zedGraphControl.Refresh();
-        }
-
         private void btnColorStats_Checked(object sender, RoutedEventArgs e)
         {
             gridColorView.Visibility = Visibility.Visible;
@@ -1497,7 +1091,7 @@ namespace TelmeRa
                         {
                             listDiff.Add(irImage.IRImageLibrary.getPointTemp(Convert.ToInt32(pfList[i].X), Convert.ToInt32(pfList[i].Y)));
                         }
-                        line(zedGraphControl, listDiff, irImage.ListPointToPoint[0].Index);
+                        PageVideo.line(zedGraphControl, listDiff, irImage.ListPointToPoint[0].Index, lblAxis);
                         break;
                     case IRObjType.Point:
                         zedPanel.Visibility = Visibility.Visible;
@@ -1509,7 +1103,7 @@ namespace TelmeRa
                         {
                             listPoint.Add(irImage.IRImageLibrary.getPointTemp(Convert.ToInt32(pfListp[i].X), Convert.ToInt32(pfListp[i].Y)));
                         }
-                        point(zedGraphControl, listPoint, irImage.ListPoint[0].Index);
+                        PageVideo.point(zedGraphControl, listPoint, irImage.ListPoint[0].Index, lblAxis);
                         break;
                     case IRObjType.Line:
                         zedPanel.Visibility = Visibility.Visible;
@@ -1520,7 +1114,7 @@ namespace TelmeRa
                         {
                             listLine.Add(irImage.IRImageLibrary.getPointTemp(Convert.ToInt32(pfLista[i].X), Convert.ToInt32(pfLista[i].Y)));
                         }
-                        line(zedGraphControl, listLine, irImage.ListLine[0].Index);
+                        PageVideo.line(zedGraphControl, listLine, irImage.ListLine[0].Index, lblAxis);
                         break;
                     case IRObjType.Rect:
                         zedPanel.Visibility = Visibility.Visible;
@@ -1534,7 +1128,7 @@ namespace TelmeRa
                             float x = pflist1[i].X;
                             pflist.Add(irImage.IRImageLibrary.PointToAD(Convert.ToInt32(pflist1[i].X), Convert.ToInt32(pflist1[i].Y)));
                         }
-                        RectGraph(zedGraphControl, pflist, select1.Tempobj.MaxTemp, select1.Tempobj.MinTemp, colorarray, select1.Index);
+                        PageVideo.RectGraph(zedGraphControl, pflist, select1.Tempobj.MaxTemp, select1.Tempobj.MinTemp, colorarray, select1.Index, lblAxis);
                         break;
                     default:
                         break;

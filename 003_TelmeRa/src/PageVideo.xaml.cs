@@ -1200,7 +1200,7 @@ namespace TelmeRa
             return listDataSel;
         }
 
-        private void setListViewItem(ref ListViewData listdata)
+        internal static void setListViewItem(ref ListViewData listdata)
         {
             IRDrawBaseObj obj = (IRDrawBaseObj)listdata.IrDrawObj;
             if (obj != null)
@@ -1418,7 +1418,7 @@ namespace TelmeRa
         /// <param name="zgc">传进来相应的zedgraph控件</param>
         /// <param name="DataList">数据集</param>
         /// <param name="index">编号</param>
-        public void point(ZedGraphControl zedGraphControl, List<float> DataList, int index)
+        public static void point(ZedGraphControl zedGraphControl, List<float> DataList, int index, System.Windows.Controls.Label lblAxis)
         {
             zedGraphControl.GraphPane.CurveList.Clear();
             zedGraphControl.GraphPane.GraphObjList.Clear();
@@ -1498,7 +1498,7 @@ namespace TelmeRa
         /// <param name="zgc">传进来相应的zedgraph控件</param>
         /// <param name="DataList">数据集</param>
         /// <param name="index">编号</param>
-        public void line(ZedGraphControl zedGraphControl, List<float> DataList, int index)
+        public static void line(ZedGraphControl zedGraphControl, List<float> DataList, int index, System.Windows.Controls.Label lblAxis)
         {
             //清除列表
             zedGraphControl.GraphPane.CurveList.Clear();
@@ -1585,8 +1585,8 @@ namespace TelmeRa
         /// <param name="minTemp">分析区域的最低温度,API采集</param>
         /// <param name="median">分析区域的平均温度,API采集</param>
         /// <param name="index">从0开始的tag编号</param>
-        public void RectGraph(ZedGraphControl zedGraphControl, List<int> DataList, float maxTemp, float minTemp,
-            int[,] colorArray, int index)
+        public static void RectGraph(ZedGraphControl zedGraphControl, List<int> DataList, float maxTemp, float minTemp,
+            int[,] colorArray, int index, System.Windows.Controls.Label lblAxis)
         {
             zedGraphControl.GraphPane.CurveList.Clear();
             zedGraphControl.GraphPane.GraphObjList.Clear();
@@ -1829,7 +1829,7 @@ namespace TelmeRa
                         {
                             listDiff.Add(irImage.IRImageLibrary.getPointTemp(Convert.ToInt32(pfList[i].X), Convert.ToInt32(pfList[i].Y)));
                         }
-                        line(zedGraphControl, listDiff, irImage.ListPointToPoint[0].Index);
+                        line(zedGraphControl, listDiff, irImage.ListPointToPoint[0].Index, lblAxis);
                         break;
                     case IRObjType.Point:
                         zedPanel.Visibility = Visibility.Visible;
@@ -1841,7 +1841,7 @@ namespace TelmeRa
                         {
                             listPoint.Add(irImage.IRImageLibrary.getPointTemp(Convert.ToInt32(pfListp[i].X), Convert.ToInt32(pfListp[i].Y)));
                         }
-                        point(zedGraphControl, listPoint, irImage.ListPoint[0].Index);
+                        point(zedGraphControl, listPoint, irImage.ListPoint[0].Index, lblAxis);
                         break;
                     case IRObjType.Line:
                         zedPanel.Visibility = Visibility.Visible;
@@ -1852,7 +1852,7 @@ namespace TelmeRa
                         {
                             listLine.Add(irImage.IRImageLibrary.getPointTemp(Convert.ToInt32(pfLista[i].X), Convert.ToInt32(pfLista[i].Y)));
                         }
-                        line(zedGraphControl, listLine, irImage.ListLine[0].Index);
+                        line(zedGraphControl, listLine, irImage.ListLine[0].Index, lblAxis);
                         break;
                     case IRObjType.Rect:
                         zedPanel.Visibility = Visibility.Visible;
@@ -1866,7 +1866,7 @@ namespace TelmeRa
                             float x = pflist1[i].X;
                             pflist.Add(irImage.IRImageLibrary.PointToAD(Convert.ToInt32(pflist1[i].X), Convert.ToInt32(pflist1[i].Y)));
                         }
-                        RectGraph(zedGraphControl, pflist, select1.Tempobj.MaxTemp, select1.Tempobj.MinTemp, colorarray, select1.Index);
+                        RectGraph(zedGraphControl, pflist, select1.Tempobj.MaxTemp, select1.Tempobj.MinTemp, colorarray, select1.Index, lblAxis);
                         break;
                     default:
                         break;
