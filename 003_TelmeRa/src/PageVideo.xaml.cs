@@ -2514,6 +2514,7 @@ namespace TelmeRa
             Microsoft.Win32.SaveFileDialog saveFile = new Microsoft.Win32.SaveFileDialog();
             saveFile.Filter = "*.hir|*.hir";
             saveFile.FileName = filename;
+            saveFile.InitialDirectory = path;
             if (saveFile.ShowDialog() == true)
             {
                 #region 点击抓图还在播放
@@ -2545,6 +2546,7 @@ namespace TelmeRa
             Microsoft.Win32.SaveFileDialog saveFile = new Microsoft.Win32.SaveFileDialog();
             saveFile.Filter = "*.vir|*.vir";
             saveFile.FileName = filename;
+            saveFile.InitialDirectory = path;
             if (saveFile.ShowDialog() == true)
             {
                 LastSavePath = saveFile.FileName;
