@@ -80,25 +80,5 @@ namespace IRMeterLibrary
                 }
             }
         }
-
-        /// <summary>
-        /// True when an enabled band covers the temperature t (°C); the thresholds are included.
-        /// </summary>
-        public bool Contains(float t)
-        {
-            if (!Enable)
-            {
-                return false;
-            }
-            switch (Mode)
-            {
-                case EqualMode.High:
-                    return t >= Temp1;
-                case EqualMode.Low:
-                    return t <= Temp2;
-                default:
-                    return t >= Temp1 && t <= Temp2;
-            }
-        }
     }
 }
