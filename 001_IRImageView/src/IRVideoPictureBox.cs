@@ -124,6 +124,12 @@ namespace IRImageView
         BinaryWriter recorder;
         Stopwatch recordClock;
         int recordCount;
+        /// <summary>
+        /// The thread that made the control, and its context: events raised elsewhere before the
+        /// window exists are posted there.
+        /// </summary>
+        readonly int uiThread;
+        readonly SynchronizationContext uiContext;
 
         /// <summary>
         /// The live camera, opened when the control is created.
@@ -139,6 +145,8 @@ namespace IRImageView
         {
             videoType = type;
             fileName = file;
+            uiThread = Thread.CurrentThread.ManagedThreadId;
+            uiContext = SynchronizationContext.Current;
         }
 
         /// <summary>
@@ -402,7 +410,8 @@ namespace IRImageView
         }
 
         /// <summary>
-        /// Raises an event on the control's UI thread, or at once when there is no window yet.
+        /// Raises an event on the control's UI thread: through the window once it exists, before
+        /// that through the context of the thread that made the control.
         /// </summary>
         void raise(MethodInvoker call)
         {
@@ -416,6 +425,10 @@ namespace IRImageView
                 {
                     // The window closed meanwhile; nobody is left to tell.
                 }
+            }
+            else if (!IsHandleCreated && uiContext != null && Thread.CurrentThread.ManagedThreadId != uiThread)
+            {
+                uiContext.Post(delegate { call(); }, null);
             }
             else
             {

@@ -68,13 +68,18 @@ public class VideoTests : IDisposable
     [Fact]
     public void LiveFramesReachTheControlOnItsThreadWithTemperatures()
     {
-        IRVideoPictureBox pic = Show(IRVideoPictureBox.VideoTypeEnum.Camera, null);
+        // As in the program's page, the camera starts before the control has a window.
+        SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+        IRVideoPictureBox pic = new IRVideoPictureBox(IRVideoPictureBox.VideoTypeEnum.Camera, null);
         int frames = 0;
         bool otherThread = false;
         int ui = Thread.CurrentThread.ManagedThreadId;
         pic.IrRawEvent += () => { frames++; otherThread |= Thread.CurrentThread.ManagedThreadId != ui; };
         Assert.True(pic.InitVideoControl(IRVideoPictureBox.VideoTypeEnum.Camera));
-        Assert.True(WaitFor(() => frames >= 3));
+        Assert.True(WaitFor(() => frames >= 2));
+        form.Controls.Add(pic);
+        form.Show();
+        Assert.True(WaitFor(() => frames >= 4));
         Assert.False(otherThread);
         IrImageLibrary lib = pic.IRImageLibrary;
         Assert.Equal(160, lib.IrImage.Width);
