@@ -104,8 +104,9 @@ namespace IRMeterLibrary
 
         /// <summary>
         /// 另存为: writes the whole file to path (which may be the open file) with drawImage as
-        /// the preview, the current header and frame, the photo, sound and text as opened, and
-        /// userData as the user record, its UserImageType set to showType. Returns 0 on success.
+        /// the preview, the current header with the current setup, the frame, the photo, sound and
+        /// text as opened, and userData as the user record, its UserImageType set to showType.
+        /// Returns 0 on success.
         /// </summary>
         public int SaveAs(string path, Bitmap drawImage, ReadUserIRObject userData, int showType)
         {
@@ -132,6 +133,14 @@ namespace IRMeterLibrary
                 fp.Sound_Len = audio == null ? 0 : audio.Length;
                 fp.User_Len = user.Length;
                 fp.Text_Len = text.Length;
+                // The header takes the setup the temperatures are measured with, so the file
+                // reopens with the same temperatures.
+                irHeader.Emiss = (ushort)Math.Round(setup.Emiss * 100);
+                irHeader.Env = setup.Env == 0 ? 0 : (int)Math.Round((setup.Env + 100) * 10);
+                irHeader.Ref_Temp = setup.Reflec == 0 ? 0 : (int)Math.Round((setup.Reflec + 100) * 10);
+                irHeader.Humid = (ushort)Math.Round(setup.Humid * 100);
+                irHeader.Dist = (ushort)Math.Round(setup.Dist * 10);
+                irHeader.Offset = (short)Math.Round(setup.Offset * 10);
                 Write(ms, StructToBytes(fp));
                 Write(ms, StructToBytes(irHeader));
                 foreach (ushort v in adData)

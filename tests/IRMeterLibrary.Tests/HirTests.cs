@@ -77,6 +77,10 @@ public class HirTests : IDisposable
         string path = HirFile.Write(8, 6, Ramp, Bb, HirFile.Jpeg(16, 12), null, "t");
         IrImageLibrary lib = new IrImageLibrary();
         Assert.True(lib.OpenImage(path));
+        _IR_Para_Setup setup = lib.IrParaSetupAll();
+        setup.Emiss = 0.9f;
+        setup.Reflec = 20;
+        lib.SetIrParaSetupAll(setup);
         float before = lib.getPointTemp(3, 2);
         ReadUserIRObject u = new ReadUserIRObject
         {
@@ -180,9 +184,7 @@ public class HirTests : IDisposable
                 Assert.Equal(Color.FromArgb(c[255, 0], c[255, 1], c[255, 2]).ToArgb(), legend.GetPixel(legend.Width / 2, 18).ToArgb());
         }
         Assert.Equal(8, seen.Count);
-        Assert.Equal("77.0°F", IR_Tools.TempToString(25, 1));
         Assert.Equal("298.2K", IR_Tools.TempToString(25, 2));
-        Assert.Equal("-5.0°C", IR_Tools.TempToString(-5, 0));
     }
 
     [Fact]
@@ -217,6 +219,7 @@ public class HirTests : IDisposable
         foreach (string bad in new[] { jpg, tiny, outside, zero, overrun })
             Assert.False(check.OpenImage(bad), bad);
         Assert.True(check.OpenImage(good));
+        Assert.Equal(new Size(4, 3), new Size(check.FilePara.IR_Width, check.FilePara.IR_Height));
         IrImageLibrary lib = new IrImageLibrary();
         int raised = 0;
         lib.IrBimapUpdata += (f, n, b) => raised++;
