@@ -1278,16 +1278,24 @@ namespace TelmeRa
 
         }
 
+        /// <summary>
+        /// True while the rows are refilled from their objects: a cell then hands back a value
+        /// whose sibling values may still be in the old units, which is no edit.
+        /// </summary>
+        private bool isRefreshingList;
+
         private void UpdataListViewDataAll()
         {
             if (listView1.ItemsSource != null)
             {
+                isRefreshingList = true;
                 ObservableCollection<ListViewData> itemsSource = (ObservableCollection<ListViewData>)listView1.ItemsSource;
                 for (int i = 0; i < itemsSource.Count; i++)
                 {
                     ListViewData obj = itemsSource[i];
                     setListViewItem(ref obj);
                 }
+                isRefreshingList = false;
             }
         }
 
@@ -2213,7 +2221,7 @@ namespace TelmeRa
         private void PageImg_textNumReflChange(object sender)
         {
             ListViewData itemData = (sender as FrameworkElement).DataContext as ListViewData;
-            if (itemData == null)
+            if (itemData == null || isRefreshingList)
                 return;
             IRDrawBaseObj newObj = itemData.IrDrawObj as IRDrawBaseObj;
             if (newObj != null)
@@ -2318,7 +2326,7 @@ namespace TelmeRa
         private void PageImg_textNumChange(object sender)
         {
             ListViewData data = (sender as FrameworkElement).DataContext as ListViewData;
-            if (data == null)
+            if (data == null || isRefreshingList)
                 return;
             IRDrawBaseObj obj = data.IrDrawObj as IRDrawBaseObj;
             if (obj != null)
