@@ -446,7 +446,11 @@ namespace TelmeRa
             irPic.ShowDefaulGlobal = true;
             irPic.ShowRectMaxTemp = Common.ShowMaxTemp;
             irPic.ShowRectMinTemp = Common.ShowMinTemp;
-
+            // The colour scale and its axis are shown again in the new unit.
+            TextNumMax.Unit = Common.TempUnit;
+            TextNumMin.Unit = Common.TempUnit;
+            lblTempAxis.Text = "T[" + Common.TempUnit + "]";
+            btn_Auto_Click(null, new RoutedEventArgs());
 
             IR160struct._IR_Para_Setup irPara = new IR160struct._IR_Para_Setup();
             irPara = irPic.IRImageLibrary.IrParaSetupAll();
