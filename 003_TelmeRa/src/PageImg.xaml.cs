@@ -1099,7 +1099,7 @@ namespace TelmeRa
                         {
                             listDiff.Add(irImage.IRImageLibrary.getPointTemp(Convert.ToInt32(pfList[i].X), Convert.ToInt32(pfList[i].Y)));
                         }
-                        PageVideo.line(zedGraphControl, listDiff, irImage.ListPointToPoint[0].Index, lblAxis);
+                        PageVideo.line(zedGraphControl, listDiff, selects.Index, lblAxis);
                         break;
                     case IRObjType.Point:
                         zedPanel.Visibility = Visibility.Visible;
@@ -1111,7 +1111,7 @@ namespace TelmeRa
                         {
                             listPoint.Add(irImage.IRImageLibrary.getPointTemp(Convert.ToInt32(pfListp[i].X), Convert.ToInt32(pfListp[i].Y)));
                         }
-                        PageVideo.point(zedGraphControl, listPoint, irImage.ListPoint[0].Index, lblAxis);
+                        PageVideo.point(zedGraphControl, listPoint, selectp.Index, lblAxis);
                         break;
                     case IRObjType.Line:
                         zedPanel.Visibility = Visibility.Visible;
@@ -1122,7 +1122,7 @@ namespace TelmeRa
                         {
                             listLine.Add(irImage.IRImageLibrary.getPointTemp(Convert.ToInt32(pfLista[i].X), Convert.ToInt32(pfLista[i].Y)));
                         }
-                        PageVideo.line(zedGraphControl, listLine, irImage.ListLine[0].Index, lblAxis);
+                        PageVideo.line(zedGraphControl, listLine, selecta.Index, lblAxis);
                         break;
                     case IRObjType.Rect:
                         zedPanel.Visibility = Visibility.Visible;

@@ -1841,7 +1841,7 @@ namespace TelmeRa
                         {
                             listDiff.Add(irImage.IRImageLibrary.getPointTemp(Convert.ToInt32(pfList[i].X), Convert.ToInt32(pfList[i].Y)));
                         }
-                        line(zedGraphControl, listDiff, irImage.ListPointToPoint[0].Index, lblAxis);
+                        line(zedGraphControl, listDiff, selects.Index, lblAxis);
                         break;
                     case IRObjType.Point:
                         zedPanel.Visibility = Visibility.Visible;
@@ -1853,7 +1853,7 @@ namespace TelmeRa
                         {
                             listPoint.Add(irImage.IRImageLibrary.getPointTemp(Convert.ToInt32(pfListp[i].X), Convert.ToInt32(pfListp[i].Y)));
                         }
-                        point(zedGraphControl, listPoint, irImage.ListPoint[0].Index, lblAxis);
+                        point(zedGraphControl, listPoint, selectp.Index, lblAxis);
                         break;
                     case IRObjType.Line:
                         zedPanel.Visibility = Visibility.Visible;
@@ -1864,7 +1864,7 @@ namespace TelmeRa
                         {
                             listLine.Add(irImage.IRImageLibrary.getPointTemp(Convert.ToInt32(pfLista[i].X), Convert.ToInt32(pfLista[i].Y)));
                         }
-                        line(zedGraphControl, listLine, irImage.ListLine[0].Index, lblAxis);
+                        line(zedGraphControl, listLine, selecta.Index, lblAxis);
                         break;
                     case IRObjType.Rect:
                         zedPanel.Visibility = Visibility.Visible;
