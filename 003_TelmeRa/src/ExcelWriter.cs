@@ -299,6 +299,8 @@ namespace TelmeRa
 
                 MessageBox.Show(ex.Message);
             }
+            // The page rendered in btnView is released, so the report list can show it again.
+            mainWindow.Dispatcher.Invoke(new Action(() => mainWindow.btnView.Content = null));
         }
         public void InsertImage(bool showIR, bool showVis, bool showFuse)
         {

@@ -357,6 +357,8 @@ namespace TelmeRa
                     progressDelegate(mainWindow.pagelist.lstImgList.Count, mainWindow.pagelist.lstImgList.Count);
                 }
             }
+            // The page rendered in btnView is released, so the report list can show it again.
+            mainWindow.Dispatcher.Invoke(new Action(() => mainWindow.btnView.Content = null));
         }
 
         public void CreatCoverPDF(PDFCover cover, string SavePath)

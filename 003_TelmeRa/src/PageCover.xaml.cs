@@ -365,15 +365,21 @@ namespace TelmeRa
                         textObj.FontName = textbox.FontFamily.ToString();
                         textObj.IsBold = textbox.FontWeight == System.Windows.FontWeights.Bold;
                         textObj.IsItalic = textbox.FontStyle == System.Windows.FontStyles.Italic;
+                        textObj.IsUnderLine = textbox.TextDecorations.Any(d => d.Location == System.Windows.TextDecorationLocation.Underline);
                         textObj.HorizontalAlignment = (int)textbox.HorizontalContentAlignment;
                         cover.ObjCollect.Add(textObj);
                     
                 }
                 
             }
+            // Written to the program's temporary folder and opened from there, because the working
+            // directory (often the install folder) may not be writable.
+            string dir = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Temp\\" + System.IO.Path.GetFileName(System.Reflection.Assembly.GetEntryAssembly().GetName().Name);
+            System.IO.Directory.CreateDirectory(dir);
+            string file = dir + "\\1.pdf";
             PDFWriter writer = new PDFWriter();
-            writer.CreatCoverPDF(cover, "1.pdf");
-            System.Diagnostics.Process.Start("1.pdf");
+            writer.CreatCoverPDF(cover, file);
+            System.Diagnostics.Process.Start(file);
         }
         #endregion
 
