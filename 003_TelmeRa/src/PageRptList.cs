@@ -1479,7 +1479,13 @@ namespace TelmeRa
 
         private void menurefresh_Click(object sender, RoutedEventArgs e)
         {
-
+            // The side list shows the browser's folder, so its Refresh reloads that folder the way
+            // the browser's own Refresh does.
+            IRFold fold = MainWindow.pageMain.lstFilePath.SelectedItem as IRFold;
+            if (fold != null)
+            {
+                MainWindow.pageMain.lstFilePath.RaiseEvent(new SelectionChangedEventArgs(ListBox.SelectionChangedEvent, new List<IRFold>(), new List<IRFold> { fold }));
+            }
         }
     }
 }
