@@ -736,8 +736,9 @@ namespace TelmeRa
                 Task.Factory.StartNew(() =>
                 {
                     // `BeginInvoke` queues the modal dialog without waiting. A blocking call here
-                    // would hold the task until the dialog closed.
-                    this.Dispatcher.BeginInvoke(new Action(() =>
+                    // would hold the task until the dialog closed. It is queued at the priority of
+                    // the `Invoke` calls below, so the dialog is up before a page can close it.
+                    this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Send, new Action(() =>
                      {
                          this.pagelist.pro.ShowDialog();
 

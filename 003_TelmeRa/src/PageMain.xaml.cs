@@ -606,7 +606,8 @@ namespace TelmeRa
                         int count = 0;
                         Task.Factory.StartNew(() =>
                         {
-                            this.Dispatcher.BeginInvoke(new Action(() =>
+                            // At the priority of the Invoke calls below, so the dialog is up before they close it.
+                            this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new Action(() =>
                             {
                                 main.pagelist.pro.ShowDialog();
                             }));
@@ -1039,7 +1040,8 @@ namespace TelmeRa
                                         int count = 1;
                                         Task.Factory.StartNew(() =>
                                         {
-                                            this.Dispatcher.BeginInvoke(new Action(() =>
+                                            // At the priority of the Invoke calls below, so the dialog is up before they close it.
+                                            this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new Action(() =>
                                             {
                                                 main.pagelist.pro.ShowDialog();
                                             }));

@@ -786,7 +786,8 @@ namespace TelmeRa
                 int count = 1;
                 Task.Factory.StartNew(() =>
                 {
-                    this.Dispatcher.BeginInvoke(new Action(() =>
+                    // At the priority of the Invoke calls below, so the dialog is up before they close it.
+                    this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Send, new Action(() =>
                     {
                         main.pagelist.pro.ShowDialog();
                     }));
