@@ -786,7 +786,8 @@ namespace TelmeRa
                 int count = 1;
                 Task.Factory.StartNew(() =>
                 {
-                    this.Dispatcher.BeginInvoke(new Action(() =>
+                    // At the priority of the Invoke calls below, so the dialog is up before they close it.
+                    this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Send, new Action(() =>
                     {
                         main.pagelist.pro.ShowDialog();
                     }));
@@ -1479,7 +1480,13 @@ namespace TelmeRa
 
         private void menurefresh_Click(object sender, RoutedEventArgs e)
         {
-
+            // The side list shows the browser's folder, so its Refresh reloads that folder the way
+            // the browser's own Refresh does.
+            IRFold fold = MainWindow.pageMain.lstFilePath.SelectedItem as IRFold;
+            if (fold != null)
+            {
+                MainWindow.pageMain.lstFilePath.RaiseEvent(new SelectionChangedEventArgs(ListBox.SelectionChangedEvent, new List<IRFold>(), new List<IRFold> { fold }));
+            }
         }
     }
 }
