@@ -420,11 +420,6 @@ namespace TelmeRa
             }
         }
         /// <summary>
-        /// image格式转byte
-        /// </summary>
-        /// <param name="image"></param>
-        /// <returns></returns>
-        /// <summary>
         /// The image encoded in format, for libraries that take an image as bytes.
         /// </summary>
         public static byte[] ImageToBytes(System.Drawing.Image image, System.Drawing.Imaging.ImageFormat format)
@@ -436,6 +431,11 @@ namespace TelmeRa
             }
         }
 
+        /// <summary>
+        /// image格式转byte
+        /// </summary>
+        /// <param name="image"></param>
+        /// <returns></returns>
         public static byte[] ImageToBytes(System.Drawing.Image image)
         {
             System.Drawing.Imaging.ImageFormat imageFormat = image.RawFormat;
