@@ -710,12 +710,20 @@ namespace TelmeRa
                     }
                     break;
                 case "menuRefresh":
-                    // Reloads the selected folder the way selecting it does.
-                    if (image != null)
-                    {
-                        lstFilePath_SelectionChanged(lstFilePath, new SelectionChangedEventArgs(ListBox.SelectionChangedEvent, new List<IRFold>(), new List<IRFold> { image }));
-                    }
+                    RefreshFolder();
                     break;
+            }
+        }
+
+        /// <summary>
+        /// Reloads the selected folder the way selecting it does.
+        /// </summary>
+        internal void RefreshFolder()
+        {
+            IRFold fold = lstFilePath.SelectedItem as IRFold;
+            if (fold != null)
+            {
+                lstFilePath_SelectionChanged(lstFilePath, new SelectionChangedEventArgs(ListBox.SelectionChangedEvent, new List<IRFold>(), new List<IRFold> { fold }));
             }
         }
 
@@ -1122,9 +1130,7 @@ namespace TelmeRa
         {
             // The grid shows the selected folder, so its Refresh reloads that folder the way the
             // folder list's Refresh does.
-            MenuItem item = new MenuItem();
-            item.Name = "menuRefresh";
-            menuDelete_Click(item, e);
+            RefreshFolder();
         }
     }
 }

@@ -1482,11 +1482,7 @@ namespace TelmeRa
         {
             // The side list shows the browser's folder, so its Refresh reloads that folder the way
             // the browser's own Refresh does.
-            IRFold fold = MainWindow.pageMain.lstFilePath.SelectedItem as IRFold;
-            if (fold != null)
-            {
-                MainWindow.pageMain.lstFilePath.RaiseEvent(new SelectionChangedEventArgs(ListBox.SelectionChangedEvent, new List<IRFold>(), new List<IRFold> { fold }));
-            }
+            MainWindow.pageMain.RefreshFolder();
         }
     }
 }
