@@ -690,11 +690,7 @@ namespace TelmeRa
 
         private void btnRestore_Click(object sender, RoutedEventArgs e)
         {
-            TextNumEmiss.Num = Back_IRPara.Emiss;
-            TextNum2.Num = Common.GetTemp(Back_IRPara.Env);
-            TextNum3.Num = Common.GetTemp(Back_IRPara.Reflec);
-            TextNum4.Num = Back_IRPara.Humid * 100f;
-            TextNum5.Num = Common.GetLength(Back_IRPara.Dist);
+            ShowParameter(Back_IRPara);
             irPic.setIrImageParameter(Back_IRPara);
             UpdataListViewDataAll();
             InitLevelSpan();
@@ -785,32 +781,6 @@ namespace TelmeRa
             newData.IrDrawObj = BaseObj;
 
             PageVideo.setListViewItem(ref newData);
-            int pointcount = irPic.ListPoint.Count;
-            int linecount = irPic.ListLine.Count;
-            int rectcount = irPic.ListRect.Count;
-            int diffcount = irPic.ListPointToPoint.Count;
-            int count = 0;
-            switch (BaseObj.Type)
-            {
-                case IRObjType.Point:
-                    count = pointcount;
-                    break;
-                case IRObjType.Line:
-                    count = pointcount + linecount;
-                    break;
-                case IRObjType.Rect:
-                    count = pointcount + linecount + rectcount;
-                    break;
-                case IRObjType.PointToPoint:
-                    count = pointcount + linecount + rectcount + diffcount;
-                    break;
-                default:
-                    break;
-            }
-            count = count - 1;
-
-
-
             itemsSource.Add(newData);
             if (irPic.ClickObj != null)
             {
