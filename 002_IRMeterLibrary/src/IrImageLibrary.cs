@@ -48,12 +48,9 @@ namespace IRMeterLibrary
                 headdata = new File_Para_t();
                 return false;
             }
-            int w = headdata.IR_Width, h = headdata.IR_Height, pos = nowdatanum;
+            int pos = nowdatanum;
             irHeader = (IR_Header_t)BytesToStruct(typeof(IR_Header_t), pos);
-            byte[] bytes = irFileInfo.file2byte(pos + hsize, w * h * 2);
-            ushort[] ad = new ushort[w * h];
-            for (int i = 0; i < ad.Length; i++)
-                ad[i] = getShort(bytes, 2 * i);
+            byte[] frame = irFileInfo.file2byte(pos + hsize, headdata.IR_Data_Len - hsize);
             pos += headdata.IR_Data_Len;
             if (headdata.Visible_Len > 0)
             {
@@ -78,8 +75,8 @@ namespace IRMeterLibrary
                 Offset = irHeader.Offset / 10f,
             };
             fileHandle++;
-            SetFrame(ad, w, h);
-            Render();
+            // The stored frame is taken as a camera frame is.
+            AdToBmp(frame);
             OnOpen();
             return true;
         }
