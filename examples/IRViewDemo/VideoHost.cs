@@ -77,20 +77,17 @@ namespace IRViewDemo
                 });
                 pic.IrVideoStopEnvnt += f => { Console.WriteLine("End of " + f); play.Text = "Play"; };
             }
-            int exit = 0;
-            // Opened once the window exists, so the control raises its events on the UI thread.
-            form.Load += delegate
+            // Opened before the window, as the program's video page does (the control would
+            // otherwise open its source a second time once it is created); it raises its events
+            // on this thread.
+            if (!pic.InitVideoControl(camera ? IRVideoPictureBox.VideoTypeEnum.Camera : IRVideoPictureBox.VideoTypeEnum.FilePack))
             {
-                if (!pic.InitVideoControl(camera ? IRVideoPictureBox.VideoTypeEnum.Camera : IRVideoPictureBox.VideoTypeEnum.FilePack))
-                {
-                    Console.WriteLine("Cannot open " + (camera ? "the camera" : arg));
-                    exit = 1;
-                    form.BeginInvoke(new MethodInvoker(form.Close));
-                }
-            };
+                Console.WriteLine("Cannot open " + (camera ? "the camera" : arg));
+                return 1;
+            }
             form.FormClosing += delegate { pic.CloseVideo(); };
             Application.Run(form);
-            return exit;
+            return 0;
         }
 
         static Button AddButton(FlowLayoutPanel bar, string text, Action<Button> click)
