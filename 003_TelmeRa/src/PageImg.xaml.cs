@@ -357,84 +357,57 @@ namespace TelmeRa
             }
         }
 
+        /// <summary>
+        /// The picture as drawn, cut to the image's own aspect ratio (the shown picture's size for
+        /// the display mode), for the right-click copy and save.
+        /// </summary>
+        private System.Drawing.Bitmap DrawnImage()
+        {
+            #region 获取预览控件大小
+            int imgWidth;
+            int imgHeight;
+            if (irPic.ImageShowType == (int)BaseEditView.ImageShowTypeEnum.OnlyTop)
+            {
+                imgWidth = irPic.VisibleImage != null ? irPic.VisibleImage.Width : irPic.Width;
+                imgHeight = irPic.VisibleImage != null ? irPic.VisibleImage.Height : irPic.Height;
+            }
+            else
+            {
+                imgWidth = irPic.IrImage.Width;
+                imgHeight = irPic.IrImage.Height;
+            }
+            #endregion
+
+            #region 获取原大小img
+            System.Drawing.Rectangle source;
+            if ((double)imgWidth / imgHeight > (double)irPic.Width / irPic.Height)
+            {
+                int imgNewHeight = imgHeight * irPic.Width / imgWidth;
+                source = new System.Drawing.Rectangle(0, (irPic.Height - imgNewHeight) / 2, irPic.Width, imgNewHeight);
+            }
+            else
+            {
+                int imgNewWidth = imgWidth * irPic.Height / imgHeight;
+                source = new System.Drawing.Rectangle((irPic.Width - imgNewWidth) / 2, 0, imgNewWidth, irPic.Height);
+            }
+            var v = new System.Drawing.Bitmap(irPic.Width, irPic.Height);
+            irPic.DrawToBitmap(v, new System.Drawing.Rectangle(0, 0, irPic.Width, irPic.Height));
+            var v1 = new System.Drawing.Bitmap(source.Width, source.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(v1))
+            {
+                //把原始图像绘制成上面所设置宽高的缩小图
+                g.DrawImage(v, new System.Drawing.Rectangle(0, 0, source.Width, source.Height), source, System.Drawing.GraphicsUnit.Pixel);
+            }
+            v.Dispose();
+            return v1;
+            #endregion
+        }
+
         private void CopyImg(object sender, EventArgs e)
         {
             try
             {
-                #region 获取预览控件大小
-                int imgWidth;
-                int imgHeight;
-                switch (irPic.ImageShowType)
-                {
-                    case ((int)BaseEditView.ImageShowTypeEnum.OnlyBtm):
-                    case ((int)BaseEditView.ImageShowTypeEnum.UserFusion):
-                    case ((int)BaseEditView.ImageShowTypeEnum.OverlyImage):
-                        //方式1
-                        imgWidth = irPic.IrImage.Width;
-                        imgHeight = irPic.IrImage.Height;
-                        break;
-                    case ((int)BaseEditView.ImageShowTypeEnum.OnlyTop):
-                        //方式1
-                        if (irPic.VisibleImage != null)
-                        {
-                            imgWidth = irPic.VisibleImage.Width;
-                            imgHeight = irPic.VisibleImage.Height;
-                        }
-                        else
-                        {
-                            imgWidth = irPic.Width;
-                            imgHeight = irPic.Height;
-                        }
-                        break;
-                    default:
-                        //方式1
-                        imgWidth = irPic.IrImage.Width;
-                        imgHeight = irPic.IrImage.Height;
-                        break;
-
-                }
-                #endregion
-
-                #region 获取原大小img
-                double scalImg = (double)((double)imgWidth / (double)imgHeight);
-                int width = irPic.Width;
-                int height = irPic.Height;
-                double scal = (double)((double)(width) / (double)(height));
-
-                int imgNewWidth = 0;
-                int imgNewHeight = 0;
-                int edges = 0; //垂直边距
-
-                if (scalImg > scal)
-                {
-                    imgNewWidth = irPic.Width - edges * 2;
-                    imgNewHeight = imgHeight * imgNewWidth / imgWidth - edges * 2;
-
-                    var v = new System.Drawing.Bitmap(irPic.Width, irPic.Height);
-                    irPic.DrawToBitmap(v, new System.Drawing.Rectangle(0, 0, irPic.Width, irPic.Height));
-                    var v1 = new System.Drawing.Bitmap(imgNewWidth, imgNewHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
-                    System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(v1);
-                    //把原始图像绘制成上面所设置宽高的缩小图
-                    g.DrawImage(v, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle(0, (irPic.Height - imgNewHeight) / 2, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
-                    g.Dispose();
-                    System.Windows.Forms.Clipboard.SetImage(v1);
-                }
-                else
-                {
-
-                    imgNewHeight = irPic.Height - edges * 2;
-                    imgNewWidth = imgWidth * imgNewHeight / imgHeight - edges * 2;
-
-                    var v = new System.Drawing.Bitmap(irPic.Width, irPic.Height);
-                    irPic.DrawToBitmap(v, new System.Drawing.Rectangle(0, 0, irPic.Width, irPic.Height));
-                    var v1 = new System.Drawing.Bitmap(imgNewWidth, imgNewHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
-                    System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(v1);
-                    //把原始图像绘制成上面所设置宽高的缩小图
-                    g.DrawImage(v, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle((irPic.Width - imgNewWidth) / 2, 0, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
-                    g.Dispose();
-                    System.Windows.Forms.Clipboard.SetImage(v1);
-                }
-                #endregion
+                System.Windows.Forms.Clipboard.SetImage(DrawnImage());
             }
             catch (Exception ex)
             {
@@ -450,80 +423,7 @@ namespace TelmeRa
                 sf.Filter = "*.jpg|*.jpg";
                 if (sf.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
-                    #region 获取预览控件大小
-                    int imgWidth;
-                    int imgHeight;
-                    switch (irPic.ImageShowType)
-                    {
-                        case ((int)BaseEditView.ImageShowTypeEnum.OnlyBtm):
-                        case ((int)BaseEditView.ImageShowTypeEnum.UserFusion):
-                        case ((int)BaseEditView.ImageShowTypeEnum.OverlyImage):
-                            //方式1
-                            imgWidth = irPic.IrImage.Width;
-                            imgHeight = irPic.IrImage.Height;
-                            break;
-                        case ((int)BaseEditView.ImageShowTypeEnum.OnlyTop):
-                            //方式1
-                            if (irPic.VisibleImage != null)
-                            {
-                                imgWidth = irPic.VisibleImage.Width;
-                                imgHeight = irPic.VisibleImage.Height;
-                            }
-                            else
-                            {
-                                imgWidth = irPic.Width;
-                                imgHeight = irPic.Height;
-                            }
-                            break;
-                        default:
-                            //方式1
-                            imgWidth = irPic.IrImage.Width;
-                            imgHeight = irPic.IrImage.Height;
-                            break;
-                    }
-                    #endregion
-
-                    #region 获取原大小img
-                    double scalImg = (double)((double)imgWidth / (double)imgHeight);
-                    int width = irPic.Width;
-                    int height = irPic.Height;
-                    double scal = (double)((double)(width) / (double)(height));
-
-                    int imgNewWidth = 0;
-                    int imgNewHeight = 0;
-                    int edges = 0; //垂直边距
-
-                    if (scalImg <= scal)
-                    {
-
-                        imgNewHeight = irPic.Height - edges * 2;
-                        imgNewWidth = imgWidth * imgNewHeight / imgHeight - edges * 2;
-
-                        var v = new System.Drawing.Bitmap(irPic.Width, irPic.Height);
-                        irPic.DrawToBitmap(v, new System.Drawing.Rectangle(0, 0, irPic.Width, irPic.Height));
-                        var v1 = new System.Drawing.Bitmap(imgNewWidth, imgNewHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
-                        System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(v1);
-                        //把原始图像绘制成上面所设置宽高的缩小图
-                        g.DrawImage(v, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle((irPic.Width - imgNewWidth) / 2, 0, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
-                        g.Dispose();
-                        v1.Save(sf.FileName);
-                    }
-                    else
-                    {
-                        imgNewWidth = irPic.Width - edges * 2;
-                        imgNewHeight = imgHeight * imgNewWidth / imgWidth - edges * 2;
-
-                        var v = new System.Drawing.Bitmap(irPic.Width, irPic.Height);
-                        irPic.DrawToBitmap(v, new System.Drawing.Rectangle(0, 0, irPic.Width, irPic.Height));
-                        var v1 = new System.Drawing.Bitmap(imgNewWidth, imgNewHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
-                        System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(v1);
-                        //把原始图像绘制成上面所设置宽高的缩小图
-                        g.DrawImage(v, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle(0, (irPic.Height - imgNewHeight) / 2, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
-                        g.Dispose();
-                        v1.Save(sf.FileName);
-                    }
-
-                    #endregion
+                    DrawnImage().Save(sf.FileName);
                 }
             }
             catch (Exception ex)
@@ -531,8 +431,6 @@ namespace TelmeRa
                 MessageBox.Show(ex.Message);
             }
         }
-
-
 
         private void Page_Loaded(object sender, RoutedEventArgs e)
         {
