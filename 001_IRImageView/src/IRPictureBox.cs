@@ -548,7 +548,7 @@ namespace IRImageView
         /// <summary>
         /// Every shape, points first, then lines, rectangles and point pairs.
         /// </summary>
-        List<IRDrawBaseObj> allObj()
+        protected List<IRDrawBaseObj> allObj()
         {
             List<IRDrawBaseObj> all = new List<IRDrawBaseObj>();
             all.AddRange(irPoitList);

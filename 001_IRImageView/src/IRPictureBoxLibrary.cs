@@ -252,13 +252,14 @@ namespace IRImageView
                             if (d.Tempobj.Offset == -100 || d.Tempobj.Offset == 0)
                                 d.Tempobj.Offset = irSetup.Offset;
                             // Zero environment, humidity and reflection count as unset and fall
-                            // back to the setup values.
+                            // back to the setup values (humidity as the percentage that
+                            // AddDrawObj holds).
                             d.Tempobj.Env = ir_Point_Struct.Env;
                             if (d.Tempobj.Env == 0)
                                 d.Tempobj.Env = irSetup.Env;
                             d.Tempobj.Humid = ir_Point_Struct.humd;
                             if (d.Tempobj.Humid == 0)
-                                d.Tempobj.Humid = irSetup.Humid;
+                                d.Tempobj.Humid = irSetup.Humid * 100f;
                             d.Tempobj.Reflec = ir_Point_Struct.Reflec;
                             if (d.Tempobj.Reflec == 0)
                                 d.Tempobj.Reflec = irSetup.Reflec;
@@ -307,7 +308,7 @@ namespace IRImageView
                                 l.Tempobj.Env = irSetup.Env;
                             l.Tempobj.Humid = ir_Line_Struct.humd;
                             if (l.Tempobj.Humid == 0)
-                                l.Tempobj.Humid = irSetup.Humid;
+                                l.Tempobj.Humid = irSetup.Humid * 100f;
                             l.Tempobj.Reflec = ir_Line_Struct.Reflec;
                             if (l.Tempobj.Reflec == 0)
                                 l.Tempobj.Reflec = irSetup.Reflec;
@@ -359,7 +360,7 @@ namespace IRImageView
                                 r.Tempobj.Env = irSetup.Env;
                             r.Tempobj.Humid = ir_Rect_Struct.humd;
                             if (r.Tempobj.Humid == 0)
-                                r.Tempobj.Humid = irSetup.Humid;
+                                r.Tempobj.Humid = irSetup.Humid * 100f;
                             r.Tempobj.Reflec = ir_Rect_Struct.Reflec;
                             if (r.Tempobj.Reflec == 0)
                                 r.Tempobj.Reflec = irSetup.Reflec;
@@ -410,7 +411,7 @@ namespace IRImageView
                                 pp.Tempobj.Env = irSetup.Env;
                             pp.Tempobj.Humid = ir_PointToPoint_Struct.humd;
                             if (pp.Tempobj.Humid == 0)
-                                pp.Tempobj.Humid = irSetup.Humid;
+                                pp.Tempobj.Humid = irSetup.Humid * 100f;
                             pp.Tempobj.Reflec = ir_PointToPoint_Struct.Reflec;
                             if (pp.Tempobj.Reflec == 0)
                                 pp.Tempobj.Reflec = irSetup.Reflec;
@@ -464,14 +465,27 @@ namespace IRImageView
         }
        
         /// <summary>
-        /// Copies only the whole-image temperatures; their positions are set in openImage. Called
-        /// again by setIrImageParameter after the setup changes.
+        /// Copies only the whole-image temperatures; their positions are set in openImage and
+        /// RefreshTemps. Called again by setIrImageParameter after the setup changes.
         /// </summary>
         private void loadBaseData()
         {
             rectMaxMinObj.MaxTemp = irdata.RectMaxTemp;
             rectMaxMinObj.MinTemp = irdata.RectMinTemp;
             rectMaxMinObj.MidTemp = irdata.RectMidTemp;
+        }
+        /// <summary>
+        /// After a new frame: every shape's readings, and the whole-image max, min and middle with
+        /// their positions, computed again.
+        /// </summary>
+        protected void RefreshTemps()
+        {
+            foreach (IRDrawBaseObj obj in allObj())
+                possTemp(obj);
+            loadBaseData();
+            rectMaxMinObj.MaxTempPoint = irdata.RectMaxTempPoint;
+            rectMaxMinObj.MinTempPoint = irdata.RectMinTempPoint;
+            rectMaxMinObj.MidTempPoint = irdata.RectMidTempPoint;
         }
         /// <summary>
         /// 获取到的红外数据
@@ -552,11 +566,13 @@ namespace IRImageView
             // A null or empty path returns false and writes nothing.
             if (path != null && path != "")
             {
-                // Writes when this is not an auto save, when shapes changed (updataObj), when the
-                // display style differs from the one at open, or when the palette differs. An auto
+                // Writes when this is not an auto save, when shapes or image parameters changed
+                // (updataObj), when the display style differs from the one at open, when the
+                // palette differs, or when the palette window differs from the saved one. An auto
                 // save with none of these returns true without touching the file.
                 if (!(auto && !updataObj && this.openUserImageType == this.imageShowType)
-                    || !(this.openColorType == irdata.ColorType))
+                    || !(this.openColorType == irdata.ColorType)
+                    || userData != null && (userData.IRBaseData.MinTemp != irdata.LevelSpanMinTemp || userData.IRBaseData.MaxTemp != irdata.LevelSpanMaxTemp))
                 {
                     this.updataObj = false;
                     IR_UserBasic_Struct basedata;
@@ -946,8 +962,10 @@ namespace IRImageView
         public void setIrImageParameter(_IR_Para_Setup irSetup)
         {
             // Pushes the whole setup to the reader, then refreshes the whole-image max, min and
-            // middle temperatures; shape temperatures and the legend are not recomputed here.
+            // middle temperatures; shape temperatures and the legend are not recomputed here. The
+            // change is marked, so an auto save writes the new setup.
             this.irSetup = irSetup;
+            this.updataObj = true;
             irdata.SetIrParaSetupAll(irSetup);
             loadBaseData();
             this.Invalidate();

@@ -1,8 +1,9 @@
 /*
- * Adds live thermal input to the picture control. When the control is created, it opens the first
- * USB camera whose name matches one of two expected names and copies that camera's resolution into
- * irdata's file parameters. After that, every raw byte frame the camera raises goes to irdata's
- * AdToBmp.
+ * Adds live thermal input to the picture control. When the control is created, it opens the .vir
+ * file given to its constructor, or, with none or the Camera type, the first USB camera whose name
+ * matches one of two expected names, and copies the frame size into irdata's file parameters and
+ * the drawing area. After that, every raw byte frame goes to irdata's AdToBmp, and the shapes'
+ * readings follow it.
  *
  * It also plays and records videos. VideoTypeEnum says where the frames come from (the camera, or
  * the .vir file given to the constructor) and what the page around the control offers; Play,
@@ -43,7 +44,8 @@ namespace IRImageView
             /// </summary>
             Camera,
             /// <summary>
-            /// The .vir file played as a plain stream; the live camera when no file was given.
+            /// The .vir file played as with File, without thumbnails (the program opens videos as
+            /// FilePack); the live camera when no file was given.
             /// </summary>
             MJPG,
             /// <summary>
@@ -406,7 +408,17 @@ namespace IRImageView
                 recorder.Write(bytes);
                 recordCount++;
             }
-            raise(() => IrRawEvent?.Invoke());
+            raise(() =>
+            {
+                // The shapes' readings and the whole-image extremes follow the frame shown, unless
+                // the control has been disposed meanwhile.
+                lock (videoLock)
+                {
+                    if (irdata != null)
+                        RefreshTemps();
+                }
+                IrRawEvent?.Invoke();
+            });
         }
 
         /// <summary>
@@ -511,6 +523,7 @@ namespace IRImageView
                 tpara.Flag = new byte[16];
                 tpara.Serial_Num = "";
                 irdata.FilePara = tpara;
+                setIRImageSize(virWidth, virHeight);
             }
         }
 
@@ -634,6 +647,7 @@ namespace IRImageView
                             tpara.Flag = Encoding.ASCII.GetBytes(devs[i].PadRight(16, '\0'));
                             tpara.Serial_Num = "";
                             ((IRMeterLibrary.Base_Irimage_data)irdata).FilePara = tpara;
+                            setIRImageSize(tpara.IR_Width, tpara.IR_Height);
                             IsDeviceOpen = true;
                         }
                         break;

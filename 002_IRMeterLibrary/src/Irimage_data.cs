@@ -114,17 +114,19 @@ namespace IRMeterLibrary
             if (span <= 0)
                 span = 1;
             int[,] t = ColorArray;
-            Bitmap bmp = new Bitmap(adWidth, adHeight, PixelFormat.Format24bppRgb);
-            BitmapData data = bmp.LockBits(new Rectangle(0, 0, adWidth, adHeight), ImageLockMode.WriteOnly, PixelFormat.Format24bppRgb);
+            // Opaque ARGB, so the blend modes can give it an alpha of their own.
+            Bitmap bmp = new Bitmap(adWidth, adHeight, PixelFormat.Format32bppArgb);
+            BitmapData data = bmp.LockBits(new Rectangle(0, 0, adWidth, adHeight), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
             byte[] row = new byte[data.Stride];
             for (int y = 0; y < adHeight; y++)
             {
                 for (int x = 0; x < adWidth; x++)
                 {
                     int i = Math.Min(255, Math.Max(0, (ad[y * adWidth + x] - level) * 255 / span));
-                    row[3 * x] = (byte)t[i, 2];
-                    row[3 * x + 1] = (byte)t[i, 1];
-                    row[3 * x + 2] = (byte)t[i, 0];
+                    row[4 * x] = (byte)t[i, 2];
+                    row[4 * x + 1] = (byte)t[i, 1];
+                    row[4 * x + 2] = (byte)t[i, 0];
+                    row[4 * x + 3] = 255;
                 }
                 Marshal.Copy(row, 0, new IntPtr(data.Scan0.ToInt64() + (long)y * data.Stride), data.Stride);
             }

@@ -5,8 +5,9 @@
  * per-object parameters, the measuring tools and their list, the profile/histogram graph, level
  * and span, voice and text annotation, the colour distribution view and the right-click save,
  * copy and temperature export. Every edit clears IsSaved; btnSave writes the measurements and view
- * settings back into the file (irPic.SaveImage()) and sets it again. MainWindow asks to save an
- * unsaved image before it leaves the page, and calls SyncSetting after the settings change.
+ * settings back into the file (irPic.SaveImage(FileName, false)) and sets it again. MainWindow asks
+ * to save an unsaved image before it leaves the page (irPic.SaveImage(), which writes what changed),
+ * and calls SyncSetting after the settings change.
  * The object-list row and the profile/histogram graphs are drawn by PageVideo's static helpers.
  */
 using System;

@@ -441,7 +441,8 @@ namespace TelmeRa
             System.Windows.Forms.FolderBrowserDialog folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog();
             if (Common.LastTimeFilePath != null)
                 folderBrowserDialog.SelectedPath = Common.LastTimeFilePath;
-            folderBrowserDialog.ShowDialog();
+            if (folderBrowserDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                return "";
             if (folderBrowserDialog.SelectedPath != null)
                 Common.LastTimeFilePath = folderBrowserDialog.SelectedPath;
             return folderBrowserDialog.SelectedPath;
@@ -830,7 +831,6 @@ namespace TelmeRa
                         switch (type)
                         {
                             case ".vir":
-                                break;
                             case ".hir":
                                 img1_MouseDoubleClick(imgdata, null);
                                 break;

@@ -1143,6 +1143,9 @@ namespace TelmeRa
             foreach (var item in listImg.SelectedItems)
             {
                 ImageControl img = item as ImageControl;
+                // Only images become report pages, as in the browser's 创建报告.
+                if (Path.GetExtension(img.Path).ToLower() != ".hir")
+                    continue;
                 for (int i = 1; i < lstImgList.Count; i++)
                 {
                     repeat = false;

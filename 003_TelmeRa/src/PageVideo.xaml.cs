@@ -1483,7 +1483,7 @@ namespace TelmeRa
             myPanel.YAxis.Title.FontSpec.IsAntiAlias = true;
             myPanel.YAxis.Scale.FontSpec.FontColor = color;
             myPanel.YAxis.Type = AxisType.Linear;  //Y坐标是线性的   
-            myPanel.XAxis.Type = (AxisType)9;
+            myPanel.XAxis.Type = AxisType.Linear;
 
 
             #region  主窗体消息提示标题及字体颜色设置
@@ -1567,7 +1567,7 @@ namespace TelmeRa
             myPanel.YAxis.Title.FontSpec.IsAntiAlias = true;
             myPanel.YAxis.Scale.FontSpec.FontColor = color;
             myPanel.YAxis.Type = AxisType.Linear;  //Y坐标是线性的   
-            myPanel.XAxis.Type = (AxisType)9;
+            myPanel.XAxis.Type = AxisType.Linear;
 
 
             #region  主窗体消息提示标题及字体颜色设置

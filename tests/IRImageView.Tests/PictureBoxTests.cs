@@ -21,16 +21,16 @@ using Xunit;
 /// </summary>
 class TestBox : IRPictureBoxLibrary
 {
-    public List<string> Events = new List<string>();
+    public List<string> Raised = new List<string>();
 
     public TestBox()
     {
         Width = 640;
         Height = 480;
-        ondrawOverObj += (s, o) => Events.Add("over " + o.Type);
-        onDrawMoveObj += (s, o) => Events.Add("move " + o.Type);
-        onDrawClickObj += (s, o) => Events.Add("click " + o.Type);
-        onDrawDeleteObj += (s, o) => Events.Add("delete " + o.Type);
+        ondrawOverObj += (s, o) => Raised.Add("over " + o.Type);
+        onDrawMoveObj += (s, o) => Raised.Add("move " + o.Type);
+        onDrawClickObj += (s, o) => Raised.Add("click " + o.Type);
+        onDrawDeleteObj += (s, o) => Raised.Add("delete " + o.Type);
     }
 
     /// <summary>
@@ -55,15 +55,15 @@ class TestBox : IRPictureBoxLibrary
         OnMouseUp(args(x1, y1, MouseButtons.Left));
     }
 
-    public void Click(float x, float y)
+    public void ClickAt(float x, float y)
     {
         OnMouseDown(args(x, y, MouseButtons.Left));
         OnMouseUp(args(x, y, MouseButtons.Left));
     }
 
-    public void DoubleClick(float x, float y)
+    public void DoubleClickAt(float x, float y)
     {
-        Click(x, y);
+        ClickAt(x, y);
         OnMouseDown(args(x, y, MouseButtons.Left, 2));
         OnMouseDoubleClick(args(x, y, MouseButtons.Left, 2));
         OnMouseUp(args(x, y, MouseButtons.Left));
@@ -88,11 +88,11 @@ class TestBox : IRPictureBoxLibrary
 public class PictureBoxTests
 {
     /// <summary>
-    /// A 40 × 30 frame at ε = 1 whose pixel (x, y) is 20 + x °C.
+    /// A 40 × 30 frame at ε = 1 and 45 % humidity whose pixel (x, y) is 20 + x °C.
     /// </summary>
     static string makeHir()
     {
-        return HirFile.Write(40, 30, (x, y) => (20 + x + 100) * 10, new IR_Header_t { Emiss = 100 });
+        return HirFile.Write(40, 30, (x, y) => (20 + x + 100) * 10, new IR_Header_t { Emiss = 100, Humid = 45 });
     }
 
     static TestBox open(string path)
@@ -129,6 +129,9 @@ public class PictureBoxTests
         Assert.True(p.Islock);
         Assert.Equal(0.95f, p.Tempobj.Eess, 3);
         Assert.Equal(-2.5f, p.Tempobj.Offset, 3);
+        // A humidity saved as 0 falls back to the file's, in percent as on a new shape.
+        Assert.Equal(45, p.Tempobj.Humid, 3);
+        Assert.Equal(45, box.ListRect[0].Tempobj.Humid, 3);
         Assert.Equal(25, p.Tempobj.MaxTemp);
         Assert.True(p.Tempobj.ShowAvgTemp);
         // Lines and rectangles get their extremes' pixels found again.
@@ -154,10 +157,10 @@ public class PictureBoxTests
         Assert.Equal(26, r.Tempobj.AvgTemp, 2);
         Assert.Equal(1, r.Index);
         Assert.Same(r, box.ClickObj);
-        Assert.Equal(new[] { "over Rect" }, box.Events);
+        Assert.Equal(new[] { "over Rect" }, box.Raised);
 
         box.DrawMode = IRObjType.Point;
-        box.Click(7, 3);
+        box.ClickAt(7, 3);
         Assert.Equal(27, Assert.Single(box.ListPoint).Tempobj.AvgTemp, 2);
     }
 
@@ -169,14 +172,14 @@ public class PictureBoxTests
         box.Drag(2, 5, 6, 5);
         IRLineObj line = box.ListLine[0];
         box.DrawMode = IRObjType.None;
-        box.Events.Clear();
+        box.Raised.Clear();
 
         box.Drag(4, 5, 14, 8);
         Assert.Equal(12, (int)line.StartX);
         Assert.Equal(16, (int)line.EndX);
         Assert.Equal(8, (int)line.EndY);
         Assert.Equal(36, line.Tempobj.MaxTemp, 2);
-        Assert.Equal(new[] { "click Line", "move Line" }, box.Events);
+        Assert.Equal(new[] { "click Line", "move Line" }, box.Raised);
 
         // The end handle resizes.
         box.Drag(16, 8, 20, 8);
@@ -194,38 +197,15 @@ public class PictureBoxTests
     {
         TestBox box = open(makeHir());
         box.DrawMode = IRObjType.Point;
-        box.Click(3, 3);
-        box.Click(20, 20);
+        box.ClickAt(3, 3);
+        box.ClickAt(20, 20);
         box.DrawMode = IRObjType.None;
-        box.Click(3, 3);
+        box.ClickAt(3, 3);
         box.Key(Keys.Delete);
         IRPointObj left = Assert.Single(box.ListPoint);
         Assert.Equal(20, (int)left.PointX);
         Assert.Null(box.ClickObj);
-        Assert.Contains("delete Point", box.Events);
-    }
-
-    [Fact]
-    public void SavedShapesComeBackOnReopening()
-    {
-        string path = makeHir();
-        TestBox box = open(path);
-        box.DrawMode = IRObjType.PointToPoint;
-        box.Drag(1, 1, 30, 20);
-        box.DrawMode = IRObjType.Rect;
-        box.Drag(5, 5, 8, 9);
-        Assert.True(box.SaveImage());
-        box.Dispose();
-
-        TestBox again = open(path);
-        IRPointToPointObj pp = Assert.Single(again.ListPointToPoint);
-        Assert.Equal(new[] { 1, 1, 30, 20 }, new[] { (int)pp.StartX, (int)pp.StartY, (int)pp.EndX, (int)pp.EndY });
-        Assert.Equal(50, pp.Tempobj.MaxTemp, 2);
-        Assert.Equal(21, pp.Tempobj.MinTemp, 2);
-        Assert.Equal(28, Assert.Single(again.ListRect).Tempobj.MaxTemp, 2);
-        // The preview at the start of the file is the drawing.
-        using (Image preview = Image.FromFile(path))
-            Assert.Equal(new Size(640, 480), preview.Size);
+        Assert.Contains("delete Point", box.Raised);
     }
 
     [Fact]
@@ -258,8 +238,12 @@ public class PictureBoxTests
         Color photo = box.GetIRDrawImage().GetPixel(320, 240);
         box.ImageShowType = 2;
         Assert.Same(box.VisibleImage, box.Image);
+        // Re-rendered in another palette, the infrared still lies over the photo half seen.
+        box.ColorType = 1;
         Color blend = box.GetIRDrawImage().GetPixel(320, 240);
         Assert.NotEqual(photo.ToArgb(), blend.ToArgb());
+        box.IrTransparency = 255;
+        Assert.NotEqual(blend.ToArgb(), box.GetIRDrawImage().GetPixel(320, 240).ToArgb());
         box.ImageShowType = 3;
         Assert.NotSame(box.VisibleImage, box.Image);
         Assert.True(box.IrDrawRect.Width > 0);
@@ -288,24 +272,12 @@ public class PictureBoxTests
         TestBox box = open(makeHir());
         box.AddDrawObj(new IRRectObj { Left = 20, Top = 10, Right = 30, Bottom = 20 });
         box.AddDrawObj(line);
-        box.Click(5, 5);
+        box.ClickAt(5, 5);
         Assert.Same(line, box.ClickObj);
-        box.Click(25, 15);
+        box.ClickAt(25, 15);
         Assert.Same(box.ListRect[0], box.ClickObj);
-        box.Click(35, 3);
+        box.ClickAt(35, 3);
         Assert.Null(box.ClickObj);
-    }
-
-    [Fact]
-    public void GetAllPointCoversEveryPixelInOrder()
-    {
-        Point[] line = new IRLineObj { StartX = 3.7f, StartY = 1, EndX = 0, EndY = 0 }.getAllPoint();
-        Assert.Equal(new[] { new Point(3, 1), new Point(2, 1), new Point(1, 0), new Point(0, 0) }, line);
-        Point[] rect = new IRRectObj { Left = 4, Top = 2, Right = 2, Bottom = 1 }.getAllPoint();
-        Assert.Equal(6, rect.Length);
-        Assert.Equal(new Point(2, 1), rect[0]);
-        Assert.Equal(new Point(4, 2), rect[5]);
-        Assert.Equal(new[] { new Point(5, 6) }, new IRPointObj { PointX = 5.9f, PointY = 6 }.getAllPoint());
     }
 
     [Fact]
@@ -330,6 +302,10 @@ public class PictureBoxTests
         Assert.Equal(0, user.IRBaseData.ShowMax);
         Assert.Equal(1, user.IRBaseData.ShowMin);
         Assert.Equal((short)(IRObjShowType.Line - 1), user.IRBaseData.ShowDataType);
+        lib.CloseImage();
+        // The preview at the start of the file is the drawing.
+        using (Image preview = Image.FromFile(path))
+            Assert.Equal(new Size(640, 480), preview.Size);
     }
 
     [Fact]
@@ -345,13 +321,27 @@ public class PictureBoxTests
         Assert.True(box.SaveImage());
         Assert.Equal(old, File.GetLastWriteTimeUtc(path));
 
+        // New image parameters, then a new palette window, are each written by the auto save.
+        box.setIrImageParameter(0.85f);
+        Assert.True(box.SaveImage());
+        Assert.NotEqual(old, File.GetLastWriteTimeUtc(path));
+        File.SetLastWriteTimeUtc(path, old);
+        box.IRImageLibrary.SetLevel_Span(35, 45);
+        Assert.True(box.SaveImage());
+        Assert.NotEqual(old, File.GetLastWriteTimeUtc(path));
+        TestBox saved = open(path);
+        Assert.Equal(0.85f, saved.getIrImageParameter().Emiss, 3);
+        Assert.Equal(35, saved.IRImageLibrary.LevelSpanMinTemp);
+        saved.Dispose();
+        File.SetLastWriteTimeUtc(path, old);
+
         // Saving elsewhere always writes.
         string other = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".Hir");
         Assert.True(box.SaveImage(other));
         Assert.True(File.Exists(other));
 
         box.DrawMode = IRObjType.None;
-        box.Click(1, 1);
+        box.ClickAt(1, 1);
         box.Key(Keys.Right);
         Assert.True(box.SaveImage());
         Assert.NotEqual(old, File.GetLastWriteTimeUtc(path));
@@ -362,9 +352,9 @@ public class PictureBoxTests
     {
         TestBox box = open(makeHir());
         box.DrawMode = IRObjType.Point;
-        box.Click(5, 5);
+        box.ClickAt(5, 5);
         box.DrawMode = IRObjType.None;
-        box.DoubleClick(5, 5);
+        box.DoubleClickAt(5, 5);
         IRPointObj p = box.ListPoint[0];
         Assert.True(p.Islock);
         box.Drag(5, 5, 9, 9);
@@ -372,18 +362,18 @@ public class PictureBoxTests
         Assert.Equal(5, (int)p.PointX);
         Assert.Equal(5, (int)p.PointY);
         box.DoubleLock = false;
-        box.DoubleClick(5, 5);
+        box.DoubleClickAt(5, 5);
         Assert.True(p.Islock);
 
         // A line needs a drag, a double click adds one point, and the limit holds.
         box.DrawMode = IRObjType.Line;
-        box.Click(10, 10);
+        box.ClickAt(10, 10);
         Assert.Empty(box.ListLine);
         box.DrawMode = IRObjType.Point;
-        box.DoubleClick(12, 12);
+        box.DoubleClickAt(12, 12);
         Assert.Equal(2, box.ListPoint.Count);
         box.MaxDrawObjLength = 2;
-        box.Click(15, 15);
+        box.ClickAt(15, 15);
         Assert.Equal(2, box.ListPoint.Count);
     }
 

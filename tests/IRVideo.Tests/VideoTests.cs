@@ -10,8 +10,30 @@ using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using IRImageView;
+using IRImageView.DrawIRObj;
 using IRMeterLibrary;
 using Xunit;
+
+/// <summary>
+/// The video control with its protected mouse method opened up.
+/// </summary>
+class TestVideo : IRVideoPictureBox
+{
+    public TestVideo(VideoTypeEnum type, string file) : base(type, file)
+    {
+    }
+
+    /// <summary>
+    /// A left click on thermal pixel (x, y)'s centre.
+    /// </summary>
+    public void ClickAt(int x, int y)
+    {
+        Point p = new Point((int)(IrDrawRect.X + (x + 0.5f) * IrDrawRect.Width / IRImageLibrary.FilePara.IR_Width),
+            (int)(IrDrawRect.Y + (y + 0.5f) * IrDrawRect.Height / IRImageLibrary.FilePara.IR_Height));
+        OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
+        OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
+    }
+}
 
 public class VideoTests : IDisposable
 {
@@ -29,9 +51,9 @@ public class VideoTests : IDisposable
         Directory.Delete(dir, true);
     }
 
-    IRVideoPictureBox Show(IRVideoPictureBox.VideoTypeEnum type, string file)
+    TestVideo Show(IRVideoPictureBox.VideoTypeEnum type, string file)
     {
-        IRVideoPictureBox pic = new IRVideoPictureBox(type, file);
+        TestVideo pic = new TestVideo(type, file);
         pic.Dock = DockStyle.Fill;
         form.Controls.Add(pic);
         form.Show();
@@ -88,6 +110,7 @@ public class VideoTests : IDisposable
         Assert.InRange(lib.getPointTemp(159, 0), 29.9f, 30.1f);
         Assert.InRange(lib.RectMaxTemp, 60f, 70f);
         // A shown frame is disposed once newer frames have replaced it; the current one stays.
+        Assert.True(WaitFor(() => pic.Image != null));
         Image shown = pic.Image;
         int seen = frames;
         Assert.True(WaitFor(() => frames >= seen + 3));
@@ -134,7 +157,7 @@ public class VideoTests : IDisposable
         form.Controls.Remove(cam);
         cam.Dispose();
 
-        IRVideoPictureBox pic = Show(IRVideoPictureBox.VideoTypeEnum.FilePack, vir);
+        TestVideo pic = Show(IRVideoPictureBox.VideoTypeEnum.FilePack, vir);
         int thumbs = 0, stops = 0;
         long lastIndex = -1;
         pic.IrVideoThumbnailEnvnt += (f, i, len, bmp) => thumbs++;
@@ -161,6 +184,17 @@ public class VideoTests : IDisposable
         Assert.Equal(VirAD(vir, 4, hot.X, hot.Y), lib.PointToAD(hot.X, hot.Y));
         pic.VideoFrameSeek(n + 5);
         Assert.Equal(VirAD(vir, n - 1, hot.X, hot.Y), lib.PointToAD(hot.X, hot.Y));
+
+        // A spot placed with the mouse reads the frame shown, and follows the frames.
+        Point last = lib.RectMaxTempPoint;
+        float lastTemp = lib.getPointTemp(last.X, last.Y);
+        pic.DrawMode = IRObjType.Point;
+        pic.ClickAt(last.X, last.Y);
+        IRPointObj spot = Assert.Single(pic.ListPoint);
+        Assert.Equal(lastTemp, spot.Tempobj.AvgTemp, 1);
+        pic.VideoFrameSeek(0);
+        Assert.Equal(lib.getPointTemp(last.X, last.Y), spot.Tempobj.AvgTemp, 1);
+        Assert.True(Math.Abs(lastTemp - spot.Tempobj.AvgTemp) > 1);
 
         // With repeat, the end starts the file again instead of stopping.
         pic.RepeatPlay = true;
