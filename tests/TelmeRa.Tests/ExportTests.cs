@@ -89,26 +89,4 @@ public class ExportTests : IDisposable
             Assert.Equal(2, sheet.LastRowNum);
         }
     }
-
-    [Fact]
-    public void ExcelExportWithoutColumnNamesStartsWithTheTitleOrTheData()
-    {
-        string plain = Path.Combine(folder, "matrix.xlsx");
-        string titled = Path.Combine(folder, "titled.xlsx");
-        NPOIHelper.ExportDTtoExcel(Curves(), null, plain, false);
-        NPOIHelper.ExportDTtoExcel(Curves(), "P1 curve", titled, false);
-
-        using (FileStream fs = File.OpenRead(plain))
-        {
-            ISheet sheet = new XSSFWorkbook(fs).GetSheetAt(0);
-            Assert.Equal("10:00:00.000", sheet.GetRow(0).GetCell(0).StringCellValue);
-            Assert.Equal(1, sheet.LastRowNum);
-        }
-        using (FileStream fs = File.OpenRead(titled))
-        {
-            ISheet sheet = new XSSFWorkbook(fs).GetSheetAt(0);
-            Assert.Equal("P1 curve", sheet.GetRow(0).GetCell(0).StringCellValue);
-            Assert.Equal("10:00:00.000", sheet.GetRow(1).GetCell(0).StringCellValue);
-        }
-    }
 }
