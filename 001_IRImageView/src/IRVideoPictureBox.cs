@@ -423,11 +423,13 @@ namespace IRImageView
 
         /// <summary>
         /// Raises an event on the control's UI thread: through the window once it exists, before
-        /// that through the context of the thread that made the control.
+        /// that through the context of the thread that made the control. The thread is told by
+        /// its id, since InvokeRequired can still answer false while the window is being made.
         /// </summary>
         void raise(MethodInvoker call)
         {
-            if (IsHandleCreated && InvokeRequired)
+            bool elsewhere = Thread.CurrentThread.ManagedThreadId != uiThread;
+            if (elsewhere && IsHandleCreated)
             {
                 try
                 {
@@ -438,7 +440,7 @@ namespace IRImageView
                     // The window closed meanwhile; nobody is left to tell.
                 }
             }
-            else if (!IsHandleCreated && uiContext != null && Thread.CurrentThread.ManagedThreadId != uiThread)
+            else if (elsewhere && uiContext != null)
             {
                 uiContext.Post(delegate { call(); }, null);
             }
