@@ -381,11 +381,12 @@ namespace IRImageView
         /// </summary>
         private void USBCamTools_IrRawEvent(object sendr, byte[] bytes)
         { 
-            if (playing)
-                lock (videoLock)
-                {
+            lock (videoLock)
+            {
+                // Read under the lock, so that no frame is shown once Pause has returned.
+                if (playing)
                     showFrame(bytes);
-                }
+            }
         }
 
         /// <summary>
