@@ -554,7 +554,12 @@ namespace TelmeRa
                             break;
                     }
                     this.Dispatcher.BeginInvoke(new Action(() => { pro.Close(); }));
-                });
+                }).ContinueWith(t => this.Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    // A failed export, such as a locked file, closes the progress window too and says why.
+                    pro.Close();
+                    MessageBox.Show(t.Exception.InnerException.Message);
+                })), TaskContinuationOptions.OnlyOnFaulted);
                 pro.ShowDialog();
                 #endregion
             }
@@ -2616,7 +2621,11 @@ namespace TelmeRa
 
         private void btnPosition_Click(object sender, RoutedEventArgs e)
         {
-            irPic.VideoFrameSeek(Int32.Parse(txtPosition.Text));
+            int position;
+            if (Int32.TryParse(txtPosition.Text, out position))
+            {
+                irPic.VideoFrameSeek(position);
+            }
         }
         #endregion
 
