@@ -259,8 +259,10 @@ namespace TelmeRa
         public void textNum_LostFocus(object sender, RoutedEventArgs e)
         {
             TextBox box = sender as TextBox;
+            // GotFocus removed the click handler; the next click into the box selects all again.
+            textNum.PreviewMouseDown += new MouseButtonEventHandler(textNum_PreviewMouseDown);
             double tem = 0;
-            if (Unit != null)
+            if (!string.IsNullOrEmpty(Unit))
             {
                 textNum.Text = textNum.Text.Replace(Unit, "");
             }

@@ -262,7 +262,7 @@ namespace TelmeRa
             else
             {
                 num = (float)num > MaxNum ? MaxNum : (float)num;
-                num = this.Num < MinNum ? MinNum : this.Num;
+                num = num < MinNum ? MinNum : num;
             }
 
 
@@ -297,7 +297,7 @@ namespace TelmeRa
             else
             {
                 num = (float)num > MaxNum ? MaxNum : (float)num;
-                num = this.Num < MinNum ? MinNum : this.Num;
+                num = num < MinNum ? MinNum : num;
                
             }
 
@@ -397,7 +397,7 @@ namespace TelmeRa
             // unfocused box again selects all the text.
             txt.PreviewMouseDown += textNum_PreviewMouseDown;
             double num = 0;
-            if (Unit != null)
+            if (!string.IsNullOrEmpty(Unit))
             {
                 // The unit is stripped before parsing so that text such as "36.5 °C" can be read
                 // as a number.
@@ -420,9 +420,9 @@ namespace TelmeRa
             }
             this.Num = (float)num;
             // Rewritten here too because NumCallBack fires only when Num actually changes, so
-            // retyped or invalid text would otherwise stay on screen. This form puts the unit
-            // directly after the number.
-            txt.Text =  this.Num.ToString(format)+Unit;
+            // retyped or invalid text would otherwise stay on screen. As in NumCallBack, a space
+            // separates the unit from the number.
+            txt.Text =  this.Num.ToString(format) + (Unit == null ? "" : " " + Unit);
         }
 
     
