@@ -106,7 +106,7 @@ namespace TelmeRa
             // The property that was set decides the direction of the correction.
             if (e.Property == RangeSlider.LowerValueProperty)
             {
-                RangeChangeMode = 0;
+                RangeChangeMode = slider.isCenterSliderLock ? 2 : 0;
                 // Example: with 10 and 90, setting LowerValue to 95 sets UpperValue to 95. That
                 // nested call sets RangeChangeMode to 1, finds LowerValue already 95 and raises
                 // ValueChange. This outer call then raises it again, so handlers see it twice and
@@ -115,7 +115,7 @@ namespace TelmeRa
             }
             else if (e.Property == RangeSlider.UpperValueProperty)
             {
-                RangeChangeMode = 1;
+                RangeChangeMode = slider.isCenterSliderLock ? 2 : 1;
                 // Lowering UpperValue below LowerValue pulls LowerValue down with it: upper 5 with
                 // lower 10 gives both 5.
                 slider.LowerValue = Math.Min(slider.UpperValue, slider.LowerValue);
@@ -222,8 +222,8 @@ namespace TelmeRa
         /// <param name="e"></param>
         private void CenterSlider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            // The assignments below run PropertyChanged whenever they change a value, which sets
-            // this to 0 and then 1.
+            // The assignments below run PropertyChanged whenever they change a value, which keeps
+            // this at 2 while isCenterSliderLock is set.
             RangeChangeMode = 2; //状态值（中间滑块位置改变）
             isCenterSliderLock = true;
             // The value splits the free track (ActualWidth minus MinWidth) into left and right
