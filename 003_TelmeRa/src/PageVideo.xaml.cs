@@ -625,7 +625,9 @@ namespace TelmeRa
                     //把原始图像绘制成上面所设置宽高的缩小图
                     g.DrawImage(v, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle(0, (irPic.Height - imgNewHeight) / 2, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
                     g.Dispose();
+                    v.Dispose();
                     System.Windows.Forms.Clipboard.SetImage(v1);
+                    v1.Dispose();
                 }
                 else
                 {
@@ -640,7 +642,9 @@ namespace TelmeRa
                     //把原始图像绘制成上面所设置宽高的缩小图
                     g.DrawImage(v, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle((irPic.Width - imgNewWidth) / 2, 0, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
                     g.Dispose();
+                    v.Dispose();
                     System.Windows.Forms.Clipboard.SetImage(v1);
+                    v1.Dispose();
                 }
                 #endregion
             }
@@ -714,7 +718,9 @@ namespace TelmeRa
                         //把原始图像绘制成上面所设置宽高的缩小图
                         g.DrawImage(v, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle((irPic.Width - imgNewWidth) / 2, 0, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
                         g.Dispose();
-                        v1.Save(sf.FileName);
+                        v.Dispose();
+                        v1.Save(sf.FileName, System.Drawing.Imaging.ImageFormat.Jpeg);
+                        v1.Dispose();
                     }
                     else
                     {
@@ -728,7 +734,9 @@ namespace TelmeRa
                         //把原始图像绘制成上面所设置宽高的缩小图
                         g.DrawImage(v, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle(0, (irPic.Height - imgNewHeight) / 2, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
                         g.Dispose();
-                        v1.Save(sf.FileName);
+                        v.Dispose();
+                        v1.Save(sf.FileName, System.Drawing.Imaging.ImageFormat.Jpeg);
+                        v1.Dispose();
                     }
 
                     #endregion
