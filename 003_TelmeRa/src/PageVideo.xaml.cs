@@ -554,7 +554,12 @@ namespace TelmeRa
                             break;
                     }
                     this.Dispatcher.BeginInvoke(new Action(() => { pro.Close(); }));
-                });
+                }).ContinueWith(t => this.Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    // A failed export, such as a locked file, closes the progress window too and says why.
+                    pro.Close();
+                    MessageBox.Show(t.Exception.InnerException.Message);
+                })), TaskContinuationOptions.OnlyOnFaulted);
                 pro.ShowDialog();
                 #endregion
             }
@@ -620,7 +625,9 @@ namespace TelmeRa
                     //把原始图像绘制成上面所设置宽高的缩小图
                     g.DrawImage(v, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle(0, (irPic.Height - imgNewHeight) / 2, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
                     g.Dispose();
+                    v.Dispose();
                     System.Windows.Forms.Clipboard.SetImage(v1);
+                    v1.Dispose();
                 }
                 else
                 {
@@ -635,7 +642,9 @@ namespace TelmeRa
                     //把原始图像绘制成上面所设置宽高的缩小图
                     g.DrawImage(v, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle((irPic.Width - imgNewWidth) / 2, 0, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
                     g.Dispose();
+                    v.Dispose();
                     System.Windows.Forms.Clipboard.SetImage(v1);
+                    v1.Dispose();
                 }
                 #endregion
             }
@@ -709,7 +718,9 @@ namespace TelmeRa
                         //把原始图像绘制成上面所设置宽高的缩小图
                         g.DrawImage(v, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle((irPic.Width - imgNewWidth) / 2, 0, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
                         g.Dispose();
-                        v1.Save(sf.FileName);
+                        v.Dispose();
+                        v1.Save(sf.FileName, System.Drawing.Imaging.ImageFormat.Jpeg);
+                        v1.Dispose();
                     }
                     else
                     {
@@ -723,7 +734,9 @@ namespace TelmeRa
                         //把原始图像绘制成上面所设置宽高的缩小图
                         g.DrawImage(v, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle(0, (irPic.Height - imgNewHeight) / 2, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
                         g.Dispose();
-                        v1.Save(sf.FileName);
+                        v.Dispose();
+                        v1.Save(sf.FileName, System.Drawing.Imaging.ImageFormat.Jpeg);
+                        v1.Dispose();
                     }
 
                     #endregion
@@ -2616,7 +2629,11 @@ namespace TelmeRa
 
         private void btnPosition_Click(object sender, RoutedEventArgs e)
         {
-            irPic.VideoFrameSeek(Int32.Parse(txtPosition.Text));
+            int position;
+            if (Int32.TryParse(txtPosition.Text, out position))
+            {
+                irPic.VideoFrameSeek(position);
+            }
         }
         #endregion
 
