@@ -352,7 +352,12 @@ namespace TelmeRa
                             break;
                     }
                     this.Dispatcher.BeginInvoke(new Action(() => { pro.Close(); }));
-                });
+                }).ContinueWith(t => this.Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    // A failed export, such as a locked file, closes the progress window too and says why.
+                    pro.Close();
+                    MessageBox.Show(t.Exception.InnerException.Message);
+                })), TaskContinuationOptions.OnlyOnFaulted);
                 pro.ShowDialog();
                 #endregion
             }
@@ -408,7 +413,10 @@ namespace TelmeRa
         {
             try
             {
-                System.Windows.Forms.Clipboard.SetImage(DrawnImage());
+                using (System.Drawing.Bitmap image = DrawnImage())
+                {
+                    System.Windows.Forms.Clipboard.SetImage(image);
+                }
             }
             catch (Exception ex)
             {
@@ -424,7 +432,10 @@ namespace TelmeRa
                 sf.Filter = "*.jpg|*.jpg";
                 if (sf.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
-                    DrawnImage().Save(sf.FileName);
+                    using (System.Drawing.Bitmap image = DrawnImage())
+                    {
+                        image.Save(sf.FileName, System.Drawing.Imaging.ImageFormat.Jpeg);
+                    }
                 }
             }
             catch (Exception ex)
@@ -1258,6 +1269,9 @@ namespace TelmeRa
 
         private void BtnAnalysis1_IsEnable()
         {
+            // Unchecking disables the threshold boxes; checking again enables them.
+            minAnalysis1.IsEnabled = chk_Analysis1.IsChecked == true;
+            maxAnalysis1.IsEnabled = chk_Analysis1.IsChecked == true;
         }
 
         private void minAnalysis1_NumChange()

@@ -2145,6 +2145,9 @@ namespace TelmeRa
 
         private void BtnAnalysis1_IsEnable()
         {
+            // Unchecking disables the threshold boxes; checking again enables them.
+            minAnalysis1.IsEnabled = chk_Analysis1.IsChecked == true;
+            maxAnalysis1.IsEnabled = chk_Analysis1.IsChecked == true;
         }
 
         private void minAnalysis1_NumChange()
