@@ -65,26 +65,32 @@ namespace TelmeRa
             // Open takes and releases the mutex by itself before the write below takes it again.
             Open();
             logMutex.WaitOne();
-            if (logFilePath != String.Empty)
+            try
             {
-                // When append is false, the file's contents are replaced rather than added to.
-                using (System.IO.StreamWriter _logFileStream = new System.IO.StreamWriter(logFilePath, append, Encoding.UTF8))
+                if (logFilePath != String.Empty)
                 {
-                    text = text + "\r\n";
-                    try
+                    // When append is false, the file's contents are replaced rather than added to.
+                    using (System.IO.StreamWriter _logFileStream = new System.IO.StreamWriter(logFilePath, append, Encoding.UTF8))
                     {
-                        if (_logFileStream != null)
+                        text = text + "\r\n";
+                        try
                         {
-                            _logFileStream.Write(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss] ") + text);
+                            if (_logFileStream != null)
+                            {
+                                _logFileStream.Write(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss] ") + text);
+                            }
                         }
-                    }
-                    catch (Exception ex)
-                    {
-                        throw (new Exception(ex.Message));
+                        catch (Exception ex)
+                        {
+                            throw (new Exception(ex.Message));
+                        }
                     }
                 }
             }
-            logMutex.ReleaseMutex();
+            finally
+            {
+                logMutex.ReleaseMutex();
+            }
         }
         private static String logFilePath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\TelmeRaLog.txt";
         private static Mutex logMutex = new Mutex();

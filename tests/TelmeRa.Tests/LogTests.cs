@@ -4,6 +4,7 @@
  */
 using System;
 using System.IO;
+using System.Threading;
 using TelmeRa;
 using Xunit;
 
@@ -23,6 +24,31 @@ public class LogTests
             string[] lines = File.ReadAllLines(file);
             Assert.Matches(@"^\[\d{4}-\d\d-\d\d \d\d:\d\d:\d\d\] first " + marker + "$", lines[lines.Length - 2]);
             Assert.EndsWith("] second " + marker, lines[lines.Length - 1]);
+        }
+        finally
+        {
+            if (!existed)
+            {
+                File.Delete(file);
+            }
+        }
+    }
+
+    [Fact]
+    public void AWriteToALockedFileLetsOtherThreadsWriteLater()
+    {
+        string file = string.Format("{0}\\TelmeRa\\TelmeRa{1}Log.txt", Environment.GetFolderPath(Environment.SpecialFolder.Personal), DateTime.Now.ToString("yyyyMMdd"));
+        bool existed = File.Exists(file);
+        try
+        {
+            using (new FileStream(file, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None))
+            {
+                Assert.ThrowsAny<IOException>(() => new logging().WriterLine("locked"));
+            }
+            Thread other = new Thread(() => new logging().WriterLine("after"));
+            other.IsBackground = true;
+            other.Start();
+            Assert.True(other.Join(5000));
         }
         finally
         {
