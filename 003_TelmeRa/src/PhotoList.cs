@@ -47,8 +47,7 @@ namespace TelmeRa
             set
             {
                 _directory = value;
-                // Update appends to the existing items without clearing them, so entries from an
-                // earlier scan stay in the list.
+                // Update clears the earlier scan's items first, so only this folder's files stay.
                 Update();
             }
         }
@@ -84,6 +83,7 @@ namespace TelmeRa
             // Refresh re-reads the folder from disk, so files added since the DirectoryInfo was
             // created are seen.
             _directory.Refresh();
+            Clear();
             // Windows matches these patterns without regard to case. A three-letter extension
             // pattern such as *.jpg also matches longer extensions that begin with it, such as
             // .jpeg. Each Add raises CollectionChanged.

@@ -21,11 +21,14 @@ public class FileListTests
             {
                 File.WriteAllText(Path.Combine(folder, name), "");
             }
-            string[] found = new PhotoList(folder).Select(f => Path.GetFileName(f.Path)).ToArray();
+            PhotoList list = new PhotoList(folder);
+            string[] found = list.Select(f => Path.GetFileName(f.Path)).ToArray();
             Assert.Equal("d.jpg", found[0]);
             Assert.Equal(new[] { "a.Hir", "b.Hir" }, found.Skip(1).Take(2).OrderBy(n => n));
             Assert.Equal("c.vir", found[3]);
             Assert.Equal(4, found.Length);
+            list.Path = folder;
+            Assert.Equal(4, list.Count);
 
             ImageManage.FileList.Clear();
             for (int i = 1; i <= 3; i++)
