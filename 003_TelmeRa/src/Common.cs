@@ -852,7 +852,7 @@ namespace TelmeRa
                 byte high = buf[i + 1];
                 int temp = (short)(((high & 0xFF) << 8) | low);
                 temp *= multiple;
-                if (temp > MAX)
+                if (temp > MAX || temp < -32768)
                 {
                     isClip++;
                 }
