@@ -461,6 +461,11 @@ namespace TelmeRa
                 {
                     image.Save(ms, System.Drawing.Imaging.ImageFormat.Icon);
                 }
+                else
+                {
+                    // An image made in memory (MemoryBmp) has no file format of its own.
+                    image.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+                }
                 byte[] buffer = new byte[ms.Length];
                 //Image.Save()会改变MemoryStream的Position，需要重新Seek到Begin
                 ms.Seek(0, SeekOrigin.Begin);
