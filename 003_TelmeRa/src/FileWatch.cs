@@ -9,6 +9,7 @@ namespace TelmeRa
         public delegate void FileChangHandle(string Path);
         public event FileChangHandle FileChange;
         public List<Thread> fileWatchThread = new List<Thread>();
+        private List<FileSystemWatcher> fileWatchers = new List<FileSystemWatcher>();
         public FileWatch()
         {
 
@@ -30,6 +31,10 @@ namespace TelmeRa
             fileWatcher.Created += new FileSystemEventHandler(OnChanged); 
             fileWatcher.Renamed += new RenamedEventHandler(OnChanged);
             fileWatcher.EnableRaisingEvents = true;
+            lock (fileWatchers)
+            {
+                fileWatchers.Add(fileWatcher);
+            }
         }
         private void OnChanged(object sender, FileSystemEventArgs e)
         {
