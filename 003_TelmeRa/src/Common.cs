@@ -516,62 +516,68 @@ namespace TelmeRa
         {
             Dictionary<RPControl, RPPageControls> dicCtrl = new Dictionary<RPControl, RPPageControls>();
 
-            FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read);
-            BinaryReader r = new BinaryReader(fs, Encoding.Unicode);
-
-            int fileLen = (int)r.BaseStream.Length;
-
-            while (fileLen > 0)
+            using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
+            using (BinaryReader r = new BinaryReader(fs, Encoding.Unicode))
             {
-                RPControl rpCtrl = new RPControl();
-                RPPageControls rpPage = new RPPageControls();
-                int rpc1 = System.Runtime.InteropServices.Marshal.SizeOf(typeof(RPControl));
-                int rpc2 = System.Runtime.InteropServices.Marshal.SizeOf(typeof(RPControlTest));
 
-                byte[] buffer = r.ReadBytes(Marshal.SizeOf(rpCtrl));
-                fileLen -= (int)buffer.Length;
+                int fileLen = (int)r.BaseStream.Length;
 
-                rpCtrl = (RPControl)ByteToStruct(buffer, rpCtrl.GetType());
-
-                switch (rpCtrl.Id)
+                while (fileLen > 0)
                 {
-                    //图片
-                    case (int)ControlType.Image:
-                        dicCtrl.Add(rpCtrl, rpPage);
+                    RPControl rpCtrl = new RPControl();
+                    RPPageControls rpPage = new RPPageControls();
+                    int rpc1 = System.Runtime.InteropServices.Marshal.SizeOf(typeof(RPControl));
+                    int rpc2 = System.Runtime.InteropServices.Marshal.SizeOf(typeof(RPControlTest));
 
-                        buffer = r.ReadBytes(rpCtrl.Length);
-                        fileLen -= buffer.Length;
-                        //保存图片
-                        if (rpCtrl.Name != "")
-                        {
-                            string imgPath = savePath + "\\" + rpCtrl.Name;
-                            if (IsInsideFolder(savePath, imgPath))
-                            {
-                                SaveImg(buffer, imgPath, FileMode.Create);
-                            }
-                        }
-
+                    byte[] buffer = r.ReadBytes(Marshal.SizeOf(rpCtrl));
+                    if (buffer.Length < Marshal.SizeOf(rpCtrl))
+                    {
                         break;
-                    //分页
-                    case (int)ControlType.Page:
-                        rpPage = (RPPageControls)ByteToStruct(buffer, rpPage.GetType());
+                    }
+                    fileLen -= (int)buffer.Length;
 
-                        //找到对应一页的所有信息
-                        foreach (var keyValue in dicCtrl)
-                        {
-                            if (keyValue.Key.Name == rpPage.Name)
+                    rpCtrl = (RPControl)ByteToStruct(buffer, rpCtrl.GetType());
+
+                    switch (rpCtrl.Id)
+                    {
+                        //图片
+                        case (int)ControlType.Image:
+                            dicCtrl.Add(rpCtrl, rpPage);
+
+                            buffer = r.ReadBytes(rpCtrl.Length);
+                            fileLen -= buffer.Length;
+                            //保存图片
+                            if (rpCtrl.Name != "")
                             {
-                                dicCtrl[keyValue.Key] = rpPage;
-                                break;
+                                string imgPath = savePath + "\\" + rpCtrl.Name;
+                                if (IsInsideFolder(savePath, imgPath))
+                                {
+                                    SaveImg(buffer, imgPath, FileMode.Create);
+                                }
                             }
-                        }
-                        break;
+
+                            break;
+                        //分页
+                        case (int)ControlType.Page:
+                            rpPage = (RPPageControls)ByteToStruct(buffer, rpPage.GetType());
+
+                            //找到对应一页的所有信息
+                            foreach (var keyValue in dicCtrl)
+                            {
+                                if (keyValue.Key.Name == rpPage.Name)
+                                {
+                                    dicCtrl[keyValue.Key] = rpPage;
+                                    break;
+                                }
+                            }
+                            break;
+                    }
+
                 }
 
+                fs.Close();
+                r.Close();
             }
-
-            fs.Close();
-            r.Close();
 
             return dicCtrl;
         }
@@ -606,13 +612,15 @@ namespace TelmeRa
         {
             try
             {
-                FileStream fs = new FileStream(savePath, mode);
-                BinaryWriter w = new BinaryWriter(fs, Encoding.Unicode);
+                using (FileStream fs = new FileStream(savePath, mode))
+                {
+                    BinaryWriter w = new BinaryWriter(fs, Encoding.Unicode);
 
-                w.Write(buff, 0, buff.Length);
+                    w.Write(buff, 0, buff.Length);
 
-                fs.Close();
-                w.Close();
+                    fs.Close();
+                    w.Close();
+                }
             }
             catch
             {
@@ -779,10 +787,14 @@ namespace TelmeRa
                             extraImage = new Bitmap(ms);
                         }
                         graph.DrawImage(extraImage, 0, h - 20, 40, 20);
+                        extraImage.Dispose();
 
                         graph.Dispose();
                     }
-                    return Bitmap2BitmapImage(bitmap);
+                    using (bitmap)
+                    {
+                        return Bitmap2BitmapImage(bitmap);
+                    }
                 }
             }
             catch (Exception e)
