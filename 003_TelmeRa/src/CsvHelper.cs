@@ -71,24 +71,26 @@ namespace TelmeRa
         public static DataTable csv2dt(string filePath, int n, DataTable dt)
         {
 
-            StreamReader sr = new StreamReader(filePath, Encoding.UTF8, false);
-            int j = 0;
-            sr.Peek();
-            // Peek returns -1 at end of file, which ends the loop, and j counts lines from 1.
-            while (sr.Peek() > 0)
+            using (StreamReader sr = new StreamReader(filePath, Encoding.UTF8, false))
             {
-                j++;
-                string[] aryLine = sr.ReadLine().Split(',');
-                if (j >= n + 1)
+                int j = 0;
+                sr.Peek();
+                // Peek returns -1 at end of file, which ends the loop, and j counts lines from 1.
+                while (sr.Peek() > 0)
                 {
-                    DataRow dr = dt.NewRow();
-                    // Fields fill the columns in order as strings, and a line with more fields
-                    // than the table has columns makes this assignment throw.
-                    dr.ItemArray = aryLine;
-                    dt.Rows.Add(dr);
+                    j++;
+                    string[] aryLine = sr.ReadLine().Split(',');
+                    if (j >= n + 1)
+                    {
+                        DataRow dr = dt.NewRow();
+                        // Fields fill the columns in order as strings, and a line with more fields
+                        // than the table has columns makes this assignment throw.
+                        dr.ItemArray = aryLine;
+                        dt.Rows.Add(dr);
+                    }
                 }
+                sr.Close();
             }
-            sr.Close();
 
             return dt;
         }
