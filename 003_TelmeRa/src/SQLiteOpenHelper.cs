@@ -123,6 +123,10 @@ namespace TelmeRa
 
                     vCommand.ExecuteNonQuery();
 
+                    cmd.Dispose();
+                    vCommand.Dispose();
+                    cnn.Close();
+
                     // Records newVersion as the first row, which GetVersion reads on later starts.
                     string vsql = string.Format("Insert into Version (Version) values ({0})", newVersion);
 
