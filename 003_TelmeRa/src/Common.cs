@@ -516,68 +516,66 @@ namespace TelmeRa
         {
             Dictionary<RPControl, RPPageControls> dicCtrl = new Dictionary<RPControl, RPPageControls>();
 
-            using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
-            using (BinaryReader r = new BinaryReader(fs, Encoding.Unicode))
+            FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read);
+            BinaryReader r = new BinaryReader(fs, Encoding.Unicode);
+
+            int fileLen = (int)r.BaseStream.Length;
+
+            while (fileLen > 0)
             {
+                RPControl rpCtrl = new RPControl();
+                RPPageControls rpPage = new RPPageControls();
+                int rpc1 = System.Runtime.InteropServices.Marshal.SizeOf(typeof(RPControl));
+                int rpc2 = System.Runtime.InteropServices.Marshal.SizeOf(typeof(RPControlTest));
 
-                int fileLen = (int)r.BaseStream.Length;
-
-                while (fileLen > 0)
+                byte[] buffer = r.ReadBytes(Marshal.SizeOf(rpCtrl));
+                if (buffer.Length < Marshal.SizeOf(rpCtrl))
                 {
-                    RPControl rpCtrl = new RPControl();
-                    RPPageControls rpPage = new RPPageControls();
-                    int rpc1 = System.Runtime.InteropServices.Marshal.SizeOf(typeof(RPControl));
-                    int rpc2 = System.Runtime.InteropServices.Marshal.SizeOf(typeof(RPControlTest));
+                    break;
+                }
+                fileLen -= (int)buffer.Length;
 
-                    byte[] buffer = r.ReadBytes(Marshal.SizeOf(rpCtrl));
-                    if (buffer.Length < Marshal.SizeOf(rpCtrl))
-                    {
+                rpCtrl = (RPControl)ByteToStruct(buffer, rpCtrl.GetType());
+
+                switch (rpCtrl.Id)
+                {
+                    //图片
+                    case (int)ControlType.Image:
+                        dicCtrl.Add(rpCtrl, rpPage);
+
+                        buffer = r.ReadBytes(rpCtrl.Length);
+                        fileLen -= buffer.Length;
+                        //保存图片
+                        if (rpCtrl.Name != "")
+                        {
+                            string imgPath = savePath + "\\" + rpCtrl.Name;
+                            if (IsInsideFolder(savePath, imgPath))
+                            {
+                                SaveImg(buffer, imgPath, FileMode.Create);
+                            }
+                        }
+
                         break;
-                    }
-                    fileLen -= (int)buffer.Length;
+                    //分页
+                    case (int)ControlType.Page:
+                        rpPage = (RPPageControls)ByteToStruct(buffer, rpPage.GetType());
 
-                    rpCtrl = (RPControl)ByteToStruct(buffer, rpCtrl.GetType());
-
-                    switch (rpCtrl.Id)
-                    {
-                        //图片
-                        case (int)ControlType.Image:
-                            dicCtrl.Add(rpCtrl, rpPage);
-
-                            buffer = r.ReadBytes(rpCtrl.Length);
-                            fileLen -= buffer.Length;
-                            //保存图片
-                            if (rpCtrl.Name != "")
+                        //找到对应一页的所有信息
+                        foreach (var keyValue in dicCtrl)
+                        {
+                            if (keyValue.Key.Name == rpPage.Name)
                             {
-                                string imgPath = savePath + "\\" + rpCtrl.Name;
-                                if (IsInsideFolder(savePath, imgPath))
-                                {
-                                    SaveImg(buffer, imgPath, FileMode.Create);
-                                }
+                                dicCtrl[keyValue.Key] = rpPage;
+                                break;
                             }
-
-                            break;
-                        //分页
-                        case (int)ControlType.Page:
-                            rpPage = (RPPageControls)ByteToStruct(buffer, rpPage.GetType());
-
-                            //找到对应一页的所有信息
-                            foreach (var keyValue in dicCtrl)
-                            {
-                                if (keyValue.Key.Name == rpPage.Name)
-                                {
-                                    dicCtrl[keyValue.Key] = rpPage;
-                                    break;
-                                }
-                            }
-                            break;
-                    }
-
+                        }
+                        break;
                 }
 
-                fs.Close();
-                r.Close();
             }
+
+            fs.Close();
+            r.Close();
 
             return dicCtrl;
         }
