@@ -461,6 +461,11 @@ namespace TelmeRa
                 {
                     image.Save(ms, System.Drawing.Imaging.ImageFormat.Icon);
                 }
+                else
+                {
+                    // An image made in memory (MemoryBmp) has no file format of its own.
+                    image.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+                }
                 byte[] buffer = new byte[ms.Length];
                 //Image.Save()会改变MemoryStream的Position，需要重新Seek到Begin
                 ms.Seek(0, SeekOrigin.Begin);
@@ -524,6 +529,10 @@ namespace TelmeRa
                 int rpc2 = System.Runtime.InteropServices.Marshal.SizeOf(typeof(RPControlTest));
 
                 byte[] buffer = r.ReadBytes(Marshal.SizeOf(rpCtrl));
+                if (buffer.Length < Marshal.SizeOf(rpCtrl))
+                {
+                    break;
+                }
                 fileLen -= (int)buffer.Length;
 
                 rpCtrl = (RPControl)ByteToStruct(buffer, rpCtrl.GetType());
@@ -601,13 +610,15 @@ namespace TelmeRa
         {
             try
             {
-                FileStream fs = new FileStream(savePath, mode);
-                BinaryWriter w = new BinaryWriter(fs, Encoding.Unicode);
+                using (FileStream fs = new FileStream(savePath, mode))
+                {
+                    BinaryWriter w = new BinaryWriter(fs, Encoding.Unicode);
 
-                w.Write(buff, 0, buff.Length);
+                    w.Write(buff, 0, buff.Length);
 
-                fs.Close();
-                w.Close();
+                    fs.Close();
+                    w.Close();
+                }
             }
             catch
             {
@@ -774,10 +785,14 @@ namespace TelmeRa
                             extraImage = new Bitmap(ms);
                         }
                         graph.DrawImage(extraImage, 0, h - 20, 40, 20);
+                        extraImage.Dispose();
 
                         graph.Dispose();
                     }
-                    return Bitmap2BitmapImage(bitmap);
+                    using (bitmap)
+                    {
+                        return Bitmap2BitmapImage(bitmap);
+                    }
                 }
             }
             catch (Exception e)
@@ -852,7 +867,7 @@ namespace TelmeRa
                 byte high = buf[i + 1];
                 int temp = (short)(((high & 0xFF) << 8) | low);
                 temp *= multiple;
-                if (temp > MAX)
+                if (temp > MAX || temp < -32768)
                 {
                     isClip++;
                 }
