@@ -38,7 +38,6 @@ namespace TelmeRa
         object lockobje = 0;
         private Task LoadImgTask;
         private CancellationTokenSource tokenSource = new CancellationTokenSource();
-        private CancellationToken token;
 
         public PageMain()
         {
@@ -145,6 +144,7 @@ namespace TelmeRa
                         switch (type)
                         {
                             case ".vir":
+                            case ".rephir":
                                 {
                                     string editPath = e.FullPath;
                                     ImageControl imgControl = this.ImgList.FirstOrDefault(o => o.Path == editPath);
@@ -219,12 +219,17 @@ namespace TelmeRa
                             imgControl.Path = file.FullPath;
                             imgControl.FileName = Path.GetFileName(file.FullPath);
                         }
+                        IRImageFile irFile = ImageManage.FileList.FirstOrDefault(o => o.Path == editPath);
+                        if (irFile != null)
+                        {
+                            irFile.Path = file.FullPath;
+                        }
                     }));
                     break;
             }
         }
         
-        public void LoadImg(string path)
+        public void LoadImg(string path, CancellationToken token)
         {
             try
             {
@@ -300,7 +305,7 @@ namespace TelmeRa
                 {
                     ImgList.Clear();
                 }));
-                ImageManage.FileList.Clear();
+                this.Dispatcher.Invoke(new Action(() => ImageManage.FileList.Clear()));
                 int count = fileListCheck.Count;
                 for (int i = 1; i <= count; )
                 {
@@ -456,14 +461,14 @@ namespace TelmeRa
                 while (!IsIdle) ;
                 IsIdle = false;
                 tokenSource = new CancellationTokenSource();
-                token = tokenSource.Token;
+                CancellationToken token = tokenSource.Token;
                 LoadImgTask = System.Threading.Tasks.Task.Factory.StartNew(() =>
                 {
                     if (e.AddedItems.Count > 0)
                     {
                         IRFold fold = e.AddedItems[0] as IRFold;
                         Common.CurrentFilePath = fold.Path;
-                        LoadImg(fold.Path);
+                        LoadImg(fold.Path, token);
                         watcher.Path = fold.Path;
                         watcher.EnableRaisingEvents = true;
                     }
@@ -483,7 +488,7 @@ namespace TelmeRa
                     System.Threading.Thread.Sleep(10);
                 }
                 tokenSource = new CancellationTokenSource();
-                token = tokenSource.Token;
+                CancellationToken token = tokenSource.Token;
                 LoadImgTask = System.Threading.Tasks.Task.Factory.StartNew(() =>
                 {
                     lock (lockobje)
@@ -495,7 +500,7 @@ namespace TelmeRa
                     {
                         IRFold fold = e.AddedItems[0] as IRFold;
                         Common.CurrentFilePath = fold.Path;
-                        LoadImg(fold.Path);
+                        LoadImg(fold.Path, token);
                         watcher.Path = fold.Path;
                         watcher.EnableRaisingEvents = true;
                     }
