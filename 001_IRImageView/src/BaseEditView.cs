@@ -206,6 +206,10 @@ namespace IRImageView
         ///可见光透明红外
         /// </summary>
         protected Bitmap IRtransparencyImage;
+        /// <summary>
+        /// The photo crop that mode 3 last put into Image; disposed once the next crop replaces it.
+        /// </summary>
+        Bitmap cutImage;
 
         /// <summary>
         ///用于高低点
@@ -496,7 +500,10 @@ namespace IRImageView
                             // layouts always crop from the full photo. A null crop leaves Image
                             // null, and later layouts do nothing until ImageShowType assigns Image
                             // again.
-                            Image = CutImage();
+                            Bitmap oldCut = cutImage;
+                            Image = cutImage = CutImage();
+                            if (oldCut != null)
+                                oldCut.Dispose();
                             PossMerge(IrImageRect);
                             break;
                     }
@@ -571,9 +578,10 @@ namespace IRImageView
             int zoom_change = 1;
             // Centres the zoomed thermal size on the zoomed photo and adds the calibration
             // difference. For a 640x480 photo at zoom 1, a 160x120 thermal image at iR_Zoom 2 and
-            // zero offsets, the crop is X 160, Y 120, W 320, H 240.
-            r.X = ((w_visible - wi) / 2 + (iR_Hor_Offset - visible_Hor_Offset * zoom_change)) / zoom+this.IRUserOffsetx*zoomScale;
-            r.Y = ((h_vivisble - hi) / 2 + (iR_Ver_Offset - visible_ver_Offset * zoom_change))/zoom+this.IRUserOffsety*zoomScale;
+            // zero offsets, the crop is X 160, Y 120, W 320, H 240. The user offset, in thermal
+            // pixels, becomes photo pixels at the crop's scale (wi / zoom over the thermal size).
+            r.X = ((w_visible - wi) / 2 + (iR_Hor_Offset - visible_Hor_Offset * zoom_change)) / zoom+this.IRUserOffsetx*wi/zoom/iRImageWith;
+            r.Y = ((h_vivisble - hi) / 2 + (iR_Ver_Offset - visible_ver_Offset * zoom_change))/zoom+this.IRUserOffsety*hi/zoom/irImageHight;
             r.Width = wi / zoom;
             r.Height = hi / zoom;
            // The casts truncate toward zero before cropping.
@@ -649,7 +657,9 @@ namespace IRImageView
                 {
                     // Re-alphas the existing overlay instead of rebuilding it. With no overlay
                     // yet, the new value takes effect at the next PossMerge.
-                    IRtransparencyImage = SetBitmapAlpha(IRtransparencyImage, IRtransparency);
+                    Bitmap old = IRtransparencyImage;
+                    IRtransparencyImage = SetBitmapAlpha(old, IRtransparency);
+                    old.Dispose();
                     this.Invalidate();
                 }
             }
