@@ -241,10 +241,10 @@ namespace IRMeterLibrary
         }
         public string byte2str(byte[] bytes)
         {
-            string tl = Encoding.ASCII.GetString(bytes);
-            // ASCII decoding turns bytes above 127 into '?', so those and NUL padding are dropped,
-            // for example "AB\0\0" becomes "AB".
-            tl = tl.Replace("?", "").Replace("\0", "");
+            string tl = Encoding.GetEncoding("us-ascii", EncoderFallback.ReplacementFallback, new DecoderReplacementFallback("")).GetString(bytes);
+            // ASCII decoding drops bytes above 127 and the NUL padding is removed, for example
+            // "AB\0\0" becomes "AB"; a real '?' in the text stays.
+            tl = tl.Replace("\0", "");
             return tl;
         }
     }
