@@ -1985,42 +1985,42 @@ namespace TelmeRa
             // reads.
             FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read);
             BinaryReader writer = new BinaryReader(fs, Encoding.Unicode);
-            try
-            {
-                int nLength = 0;
-                // The whole file length is taken up front and reduced by each read. A file with no
-                // bytes returns an empty list.
-                nLength = (int)writer.BaseStream.Length;
+            int nLength = 0;
+            // The whole file length is taken up front and reduced by each read. A file with no
+            // bytes returns an empty list.
+            nLength = (int)writer.BaseStream.Length;
 
-                while (nLength > 0)
-                {
-                    RPControl item = new RPControl();
-                    // The header size comes from `Marshal.SizeOf`, so it must match how the package
-                    // was written.
-                    byte[] buff = writer.ReadBytes(Marshal.SizeOf(item));
-                    nLength = nLength - buff.Length;
-                    // The header bytes become an `RPControl`, whose `Name` and `Length` drive the
-                    // rest of the record.
-                    item = (RPControl)ByteToStruct(buff, typeof(RPControl));
-                    collection.Add(item);
-                    // The payload is exactly `item.Length` bytes, and it becomes the file named by
-                    // the header.
-                    buff = writer.ReadBytes(item.Length);
-                    nLength = nLength - buff.Length;
-                    // The payload is written as `savePath\Name`.
-                    string filePath = savePath + "\\" + item.Name;
-                    // A name that resolves outside `savePath`, such as one containing `..\`, is not
-                    // written. Its bytes are still consumed, so the next record still lines up.
-                    if (IsInsideFolder(savePath, filePath))
-                        SaveImg(buff, filePath, FileMode.Create);
-                }
-            }
-            finally
+            while (nLength > 0)
             {
-                // The stream is closed once every record is read, or when a record fails to read.
-                fs.Close();
-                writer.Close();
+                RPControl item = new RPControl();
+                // The header size comes from `Marshal.SizeOf`, so it must match how the package
+                // was written.
+                byte[] buff = writer.ReadBytes(Marshal.SizeOf(item));
+                // A header cut short by a truncated package ends the read, so the stream below is
+                // still closed.
+                if (buff.Length < Marshal.SizeOf(item))
+                {
+                    break;
+                }
+                nLength = nLength - buff.Length;
+                // The header bytes become an `RPControl`, whose `Name` and `Length` drive the rest
+                // of the record.
+                item = (RPControl)ByteToStruct(buff, typeof(RPControl));
+                collection.Add(item);
+                // The payload is exactly `item.Length` bytes, and it becomes the file named by the
+                // header.
+                buff = writer.ReadBytes(item.Length);
+                nLength = nLength - buff.Length;
+                // The payload is written as `savePath\Name`.
+                string filePath = savePath + "\\" + item.Name;
+                // A name that resolves outside `savePath`, such as one containing `..\`, is not
+                // written. Its bytes are still consumed, so the next record still lines up.
+                if (IsInsideFolder(savePath, filePath))
+                    SaveImg(buff, filePath, FileMode.Create);
             }
+            // The stream is closed once every record is read.
+            fs.Close();
+            writer.Close();
             return collection;
         }
 
