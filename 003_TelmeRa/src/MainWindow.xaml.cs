@@ -1996,6 +1996,12 @@ namespace TelmeRa
                 // The header size comes from `Marshal.SizeOf`, so it must match how the package
                 // was written.
                 byte[] buff = writer.ReadBytes(Marshal.SizeOf(item));
+                // A header cut short by a truncated package ends the read, so the stream below is
+                // still closed.
+                if (buff.Length < Marshal.SizeOf(item))
+                {
+                    break;
+                }
                 nLength = nLength - buff.Length;
                 // The header bytes become an `RPControl`, whose `Name` and `Length` drive the rest
                 // of the record.
