@@ -45,6 +45,7 @@ namespace TelmeRa
                     if (Common.FontInfo.ContainsKey(item.Name))
                     {
                         Font myfont = new System.Drawing.Font(item.Name,20);
+                        myfont.Dispose();
                      
                         cbo_font.Items.Add(item.Name);
                     }
@@ -324,6 +325,7 @@ namespace TelmeRa
                 {
                     SelectImage.Source = Common.ToBitmapSource((Bitmap)img);
                 }
+                img.Dispose();
             }
         }
 
@@ -387,7 +389,7 @@ namespace TelmeRa
 
         private void cbo_font_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (currentTextBox != null)
+            if (currentTextBox != null && cbo_font.SelectedItem != null)
             {
                 string strName = cbo_font.SelectedItem.ToString();
                 currentTextBox.FontFamily = new System.Windows.Media.FontFamily(strName);
