@@ -502,6 +502,12 @@ namespace TelmeRa
                         }
                         Progress(0, 0);
                     });
+                    // A page that cannot be written (e.g. its .hir was deleted) ends the save: the progress closes and says so.
+                    handleTask.ContinueWith(t =>
+                    {
+                        Progress(0, 0);
+                        this.Dispatcher.Invoke(new Action(() => MessageBox.Show(this.FindResource("msgSaveNO") as string, "", MessageBoxButton.OK, MessageBoxImage.Error)));
+                    }, TaskContinuationOptions.OnlyOnFaulted);
                     handleTask.Start();
 
 
@@ -829,8 +835,9 @@ namespace TelmeRa
                                         main.pagelist.lstImgList.Add(image);
                                         main.pagelist.Progress(++count, list.Count);
                                     }
-                                    catch (Exception)
+                                    catch (Exception ex)
                                     {
+                                        MessageBox.Show(ex.Message);
                                     }
                                 }));
                                 System.Threading.Thread.Sleep(10);
@@ -1123,7 +1130,9 @@ namespace TelmeRa
         /// <param name="e"></param>
         private void btn_AddImg_Click(object sender, RoutedEventArgs e)
         {
-            if (lstImgList.Count > 401)
+            // The images already in the report (all but the cover) and the new .hir among the selected.
+            if (lstImgList.Count - 1 + listImg.SelectedItems.Cast<ImageControl>().Count(s => Path.GetExtension(s.Path).ToLower() == ".hir"
+                && !lstImgList.Skip(1).Any(l => l.FileName == s.FileName)) > 400)
             {
                 MainWindow owner = this.Parent as MainWindow;
 
@@ -1460,6 +1469,7 @@ namespace TelmeRa
                                 TxtHelper.dt2txt(dt, dataPath, false);
                                 this.Dispatcher.BeginInvoke(new Action(() =>
                                 {
+                                    irPic.CloseImage();
                                     pro.Close();
                                     string msg = this.FindResource("msgSaveOK") as string;
                                     MessageBox.Show(msg + "\r\n" + dataPath);
