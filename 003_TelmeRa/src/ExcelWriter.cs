@@ -65,9 +65,10 @@ namespace TelmeRa
 
         public void CreatExcel(MainWindow mainWindow,string SavePath)
         {
+            FileStream fileStream = null;
             try
             {
-                FileStream fileStream = new FileStream(SavePath, FileMode.Create);
+                fileStream = new FileStream(SavePath, FileMode.Create);
                 workbook = new XSSFWorkbook();
                 var obj = (workbook as XSSFWorkbook).GetProperties();
                 var cp = obj.CoreProperties; //触发“文档属性”设置
@@ -298,6 +299,10 @@ namespace TelmeRa
                 }
 
                 MessageBox.Show(ex.Message);
+                if (fileStream != null)
+                {
+                    fileStream.Close();
+                }
             }
             // The page rendered in btnView is released, so the report list can show it again.
             mainWindow.Dispatcher.Invoke(new Action(() => mainWindow.btnView.Content = null));

@@ -83,6 +83,7 @@ namespace TelmeRa
         }
         public void CreatPDF(MainWindow mainWindow, string SavePath)
         {
+            FileStream fileStream = null;
             try
             {
                 Document document = new Document(PageSize.A4, 50, 50, 50, 50);
@@ -90,7 +91,9 @@ namespace TelmeRa
                 float width = PageSize.A4.Width;
                 float height = PageSize.A4.Height;
 
-                PdfWriter writerPdf = PdfWriter.GetInstance(document, new FileStream(SavePath, FileMode.Create));
+                // Document.Close flushes the stream but does not close it, so it is closed below.
+                fileStream = new FileStream(SavePath, FileMode.Create);
+                PdfWriter writerPdf = PdfWriter.GetInstance(document, fileStream);
                 Phrase phrase = new Phrase("");
 
                 document.Open();
@@ -357,6 +360,13 @@ namespace TelmeRa
                     progressDelegate(mainWindow.pagelist.lstImgList.Count, mainWindow.pagelist.lstImgList.Count);
                 }
             }
+            finally
+            {
+                if (fileStream != null)
+                {
+                    fileStream.Close();
+                }
+            }
             // The page rendered in btnView is released, so the report list can show it again.
             mainWindow.Dispatcher.Invoke(new Action(() => mainWindow.btnView.Content = null));
         }
@@ -367,9 +377,11 @@ namespace TelmeRa
             doc = document;
             float width = PageSize.A4.Width;
             float height = PageSize.A4.Height;
+            FileStream fileStream = null;
             try
             {
-                PdfWriter writerPdf = PdfWriter.GetInstance(document, new FileStream(SavePath, FileMode.Create));
+                fileStream = new FileStream(SavePath, FileMode.Create);
+                PdfWriter writerPdf = PdfWriter.GetInstance(document, fileStream);
 
                 document.Open();
                 document.NewPage();
@@ -392,6 +404,13 @@ namespace TelmeRa
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
+            }
+            finally
+            {
+                if (fileStream != null)
+                {
+                    fileStream.Close();
+                }
             }
         }
 

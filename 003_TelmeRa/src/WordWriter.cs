@@ -60,7 +60,7 @@ namespace TelmeRa
 
         public void CreatRTF(MainWindow mainWindow, string SavePath)
         {
-
+            FileStream fileStream = null;
             try
             {
                 #region Create File
@@ -71,7 +71,9 @@ namespace TelmeRa
                 float h = PageSize.A4.Height;
                 RtfWriter2 writerRtf = null;
 
-                writerRtf = RtfWriter2.GetInstance(doc, new FileStream(SavePath, FileMode.Create));
+                // Document.Close flushes the stream but does not close it, so it is closed below.
+                fileStream = new FileStream(SavePath, FileMode.Create);
+                writerRtf = RtfWriter2.GetInstance(doc, fileStream);
                 writerRtf.GetDocumentSettings().SetDataCacheStyle(1);
                 Phrase pTmp = new Phrase("");
                 doc.Open();
@@ -266,6 +268,13 @@ namespace TelmeRa
                     progressDelegate(mainWindow.pagelist.lstImgList.Count, mainWindow.pagelist.lstImgList.Count);
                 }
             }
+            finally
+            {
+                if (fileStream != null)
+                {
+                    fileStream.Close();
+                }
+            }
         }
 
         public void CreatCoverRTF(PDFCover cover, string SavePath)
@@ -276,10 +285,12 @@ namespace TelmeRa
             float w = PageSize.A4.Width;
             float h = PageSize.A4.Height;
             RtfWriter2 writerRtf = null;
+            FileStream fileStream = null;
             try
             {
 
-                writerRtf = RtfWriter2.GetInstance(doc, new FileStream(SavePath, FileMode.Create));
+                fileStream = new FileStream(SavePath, FileMode.Create);
+                writerRtf = RtfWriter2.GetInstance(doc, fileStream);
 
                 doc.Open();
                 doc.NewPage();
@@ -302,6 +313,13 @@ namespace TelmeRa
             catch (Exception err)
             {
                 MessageBox.Show(err.Message);
+            }
+            finally
+            {
+                if (fileStream != null)
+                {
+                    fileStream.Close();
+                }
             }
         }
 
