@@ -431,6 +431,12 @@ namespace TelmeRa
                 IRow tempRow = sheet.CreateRow(RowCount++);
                 tempRow.HeightInPoints = RowHeight;
             }
+            bitmapIR.Dispose();
+            if (bitmapVis != null)
+            {
+                bitmapVis.Dispose();
+            }
+            bitmapFusion.Dispose();
         }
         private void InsertImage(Bitmap bitmap,int w, int h, int x,int y)
         {
@@ -916,6 +922,8 @@ namespace TelmeRa
             MemoryStream memStream = new MemoryStream();
             newImage.Save(memStream, ImageFormat.Png);
             smallPictureBin = memStream.ToArray();
+            memStream.Dispose();
+            newImage.Dispose();
             return smallPictureBin;
         }
 

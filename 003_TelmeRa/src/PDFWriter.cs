@@ -320,6 +320,7 @@ namespace TelmeRa
                                     imageObj.Width = image.ActualWidth;
                                     imageObj.Image = (Bitmap)Common.ImageSourceToImage(Common.ConvertToBitmapSource(image));
                                     InsertImage(writerPdf, imageObj.Image, (int)imageObj.Width, (int)imageObj.Height, (int)imageObj.X, (int)imageObj.Y);
+                                    imageObj.Image.Dispose();
                                     double count = Math.Ceiling((imageObj.Height * 46 / 842));
                                     this.page((int)count);
                                 }
@@ -334,6 +335,10 @@ namespace TelmeRa
                         if (progressDelegate != null)
                         {
                             progressDelegate(pageNum, mainWindow.pagelist.lstImgList.Count);
+                        }
+                        if (smallPng != null)
+                        {
+                            smallPng.Dispose();
                         }
                         irbox.CloseImage();
                         if (create)

@@ -245,6 +245,11 @@ namespace TelmeRa
                         {
                             progressDelegate(pageNum, mainWindow.pagelist.lstImgList.Count);
                         }
+                        irimage.Dispose();
+                        if (visimage != null)
+                        {
+                            visimage.Dispose();
+                        }
                         irbox.CloseImage();
 
                     }), null);
