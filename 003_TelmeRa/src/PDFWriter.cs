@@ -83,6 +83,7 @@ namespace TelmeRa
         }
         public void CreatPDF(MainWindow mainWindow, string SavePath)
         {
+            FileStream fileStream = null;
             try
             {
                 Document document = new Document(PageSize.A4, 50, 50, 50, 50);
@@ -90,7 +91,9 @@ namespace TelmeRa
                 float width = PageSize.A4.Width;
                 float height = PageSize.A4.Height;
 
-                PdfWriter writerPdf = PdfWriter.GetInstance(document, new FileStream(SavePath, FileMode.Create));
+                // Document.Close flushes the stream but does not close it, so it is closed below.
+                fileStream = new FileStream(SavePath, FileMode.Create);
+                PdfWriter writerPdf = PdfWriter.GetInstance(document, fileStream);
                 Phrase phrase = new Phrase("");
 
                 document.Open();
@@ -317,6 +320,7 @@ namespace TelmeRa
                                     imageObj.Width = image.ActualWidth;
                                     imageObj.Image = (Bitmap)Common.ImageSourceToImage(Common.ConvertToBitmapSource(image));
                                     InsertImage(writerPdf, imageObj.Image, (int)imageObj.Width, (int)imageObj.Height, (int)imageObj.X, (int)imageObj.Y);
+                                    imageObj.Image.Dispose();
                                     double count = Math.Ceiling((imageObj.Height * 46 / 842));
                                     this.page((int)count);
                                 }
@@ -331,6 +335,10 @@ namespace TelmeRa
                         if (progressDelegate != null)
                         {
                             progressDelegate(pageNum, mainWindow.pagelist.lstImgList.Count);
+                        }
+                        if (smallPng != null)
+                        {
+                            smallPng.Dispose();
                         }
                         irbox.CloseImage();
                         if (create)
@@ -357,6 +365,13 @@ namespace TelmeRa
                     progressDelegate(mainWindow.pagelist.lstImgList.Count, mainWindow.pagelist.lstImgList.Count);
                 }
             }
+            finally
+            {
+                if (fileStream != null)
+                {
+                    fileStream.Close();
+                }
+            }
             // The page rendered in btnView is released, so the report list can show it again.
             mainWindow.Dispatcher.Invoke(new Action(() => mainWindow.btnView.Content = null));
         }
@@ -367,9 +382,11 @@ namespace TelmeRa
             doc = document;
             float width = PageSize.A4.Width;
             float height = PageSize.A4.Height;
+            FileStream fileStream = null;
             try
             {
-                PdfWriter writerPdf = PdfWriter.GetInstance(document, new FileStream(SavePath, FileMode.Create));
+                fileStream = new FileStream(SavePath, FileMode.Create);
+                PdfWriter writerPdf = PdfWriter.GetInstance(document, fileStream);
 
                 document.Open();
                 document.NewPage();
@@ -392,6 +409,13 @@ namespace TelmeRa
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
+            }
+            finally
+            {
+                if (fileStream != null)
+                {
+                    fileStream.Close();
+                }
             }
         }
 
