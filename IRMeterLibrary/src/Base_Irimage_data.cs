@@ -1,7 +1,7 @@
 /*
  * Reads an infrared image file whose last four bytes hold the file offset of its header. OpenImage
  * marshals the header struct from that offset, fills default overlay zooms for files that left
- * them as 0 or 65535, and then moves nowdatanum just past the header so derived classes can read
+ * them as 0 or 65535, and then moves readOffset just past the header so derived classes can read
  * the sections that follow; it returns false, instead, for a file that is no such image (no trailer
  * pointing at a header, a zero size, or sections that overrun the file). The protected helpers pull raw byte ranges through irFileInfo and turn
  * them into a bitmap, sound bytes or custom data. irFileInfo is set only in OpenImage, so it must
@@ -10,7 +10,6 @@
 using System;
 using System.Drawing;
 using System.IO;
-using System.Linq.Expressions;
 using System.Runtime.InteropServices;
 using System.Text;
 namespace IRMeterLibrary
@@ -33,25 +32,25 @@ namespace IRMeterLibrary
             int headsize = Marshal.SizeOf(typeof(IR160struct.File_Para_t));
             if (length < 4 + headsize)
                 return false;
-            byte[] datanum = irFileInfo.file2byte(irFileInfo.FileLength - 4, 4);
+            byte[] trailer = irFileInfo.file2byte(irFileInfo.FileLength - 4, 4);
             // BitConverter reads the four bytes in the machine's byte order.
-            Int32 num = BitConverter.ToInt32(datanum, 0);
-            if (num < 0 || num > length - 4 - headsize)
+            Int32 headerOffset = BitConverter.ToInt32(trailer, 0);
+            if (headerOffset < 0 || headerOffset > length - 4 - headsize)
                 return false;
-            nowdatanum = num;
+            readOffset = headerOffset;
             //headdata包含所有的图像信息
-            headdata = (IR160struct.File_Para_t)BytesToStruct(typeof(IR160struct.File_Para_t), nowdatanum);
+            headdata = (IR160struct.File_Para_t)BytesToStruct(typeof(IR160struct.File_Para_t), readOffset);
             // The header must give a size and sections that fit between it and the trailer.
             IR160struct.File_Para_t h = headdata;
             if (h.IR_Width == 0 || h.IR_Height == 0 || h.IR_Data_Len < (long)h.IR_Width * h.IR_Height * 2 || h.Visible_Len < 0 || h.Sound_Len < 0 || h.User_Len < 0 || h.Text_Len < 0
-                || (long)num + headsize + h.IR_Data_Len + h.Visible_Len + h.Sound_Len + h.User_Len + h.Text_Len > length - 4)
+                || (long)headerOffset + headsize + h.IR_Data_Len + h.Visible_Len + h.Sound_Len + h.User_Len + h.Text_Len > length - 4)
                 return false;
             // Defaults are written into headdata before the offset moves, so any later reader and
             // isMerge see the filled zoom values.
             possOldIRFile();
-            // nowdatanum now points just past the header; for example, a header at 1000 with a
+            // readOffset now points just past the header; for example, a header at 1000 with a
             // 200-byte struct leaves it at 1200.
-            nowdatanum += Marshal.SizeOf(headdata);
+            readOffset += Marshal.SizeOf(headdata);
             return true;
         }
 
@@ -91,7 +90,7 @@ namespace IRMeterLibrary
         /// <summary>
         /// Running file offset shared with derived classes.
         /// </summary>
-        protected int nowdatanum;
+        protected int readOffset;
         protected IR160struct.File_Para_t headdata;
 
         protected string filePath;
@@ -117,11 +116,11 @@ namespace IRMeterLibrary
         {
 
             int size = Marshal.SizeOf(strcutType);
-            byte[] datanum = irFileInfo.file2byte(startnum, size);
+            byte[] bytes = irFileInfo.file2byte(startnum, size);
             IntPtr dataHandle = Marshal.AllocHGlobal(size);
             try
             {
-                Marshal.Copy(datanum, 0, dataHandle, size);
+                Marshal.Copy(bytes, 0, dataHandle, size);
                 return Marshal.PtrToStructure(dataHandle, strcutType);
             }
             finally
@@ -139,14 +138,13 @@ namespace IRMeterLibrary
 
         protected Bitmap DealVisibleLightImage(int startnum, int length)
         {
-            byte[] datanum = irFileInfo.file2byte(startnum, length);
+            byte[] bytes = irFileInfo.file2byte(startnum, length);
 
 
-            MemoryStream memStream = new MemoryStream(datanum);
+            MemoryStream memStream = new MemoryStream(bytes);
             // The stream stays open, because a GDI+ Bitmap reads from its source stream for its
             // whole lifetime.
-            Bitmap bit = new Bitmap(memStream);
-            return bit;
+            return new Bitmap(memStream);
         }
 
         protected byte[] CustomData(int startnum, int length)
@@ -241,11 +239,11 @@ namespace IRMeterLibrary
         }
         public string byte2str(byte[] bytes)
         {
-            string tl = Encoding.GetEncoding("us-ascii", EncoderFallback.ReplacementFallback, new DecoderReplacementFallback("")).GetString(bytes);
+            string text = Encoding.GetEncoding("us-ascii", EncoderFallback.ReplacementFallback, new DecoderReplacementFallback("")).GetString(bytes);
             // ASCII decoding drops bytes above 127 and the NUL padding is removed, for example
             // "AB\0\0" becomes "AB"; a real '?' in the text stays.
-            tl = tl.Replace("\0", "");
-            return tl;
+            text = text.Replace("\0", "");
+            return text;
         }
     }
 }

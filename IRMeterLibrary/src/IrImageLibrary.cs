@@ -48,7 +48,7 @@ namespace IRMeterLibrary
                 headdata = new File_Para_t();
                 return false;
             }
-            int pos = nowdatanum;
+            int pos = readOffset;
             irHeader = (IR_Header_t)BytesToStruct(typeof(IR_Header_t), pos);
             byte[] frame = irFileInfo.file2byte(pos + hsize, headdata.IR_Data_Len - hsize);
             pos += headdata.IR_Data_Len;
