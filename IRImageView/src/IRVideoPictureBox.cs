@@ -391,8 +391,7 @@ namespace IRImageView
 
         /// <summary>
         /// Shows one raw frame and writes it while recording; a frame of another size raises
-        /// IrBadRawEvent instead. Called under videoLock. irdata must be an Irimage_data, or the
-        /// cast throws InvalidCastException on every frame.
+        /// IrBadRawEvent instead. Called under videoLock.
         /// </summary>
         void showFrame(byte[] bytes)
         {
@@ -402,7 +401,7 @@ namespace IRImageView
                 raise(() => IrBadRawEvent?.Invoke());
                 return;
             }
-            ((IRMeterLibrary.Irimage_data)irdata).AdToBmp(bytes);
+            irdata.AdToBmp(bytes);
             if (recorder != null)
             {
                 recorder.Write((int)recordClock.ElapsedMilliseconds);
@@ -637,19 +636,19 @@ namespace IRImageView
                     if (devs[i] == "CEM Camera" || devs[i] == "UVC Camera")
                     {
                         log("打开设备");
-                        UVCService.UVC_VERSION_STRUCT uVC_VERSION_STRUCT = uSBCamTools.openDevice(i);
+                        UVCService.UVC_VERSION_STRUCT deviceInfo = uSBCamTools.openDevice(i);
 
-                        if (uVC_VERSION_STRUCT.ir_ad_width > 0)
+                        if (deviceInfo.ir_ad_width > 0)
                         {
                             // FilePara is copied out, changed and assigned back, so the new size
                             // reaches irdata through its setter.
-                            IRMeterLibrary.IR160struct.File_Para_t tpara = ((IRMeterLibrary.Base_Irimage_data)irdata).FilePara;
-                            tpara.IR_Width = uVC_VERSION_STRUCT.ir_ad_width;
-                            tpara.IR_Height = uVC_VERSION_STRUCT.ir_ad_height;
+                            IRMeterLibrary.IR160struct.File_Para_t tpara = irdata.FilePara;
+                            tpara.IR_Width = deviceInfo.ir_ad_width;
+                            tpara.IR_Height = deviceInfo.ir_ad_height;
                             // The page shows the device as the model; the SDK reports no serial.
                             tpara.Flag = Encoding.ASCII.GetBytes(devs[i].PadRight(16, '\0'));
                             tpara.Serial_Num = "";
-                            ((IRMeterLibrary.Base_Irimage_data)irdata).FilePara = tpara;
+                            irdata.FilePara = tpara;
                             setIRImageSize(tpara.IR_Width, tpara.IR_Height);
                             IsDeviceOpen = true;
                         }
