@@ -263,7 +263,7 @@ namespace IRImageView
                             d.Tempobj.Reflec = ir_Point_Struct.Reflec;
                             if (d.Tempobj.Reflec == 0)
                                 d.Tempobj.Reflec = irSetup.Reflec;
-                            d.Index = (int)ir_Point_Struct.ID;
+                            d.Index = ir_Point_Struct.ID;
 
                             // AddDrawObj also runs possObjPam, which fills any parameter that is
                             // still zero.
@@ -313,12 +313,12 @@ namespace IRImageView
                             if (l.Tempobj.Reflec == 0)
                                 l.Tempobj.Reflec = irSetup.Reflec;
                             //挑出这里的最大值最小值
-                            IrRectDataObj lines = this.irdata.getRectTemp(l.getAllPoint(), l.Tempobj.Eess,
+                            IrRectDataObj lineTemp = this.irdata.getRectTemp(l.getAllPoint(), l.Tempobj.Eess,
                                 ir_Line_Struct.Dist, l.Tempobj.Offset, l.Tempobj.Env, l.Tempobj.Humid / 100f, l.Tempobj.Reflec);
                             // getRectTemp receives humidity divided by 100, and only the two
                             // positions are taken from its result; the stored temperatures stay.
-                            l.Tempobj.MaxTempPoint = lines.MaxTempPoint;
-                            l.Tempobj.MinTempPoint = lines.MinTempPoint;
+                            l.Tempobj.MaxTempPoint = lineTemp.MaxTempPoint;
+                            l.Tempobj.MinTempPoint = lineTemp.MinTempPoint;
 
                             this.AddDrawObj(l);
                         }
@@ -365,12 +365,12 @@ namespace IRImageView
                             if (r.Tempobj.Reflec == 0)
                                 r.Tempobj.Reflec = irSetup.Reflec;
                             //挑出这里的最大值最小值
-                            IrRectDataObj rect = this.irdata.getRectTemp(r.getAllPoint(), r.Tempobj.Eess,
+                            IrRectDataObj rectTemp = this.irdata.getRectTemp(r.getAllPoint(), r.Tempobj.Eess,
                                 ir_Rect_Struct.Dist, r.Tempobj.Offset, r.Tempobj.Env, r.Tempobj.Humid / 100f, r.Tempobj.Reflec);
                             // Only the positions come from the fresh result; the stored max, min
                             // and average remain.
-                            r.Tempobj.MaxTempPoint = rect.MaxTempPoint;
-                            r.Tempobj.MinTempPoint = rect.MinTempPoint;
+                            r.Tempobj.MaxTempPoint = rectTemp.MaxTempPoint;
+                            r.Tempobj.MinTempPoint = rectTemp.MinTempPoint;
 
                             this.AddDrawObj(r);
                         }
@@ -905,7 +905,6 @@ namespace IRImageView
                 // is passed as held, without the division by 100 used for other shapes.
                 if (obj.Type == IRObjType.PointToPoint)
                 {
-                    Point[] points = obj.getAllPoint();
                     IRPointToPointObj pp = obj as IRPointToPointObj;
                     float ftA;
                     ftA = irdata.getSpotTemp_para(new Point((int)pp.StartX, (int)pp.StartY),
@@ -922,15 +921,15 @@ namespace IRImageView
                 {
                     // Other shapes go through getRectTemp over all of their pixels; if it returns
                     // null, the previous values stay.
-                    IrRectDataObj ob = irdata.getRectTemp(obj.getAllPoint(),
+                    IrRectDataObj regionTemp = irdata.getRectTemp(obj.getAllPoint(),
                         obj.Tempobj.Eess, obj.Tempobj.Dist, obj.Tempobj.Offset, obj.Tempobj.Env, obj.Tempobj.Humid / 100f, obj.Tempobj.Reflec);
-                    if (ob != null)
+                    if (regionTemp != null)
                     {
-                        obj.Tempobj.MaxTempPoint = ob.MaxTempPoint;
-                        obj.Tempobj.MinTempPoint = ob.MinTempPoint;
-                        obj.Tempobj.MaxTemp = ob.MaxTemp;
-                        obj.Tempobj.MinTemp = ob.MinTemp;
-                        obj.Tempobj.AvgTemp = ob.AvgTemp;
+                        obj.Tempobj.MaxTempPoint = regionTemp.MaxTempPoint;
+                        obj.Tempobj.MinTempPoint = regionTemp.MinTempPoint;
+                        obj.Tempobj.MaxTemp = regionTemp.MaxTemp;
+                        obj.Tempobj.MinTemp = regionTemp.MinTemp;
+                        obj.Tempobj.AvgTemp = regionTemp.AvgTemp;
                     }
                 }
             }
