@@ -1,5 +1,5 @@
 /*
- * Tests of the picture control: each job through IRPictureBoxLibrary as a host uses it, driven
+ * Tests of the picture control: what a host does with IRPictureBoxLibrary, driven
  * by mouse and key events, then the rules they rest on. The .Hir files are made by the tests:
  * HirFile writes the frame, the library's SaveAs and SaveImage write the user records.
  */

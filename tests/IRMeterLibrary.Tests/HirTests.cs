@@ -1,5 +1,5 @@
 /*
- * Tests of the .Hir library: one per job (open and measure, save and read back, live frame,
+ * Tests of the .Hir library: one per use (open and measure, save and read back, live frame,
  * palette and level/span), then the rules they rest on.
  */
 using System;
