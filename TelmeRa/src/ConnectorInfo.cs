@@ -3,7 +3,6 @@
  * point and orientation.
  */
 using System.Windows;
-using System.Windows.Controls;
 
 namespace TelmeRa
 {

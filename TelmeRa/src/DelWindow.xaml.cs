@@ -4,7 +4,6 @@
  * window without a result. Dragging the title label moves the window.
  */
 using System.Windows;
-using System.IO.Ports;
 
 namespace TelmeRa
 {

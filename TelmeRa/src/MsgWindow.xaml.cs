@@ -1,10 +1,5 @@
-using System.Data.SQLite;
-using System.Drawing.Drawing2D;
-using System.Management;
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Input;
-using System.Windows.Threading;
 
 namespace TelmeRa
 {

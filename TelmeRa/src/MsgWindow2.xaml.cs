@@ -3,7 +3,6 @@
  * the X button closes it.
  */
 using System.Windows;
-using System.Windows.Controls;
 
 namespace TelmeRa
 {

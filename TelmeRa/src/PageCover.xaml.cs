@@ -1,21 +1,12 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Data.SQLite;
-using System.Diagnostics;
 using System.Drawing;
-using System.Drawing.Drawing2D;
 using System.Linq;
-using System.Management;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using System.Windows.Media;
-using System.Windows.Threading;
 
 using DesignerComponent = WPFDesigner.DesignerComponent;
-using Designer = WPFDesigner.Designer;
 namespace TelmeRa
 {
     #region 继承Pagex

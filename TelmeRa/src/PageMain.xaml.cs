@@ -7,17 +7,14 @@ using System.IO;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using TelmeRa.Parameter;
 using System.Threading.Tasks;
 using System.Windows.Threading;
 using System.Threading;
 using System.Collections.ObjectModel;
 using System.Data.SQLite;
-using Microsoft.Win32;
 namespace TelmeRa
 {
     /// <summary>

@@ -6,7 +6,6 @@
  * (CommentControl, PART_COMMENT), 5 the table of measurement objects, 6 the fusion image
  * (ReportFuseImage). The chk_* boxes show or hide them; the writers read the boxes and the items.
  */
-using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows;

@@ -1,8 +1,6 @@
 /*
  * Code-behind for a window that holds only the testPro progress bar; it just loads the XAML.
  */
-using System.Windows;
-using System.Windows.Controls;
 namespace TelmeRa
 {
     /// <summary>

@@ -4,7 +4,6 @@
  * window, so ShowDialog returns false.
  */
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Input;
 namespace TelmeRa
 {

@@ -1,7 +1,6 @@
 /*
  * Code-behind that only loads the XAML: a grid holding a single VisImg image element.
  */
-using System.Windows;
 using System.Windows.Controls;
 
 namespace TelmeRa

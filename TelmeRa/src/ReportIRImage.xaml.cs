@@ -1,7 +1,6 @@
 /*
  * Code-behind that only loads the XAML: the IRImg image beside lblMax, lblMin and color labels.
  */
-using System.Windows;
 using System.Windows.Controls;
 
 namespace TelmeRa

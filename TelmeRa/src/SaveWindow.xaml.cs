@@ -4,7 +4,6 @@
  * Unlike the quit prompt, this window has no drag handling.
  */
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Input;
 namespace TelmeRa
 {
