@@ -57,7 +57,7 @@ namespace TelmeRa
         /// True while the window is in its normal state, so the next click on `btnMax` maximizes.
         /// `btnMax_Click_1` flips it on every call.
         /// </summary>
-        bool flag = true;
+        bool isNormal = true;
         /// <summary>
         /// Lets `EnableVideo` show the missing-camera message at most once. The first call clears
         /// it, whatever the outcome.
@@ -95,7 +95,7 @@ namespace TelmeRa
             
             // A provisional title built from the assembly name plus a space. `CustomInit` later
             // replaces it with the bare assembly name.
-            this.Title = Assembly.GetExecutingAssembly().GetName().Name.ToString() + " ";
+            this.Title = Assembly.GetExecutingAssembly().GetName().Name + " ";
 
             // The window handle does not exist until `SourceInitialized`, so the message hook can
             // only be attached from that event and not here.
@@ -490,10 +490,10 @@ namespace TelmeRa
             // overwriting each other.
             String tempFileGUID = Guid.NewGuid().ToString();
             String tempPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-            string temp = System.IO.Path.GetFileName(Assembly.GetEntryAssembly().GetName().Name);
+            string exeName = System.IO.Path.GetFileName(Assembly.GetEntryAssembly().GetName().Name);
             // This folder sits under the `Temp` tree that `DelectTemp` empties at startup, so
             // unpacked files last only until the next run.
-            tempPath = tempPath + "\\Temp\\" + temp + "\\" + tempFileGUID.ToString();
+            tempPath = tempPath + "\\Temp\\" + exeName + "\\" + tempFileGUID;
 
             Dictionary<RPControl, RPPageControls> list = null;
 
@@ -509,8 +509,8 @@ namespace TelmeRa
             {
                 // The prompt text comes from the current language resources. Answering No leaves
                 // the current view untouched.
-                string temp1 = this.FindResource("MsgOpenReport") as string;
-                result = MessageBox.Show(temp1, "", MessageBoxButton.YesNo, MessageBoxImage.Question);
+                string msg = this.FindResource("MsgOpenReport") as string;
+                result = MessageBox.Show(msg, "", MessageBoxButton.YesNo, MessageBoxImage.Question);
             }
 
             if (result == MessageBoxResult.Yes)
@@ -519,7 +519,7 @@ namespace TelmeRa
                 // `IndexPage` is then set explicitly, so the report toolbar layout is used.
                 this.btnReport.IsChecked = true;
                 this.IndexPage = PageTypeEnum.Report;
-                List<String> imgControl = new List<string>();
+                List<String> imagePaths = new List<string>();
                 if (!Directory.Exists(tempPath))
                     Directory.CreateDirectory(tempPath);
                 // `Common.ReadImg` unpacks the package into `tempPath` and returns the per-image
@@ -532,7 +532,7 @@ namespace TelmeRa
                 foreach (FileInfo NextFile in TheFolder.GetFiles("*.Hir"))
                 {
 
-                    imgControl.Add(NextFile.FullName);
+                    imagePaths.Add(NextFile.FullName);
 
                 }
 
@@ -647,11 +647,11 @@ namespace TelmeRa
                             // Wrapping the control in a designer component lets it be moved and
                             // resized on the cover. The component is then added to the cover's
                             // designer collection.
-                            WPFDesigner.DesignerComponent designer = new WPFDesigner.DesignerComponent(textbox);
-                            designer.CanMove = true;
-                            designer.CanHResize = true;
-                            designer.CanVResize = true;
-                            pageCover.designer.Add(designer);
+                            WPFDesigner.DesignerComponent textComponent = new WPFDesigner.DesignerComponent(textbox);
+                            textComponent.CanMove = true;
+                            textComponent.CanHResize = true;
+                            textComponent.CanVResize = true;
+                            pageCover.designer.Add(textComponent);
                             break;
                         //Image:
                         case "Image":
@@ -678,20 +678,20 @@ namespace TelmeRa
                             // As with the text boxes, the cover page's handler lets a restored
                             // image be selected.
                             img.MouseLeftButtonDown += new MouseButtonEventHandler(pageCover.img_MouseLeftButtonDown);
-                            WPFDesigner.DesignerComponent designer1 = new WPFDesigner.DesignerComponent(img);
-                            designer1.CanMove = true;
-                            designer1.CanHResize = true;
-                            designer1.CanVResize = true;
-                            pageCover.designer.Add(designer1);
+                            WPFDesigner.DesignerComponent imageComponent = new WPFDesigner.DesignerComponent(img);
+                            imageComponent.CanMove = true;
+                            imageComponent.CanHResize = true;
+                            imageComponent.CanVResize = true;
+                            pageCover.designer.Add(imageComponent);
                             break;
                     }
                 }
                 // The cover entry is labelled from the language resource `lblCover`, so its name
                 // follows the current language.
-                string temp2 = this.FindResource("lblCover") as string;
+                string coverName = this.FindResource("lblCover") as string;
                 ImageControl nameControl = new ImageControl();
 
-                nameControl.FileName = temp2;
+                nameControl.FileName = coverName;
                 // The cover is always the first entry of both the page map and the visible list.
                 // Selecting index 0 then shows the cover first.
                 this.pagelist.PageContentList.Add(nameControl, pageCover);
@@ -739,9 +739,9 @@ namespace TelmeRa
                     // are skipped.
                     foreach (RPControl rc in list.Keys)
                     {
-                        foreach (String ss in imgControl)
+                        foreach (String imagePath in imagePaths)
                         {
-                            if (rc.Name == System.IO.Path.GetFileName(ss))
+                            if (rc.Name == System.IO.Path.GetFileName(imagePath))
                             {
                                 // Pages are WPF objects, so each one is built and added on the UI
                                 // thread. `Invoke` waits until the page is in the list before
@@ -761,11 +761,11 @@ namespace TelmeRa
                                         {
                                             rectList.Add(list[rc].controlXY[i].Id, list[rc].controlXY[i].coordinate);
                                         }
-                                        page = new PageRpt2(ss, rectList);
+                                        page = new PageRpt2(imagePath, rectList);
                                     }
                                     else
                                     {
-                                        page = new PageRpt2(ss);
+                                        page = new PageRpt2(imagePath);
                                     }
                                     // The saved comment and the checkbox states are restored, so
                                     // the page shows the same parts it had when saved.
@@ -782,7 +782,7 @@ namespace TelmeRa
                                     ImageControl pageNameControl = new ImageControl();
 
                                     pageNameControl.FileName = rc.Name;
-                                    pageNameControl.Path = ss;
+                                    pageNameControl.Path = imagePath;
                                     this.pagelist.PageContentList.Add(pageNameControl, page);
 
                                     this.pagelist.lstImgList.Add(pageNameControl);
@@ -818,12 +818,12 @@ namespace TelmeRa
             //转到报告
             String tempFileGUID = Guid.NewGuid().ToString();
             String tempPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-            string temp = System.IO.Path.GetFileName(Assembly.GetEntryAssembly().GetName().Name);
+            string exeName = System.IO.Path.GetFileName(Assembly.GetEntryAssembly().GetName().Name);
             // The template lives under local application data but outside the `Temp` tree, so
             // `DelectTemp` never removes it.
-            string templatePath = tempPath + "\\" + temp + "\\defaultTemplate";
+            string templatePath = tempPath + "\\" + exeName + "\\defaultTemplate";
             // The template is unpacked into its own GUID folder, just like an opened report.
-            tempPath = tempPath + "\\Temp\\" + temp + "\\" + tempFileGUID.ToString();
+            tempPath = tempPath + "\\Temp\\" + exeName + "\\" + tempFileGUID;
             this.btnReport.IsChecked = true;
             this.IndexPage = PageTypeEnum.Report;
             //新建
@@ -923,11 +923,11 @@ namespace TelmeRa
                             }
                             textbox.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(pageCover.text_PreviewMouseLeftButtonDown);
                             textbox.Text = text;
-                            WPFDesigner.DesignerComponent designer = new WPFDesigner.DesignerComponent(textbox);
-                            designer.CanMove = true;
-                            designer.CanHResize = true;
-                            designer.CanVResize = true;
-                            pageCover.designer.Add(designer);
+                            WPFDesigner.DesignerComponent textComponent = new WPFDesigner.DesignerComponent(textbox);
+                            textComponent.CanMove = true;
+                            textComponent.CanHResize = true;
+                            textComponent.CanVResize = true;
+                            pageCover.designer.Add(textComponent);
                             break;
                         //Image:
                         case "Image":
@@ -948,21 +948,21 @@ namespace TelmeRa
                             img.SetValue(Canvas.TopProperty, Convert.ToDouble(top1));
                             img.SetValue(Canvas.LeftProperty, Convert.ToDouble(left1));
                             img.MouseLeftButtonDown += new MouseButtonEventHandler(pageCover.img_MouseLeftButtonDown);
-                            WPFDesigner.DesignerComponent designer1 = new WPFDesigner.DesignerComponent(img);
-                            designer1.CanMove = true;
-                            designer1.CanHResize = true;
-                            designer1.CanVResize = true;
-                            pageCover.designer.Add(designer1);
+                            WPFDesigner.DesignerComponent imageComponent = new WPFDesigner.DesignerComponent(img);
+                            imageComponent.CanMove = true;
+                            imageComponent.CanHResize = true;
+                            imageComponent.CanVResize = true;
+                            pageCover.designer.Add(imageComponent);
                             break;
                     }
                 }
             }
             // The cover entry is added first and selected, so a template report opens on its
             // cover.
-            string temp1 = this.FindResource("lblCover") as string;
+            string coverName = this.FindResource("lblCover") as string;
             ImageControl nameControl = new ImageControl();
 
-            nameControl.FileName = temp1;
+            nameControl.FileName = coverName;
             this.pagelist.PageContentList.Add(nameControl, pageCover);
 
             this.pagelist.lstImgList.Add(nameControl);
@@ -990,12 +990,12 @@ namespace TelmeRa
         {
             try
             {
-                String temp = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-                string temp2 = System.IO.Path.GetFileName(Assembly.GetEntryAssembly().GetName().Name);
+                String localAppData = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+                string exeName = System.IO.Path.GetFileName(Assembly.GetEntryAssembly().GetName().Name);
                 // The folder path is rebuilt from the entry assembly name, the same way `OpenHir`
                 // and `OpenDefaultTemplate` build their temporary paths, so it matches the folders
                 // they create.
-                string tempPath = temp + "\\Temp\\" + temp2 + "\\";
+                string tempPath = localAppData + "\\Temp\\" + exeName + "\\";
                 System.IO.DirectoryInfo di = new System.IO.DirectoryInfo(tempPath);
                 // Only the contents are removed. The folder itself stays for later unpacking.
                 foreach (System.IO.FileSystemInfo fsi in di.GetFileSystemInfos())
@@ -1181,19 +1181,19 @@ namespace TelmeRa
         {
             // The same button toggles between maximized and normal. Its style is swapped at the
             // same time, so the icon matches the next action.
-            if (flag)
+            if (isNormal)
             {
                 WindowState = WindowState.Maximized;
                 // `SetResourceReference` keeps the style as a dynamic resource, so it follows
                 // later resource changes.
                 btnMax.SetResourceReference(Button.StyleProperty, "maxButton");
-                flag = false;
+                isNormal = false;
             }
             else
             {
                 WindowState = WindowState.Normal;
                 btnMax.SetResourceReference(Button.StyleProperty, "normalButton");
-                flag = true;
+                isNormal = true;
             }
         }
         /// <summary>
@@ -1203,7 +1203,7 @@ namespace TelmeRa
         /// <param name="e"></param>
         private void btnMin_Click_1(object sender, RoutedEventArgs e)
         {
-            // Minimizing does not touch `flag`, so after a restore the maximize button keeps its
+            // Minimizing does not touch `isNormal`, so after a restore the maximize button keeps its
             // previous meaning.
             WindowState = WindowState.Minimized;
         }
@@ -1356,7 +1356,6 @@ namespace TelmeRa
             Common.ShowMinTemp = Convert.ToBoolean(myXml.ReadConfig("ShowMinTemp").ToString());
             Common.LengthUnit = myXml.ReadConfig("LengthUnit").ToString();
             Common.TempUnit = myXml.ReadConfig("TempUnit").ToString();
-            string brushWidth = myXml.ReadConfig("BrushWidth").ToString();
             // The brush width must be whole-number text, because `int.Parse` rejects anything
             // else.
             Common.BrushWidth = int.Parse(myXml.ReadConfig("BrushWidth").ToString());
@@ -1371,8 +1370,8 @@ namespace TelmeRa
             // user's Documents folder.
             if (Common.VideoSavePath == "")
             {
-                string Assembly = System.Reflection.Assembly.GetExecutingAssembly().GetName().Name;
-                Common.VideoSavePath = string.Format(@"{0}\{1}", Environment.GetFolderPath(Environment.SpecialFolder.Personal), Assembly);
+                string assemblyName = System.Reflection.Assembly.GetExecutingAssembly().GetName().Name;
+                Common.VideoSavePath = string.Format(@"{0}\{1}", Environment.GetFolderPath(Environment.SpecialFolder.Personal), assemblyName);
             }
             // The file browser is created here and its click event is wired to `ImageCallBack`, so
             // it exists before any tab can show it.
@@ -1796,10 +1795,10 @@ namespace TelmeRa
                         // The cover page is created with whatever default content it has, with no
                         // `cover.xml` applied.
                         PageCover pageCover = new PageCover();
-                        string temp3 = this.FindResource("lblCover") as string;
+                        string coverName = this.FindResource("lblCover") as string;
                         ImageControl nameControl = new ImageControl();
 
-                        nameControl.FileName = temp3;
+                        nameControl.FileName = coverName;
                         this.pagelist.PageContentList.Add(nameControl, pageCover);
 
                         this.pagelist.lstImgList.Add(nameControl);
@@ -1975,18 +1974,18 @@ namespace TelmeRa
             // The package is opened read-only, and the reader on it is used only for raw byte
             // reads.
             FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read);
-            BinaryReader writer = new BinaryReader(fs, Encoding.Unicode);
+            BinaryReader reader = new BinaryReader(fs, Encoding.Unicode);
             int nLength = 0;
             // The whole file length is taken up front and reduced by each read. A file with no
             // bytes returns an empty list.
-            nLength = (int)writer.BaseStream.Length;
+            nLength = (int)reader.BaseStream.Length;
 
             while (nLength > 0)
             {
                 RPControl item = new RPControl();
                 // The header size comes from `Marshal.SizeOf`, so it must match how the package
                 // was written.
-                byte[] buff = writer.ReadBytes(Marshal.SizeOf(item));
+                byte[] buff = reader.ReadBytes(Marshal.SizeOf(item));
                 // A header cut short by a truncated package ends the read, so the stream below is
                 // still closed.
                 if (buff.Length < Marshal.SizeOf(item))
@@ -2000,7 +1999,7 @@ namespace TelmeRa
                 collection.Add(item);
                 // The payload is exactly `item.Length` bytes, and it becomes the file named by the
                 // header.
-                buff = writer.ReadBytes(item.Length);
+                buff = reader.ReadBytes(item.Length);
                 nLength = nLength - buff.Length;
                 // The payload is written as `savePath\Name`.
                 string filePath = savePath + "\\" + item.Name;
@@ -2011,7 +2010,7 @@ namespace TelmeRa
             }
             // The stream is closed once every record is read.
             fs.Close();
-            writer.Close();
+            reader.Close();
             return collection;
         }
 
