@@ -93,17 +93,16 @@ namespace TelmeRa
                     this.Dispatcher.Invoke(new Action(() =>
                     {
                         ImageControl imgControl = new ImageControl();
-                        string ex = Path.GetExtension(e.FullPath).ToLower();
-                        switch (ex)
+                        string ext = Path.GetExtension(e.FullPath).ToLower();
+                        switch (ext)
                         {
                             case ".hir":
                                 try
                                 {
                                     imgControl.Ico = Common.makeSmallImage(e.FullPath, 100, 100);
                                 }
-                                catch (Exception ex1)
+                                catch (Exception)
                                 {
-                                    string aa = ex1.Message;
                                     imgControl.Ico = new BitmapImage(new Uri("Resource\\Photo.png", UriKind.Relative));
                                 }
                                 break;
@@ -195,9 +194,8 @@ namespace TelmeRa
                                     {
                                         imgControl.Ico = Common.makeSmallImage(editPath, 200, 200);
                                     }
-                                    catch (Exception ex)
+                                    catch (Exception)
                                     {
-                                        string aa = ex.Message;
                                         imgControl.Ico = new BitmapImage(new Uri("Resource\\Photo.png", UriKind.Relative));
                                     }
                                 }
@@ -232,7 +230,7 @@ namespace TelmeRa
             {
                 PhotoList photoList = new PhotoList(path);
                 List<ImageFile> fileList = photoList.ToList();
-                IRMeterLibrary.Base_Irimage_data _Nirdata = new IRMeterLibrary.Base_Irimage_data();
+                IRMeterLibrary.Base_Irimage_data irData = new IRMeterLibrary.Base_Irimage_data();
                 List<ImageFile> fileListCheck = new List<ImageFile>();
                 for (int i = 0; i < fileList.Count; i++)
                 {
@@ -240,7 +238,6 @@ namespace TelmeRa
                     {
                         try
                         {
-                            string aa = fileList[i].Path;
                             string type = System.IO.Path.GetExtension(fileList[i].Path).ToLower();
                             switch (type)
                             {
@@ -248,17 +245,17 @@ namespace TelmeRa
                                     {
                                         if (File.Exists(fileList[i].Path))
                                         {
-                                            bool isOpen = _Nirdata.OpenImage(fileList[i].Path);
+                                            bool isOpen = irData.OpenImage(fileList[i].Path);
                                             if (isOpen)
                                             {
-                                                string path1 = System.IO.Path.GetDirectoryName(fileList[i].Path);
+                                                string hirPath = System.IO.Path.GetDirectoryName(fileList[i].Path);
                                                 string name = System.IO.Path.GetFileNameWithoutExtension(fileList[i].Path) + ".Hir";
-                                                path1 = path1 + "\\" + name;
-                                                if (!File.Exists(path1))
+                                                hirPath = hirPath + "\\" + name;
+                                                if (!File.Exists(hirPath))
                                                 {
-                                                    File.Copy(fileList[i].Path, path1);
-                                                    fileList[i].Path = path1;
-                                                    fileList[i].Uri = new Uri(path1);
+                                                    File.Copy(fileList[i].Path, hirPath);
+                                                    fileList[i].Path = hirPath;
+                                                    fileList[i].Uri = new Uri(hirPath);
                                                     fileListCheck.Add(fileList[i]);
                                                 }
                                             }
@@ -267,7 +264,7 @@ namespace TelmeRa
                                     break;
                                 case ".hir":
                                     {
-                                        bool isOpen = _Nirdata.OpenImage(fileList[i].Path);
+                                        bool isOpen = irData.OpenImage(fileList[i].Path);
                                         if (isOpen)
                                         {
                                             fileListCheck.Add(fileList[i]);
@@ -311,17 +308,16 @@ namespace TelmeRa
                         this.Dispatcher.Invoke(new Action(() =>
                         {
                             ImageControl imgControl = new ImageControl();
-                            string ex = Path.GetExtension(fileListCheck[count-1].Path).ToLower();
-                            switch (ex)
+                            string ext = Path.GetExtension(fileListCheck[count-1].Path).ToLower();
+                            switch (ext)
                             {
                                 case ".hir":
                                     try
                                     {
                                         imgControl.Ico = Common.makeSmallImage(fileListCheck[count - 1].Path, 100, 100);
                                     }
-                                    catch (Exception ex1)
+                                    catch (Exception)
                                     {
-                                        string aa = ex1.Message;
                                         imgControl.Ico = new BitmapImage(new Uri("Resource\\Photo.png", UriKind.Relative));
                                     }
                                     break;
@@ -335,7 +331,7 @@ namespace TelmeRa
                             imgControl.FileName = Path.GetFileName(fileListCheck[count - 1].Path);
                             imgControl.Path = fileListCheck[count - 1].Path;
                             imgControl.Index = ImageManage.FileList.Count + 1;
-                            if (ex == ".hir")
+                            if (ext == ".hir")
                             {
                                 IRImageFile irFile = new IRImageFile();
                                 irFile.Path = fileListCheck[count - 1].Path;
@@ -364,9 +360,9 @@ namespace TelmeRa
                 }
                 Console.WriteLine("IsIdle:5,ThreadID:" + IsIdle.ToString());
             }
-            catch (Exception msg)
+            catch (Exception ex)
             {
-                MessageBox.Show(msg.Message);
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -527,12 +523,12 @@ namespace TelmeRa
             List<ImageControl> list = new List<ImageControl>();
             foreach (var obj in ImgListView.SelectedItems)
             {
-                string ex = Path.GetExtension((obj as ImageControl).Path).ToLower();
-                if (ex == ".hir")
+                string ext = Path.GetExtension((obj as ImageControl).Path).ToLower();
+                if (ext == ".hir")
                 {
                     list.Add(obj as ImageControl);
                 }
-                else if(ex == ".rephir" || ex == ".vir")
+                else if(ext == ".rephir" || ext == ".vir")
                 {
                     hasreport = true;
                 }
@@ -546,10 +542,10 @@ namespace TelmeRa
                     parent = System.Windows.Media.VisualTreeHelper.GetParent(parent);
                 }
                 main = parent as MainWindow;
-                D400Window aa = new D400Window();
-                aa.Owner = main;
-                aa.WindowStartupLocation = WindowStartupLocation.CenterOwner;
-                aa.ShowDialog();
+                D400Window window = new D400Window();
+                window.Owner = main;
+                window.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+                window.ShowDialog();
             }
             else
             {
@@ -563,10 +559,10 @@ namespace TelmeRa
                         parent = System.Windows.Media.VisualTreeHelper.GetParent(parent);
                     }
                     main = parent as MainWindow;
-                    CreatWindow aa = new CreatWindow();
-                    aa.Owner = main;
-                    aa.WindowStartupLocation = WindowStartupLocation.CenterOwner;
-                    iscreat = (bool)aa.ShowDialog();
+                    CreatWindow window = new CreatWindow();
+                    window.Owner = main;
+                    window.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+                    iscreat = (bool)window.ShowDialog();
                 }
                 else
                 {
@@ -838,22 +834,22 @@ namespace TelmeRa
                                 break;
                             case ".rephir":
                                 {
-                                    Guid a = Guid.NewGuid();
-                                    string Path = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Temp\\" + System.IO.Path.GetFileName(Assembly.GetEntryAssembly().GetName().Name) + "\\" + a.ToString() + "\\";
+                                    Guid guid = Guid.NewGuid();
+                                    string tempDir = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Temp\\" + System.IO.Path.GetFileName(Assembly.GetEntryAssembly().GetName().Name) + "\\" + guid.ToString() + "\\";
                                     Dictionary<RPControl, RPPageControls> photolist = null;
-                                    MessageBoxResult msg = MessageBoxResult.Yes;
+                                    MessageBoxResult result = MessageBoxResult.Yes;
                                     if (Common.IsFirstCreatReport == true)
                                     {
-                                        msg = MessageBoxResult.Yes;
+                                        result = MessageBoxResult.Yes;
                                         Common.IsFirstCreatReport = false;
                                     }
                                     else
                                     {
-                                        string msg1 = this.FindResource("MsgOpenReport") as string;
+                                        string msg = this.FindResource("MsgOpenReport") as string;
                                         
-                                        msg = MessageBox.Show(msg1, "", MessageBoxButton.YesNo, MessageBoxImage.Question);
+                                        result = MessageBox.Show(msg, "", MessageBoxButton.YesNo, MessageBoxImage.Question);
                                     }
-                                    if (msg == MessageBoxResult.Yes)
+                                    if (result == MessageBoxResult.Yes)
                                     {
                                         MainWindow main = null;
                                         DependencyObject parent = System.Windows.Media.VisualTreeHelper.GetParent(this);
@@ -865,12 +861,12 @@ namespace TelmeRa
                                         main.btnReport.IsChecked = true;
                                         main.IndexPage = PageTypeEnum.Report;
                                         List<string> list = new List<string>();
-                                        if (!System.IO.Directory.Exists(Path))
+                                        if (!System.IO.Directory.Exists(tempDir))
                                         {
-                                            System.IO.Directory.CreateDirectory(Path);
+                                            System.IO.Directory.CreateDirectory(tempDir);
                                         }
-                                        photolist = Common.ReadImg((imgdata as ImageControl).Path, Path);
-                                        DirectoryInfo theFolder = new DirectoryInfo(Path);
+                                        photolist = Common.ReadImg((imgdata as ImageControl).Path, tempDir);
+                                        DirectoryInfo theFolder = new DirectoryInfo(tempDir);
                                         foreach (FileInfo NextFile in theFolder.GetFiles("*.Hir"))
                                         {
                                             list.Add(NextFile.FullName);
@@ -886,10 +882,10 @@ namespace TelmeRa
 
 
                                         page1.designer.Clear();
-                                        XmlDocument xmlattr = new XmlDocument();
-                                        xmlattr.XmlResolver = null;
-                                        xmlattr.Load(Path + "\\cover.xml");
-                                        XmlNode nodeRoot = xmlattr.SelectSingleNode("/root");
+                                        XmlDocument doc = new XmlDocument();
+                                        doc.XmlResolver = null;
+                                        doc.Load(tempDir + "\\cover.xml");
+                                        XmlNode nodeRoot = doc.SelectSingleNode("/root");
                                         XmlNodeList list1 = nodeRoot.ChildNodes;
                                         foreach (XmlNode node1 in list1)
                                         {
@@ -1093,8 +1089,7 @@ namespace TelmeRa
                                                             img.Path = str;
                                                             main.pagelist.PageContentList.Add(img, item_);
                                                             main.pagelist.lstImgList.Add(img);
-                                                            int n = ++count;
-                                                            main.pagelist.Progress(n, photolist.Count);
+                                                            main.pagelist.Progress(++count, photolist.Count);
                                                         }));
                                                         System.Threading.Thread.Sleep(10);
                                                     }
