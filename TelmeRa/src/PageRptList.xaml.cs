@@ -249,13 +249,12 @@ namespace TelmeRa
                             img_el.SetAttribute("Height", ((int)img.Height).ToString());
                             img_el.SetAttribute("Width", ((int)img.Width).ToString());
 
-                            MemoryStream i = Common.ImageSourceToStream((o as Image).Source);
-                            byte[] m = new byte[i.Length];
-                            i.Seek(0, SeekOrigin.Begin);
-                            i.Read(m, 0, Convert.ToInt32(i.Length));
+                            MemoryStream stream = Common.ImageSourceToStream((o as Image).Source);
+                            byte[] bytes = new byte[stream.Length];
+                            stream.Seek(0, SeekOrigin.Begin);
+                            stream.Read(bytes, 0, Convert.ToInt32(stream.Length));
 
-                            string len = Convert.ToBase64String(m);
-                            img_el.InnerText = len;
+                            img_el.InnerText = Convert.ToBase64String(bytes);
                             img_root.AppendChild(img_el);
                         }
                         if (type == typeof(TextBox))
@@ -368,13 +367,12 @@ namespace TelmeRa
                             img_el.SetAttribute("Height", ((int)img.Height).ToString());
                             img_el.SetAttribute("Width", ((int)img.Width).ToString());
 
-                            MemoryStream i = Common.ImageSourceToStream((o as Image).Source);
-                            byte[] m = new byte[i.Length];
-                            i.Seek(0, SeekOrigin.Begin);
-                            i.Read(m, 0, Convert.ToInt32(i.Length));
+                            MemoryStream stream = Common.ImageSourceToStream((o as Image).Source);
+                            byte[] bytes = new byte[stream.Length];
+                            stream.Seek(0, SeekOrigin.Begin);
+                            stream.Read(bytes, 0, Convert.ToInt32(stream.Length));
 
-                            string len = Convert.ToBase64String(m);
-                            img_el.InnerText = len;
+                            img_el.InnerText = Convert.ToBase64String(bytes);
                             img_root.AppendChild(img_el);
                         }
                         if (type == typeof(TextBox))
@@ -435,7 +433,7 @@ namespace TelmeRa
                             this.Dispatcher.Invoke(new Action(() =>
                             {
                                 PageRpt2 pageRpt;
-                                bool flag = false;
+                                bool createdHere = false;
                                 if (PageContentList.ContainsKey(lstImgList[i]))
                                 {
                                     pageRpt = PageContentList[lstImgList[i]] as PageRpt2;
@@ -444,7 +442,7 @@ namespace TelmeRa
                                 {
                                     ImageControl imgControl = lstImgList[i];
                                     pageRpt = new PageRpt2(imgControl.Path);
-                                    flag = true;
+                                    createdHere = true;
                                 }
 
                                 file.IsShowIR = pageRpt.chk_IR.IsChecked.Value;
@@ -488,7 +486,7 @@ namespace TelmeRa
 
                                 InsertRPControlXY(XY, sf.FileName, FileMode.Append);
 
-                                if (flag)
+                                if (createdHere)
                                 {
                                     pageRpt.Dispose();
                                     pageRpt = null;
@@ -587,7 +585,6 @@ namespace TelmeRa
                 }
 
                 list = Common.ReadImg(path, guidDir);
-                int rHeadSize = Marshal.SizeOf(typeof(RPPageControls));
 
                 DirectoryInfo dir = new DirectoryInfo(guidDir);
                 foreach (FileInfo file in dir.GetFiles("*.Hir"))
@@ -1068,7 +1065,6 @@ namespace TelmeRa
             {
                 try
                 {
-                    string fileName = files[i].Path;
                     string extention = Path.GetExtension(files[i].Path).ToLower();
                     if (extention == ".hir")
                     {
@@ -1095,9 +1091,8 @@ namespace TelmeRa
                     {
                         ctrl.Ico = Common.makeSmallImage(fileListCheck[count - 1].Path, 200, 200);
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        string s = ex.Message;
                         ctrl.Ico = new BitmapImage(new Uri("Resource\\Photo.png", UriKind.Relative));
                     }
                     ctrl.FileName = Path.GetFileName(fileListCheck[count - 1].Path);
@@ -1372,9 +1367,9 @@ namespace TelmeRa
                             string fromPath = System.IO.Path.GetDirectoryName(content.Path);
                             string fileName = System.IO.Path.GetFileNameWithoutExtension(content.Path);
 
-                            System.Drawing.Bitmap mp = pic.GetIRDrawImage().Clone() as System.Drawing.Bitmap;
+                            System.Drawing.Bitmap bitmap = pic.GetIRDrawImage().Clone() as System.Drawing.Bitmap;
                             string savePath = fromPath + "\\" + fileName + "_IR.jpg";
-                            mp.Save(savePath);
+                            bitmap.Save(savePath);
                             pic.CloseImage();
                             string msg = this.FindResource("msgSaveOK") as string;
                             MessageBox.Show(msg + "\r\n" + savePath);
@@ -1396,9 +1391,9 @@ namespace TelmeRa
                             string fileName = System.IO.Path.GetFileNameWithoutExtension(content.Path);
                             if (pic.VisibleImage != null)
                             {
-                                System.Drawing.Bitmap mp = pic.VisibleImage.Clone() as System.Drawing.Bitmap;
+                                System.Drawing.Bitmap bitmap = pic.VisibleImage.Clone() as System.Drawing.Bitmap;
                                 string savePath = fromPath + "\\" + fileName + "_DIG.jpg";
-                                mp.Save(savePath);
+                                bitmap.Save(savePath);
                                 pic.CloseImage();
                                 string msg = this.FindResource("msgSaveOK") as string;
                                 MessageBox.Show(msg + "\r\n" + savePath);
@@ -1481,9 +1476,8 @@ namespace TelmeRa
                         break;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string s = ex.Message;
                 string msg = this.FindResource("msgSaveNO") as string;
                 MessageBox.Show(msg, "", MessageBoxButton.OK, MessageBoxImage.Error);
             }
