@@ -19,8 +19,7 @@ namespace TelmeRa
             MessageBox1 w = new MessageBox1();
             w.Title = title;
             w.Message = msg;
-            bool? bResult = w.ShowDialog();
-            return bResult;
+            return w.ShowDialog();
         }
         /// <summary>
         /// 标题属性

@@ -28,8 +28,8 @@ namespace TelmeRa
                 Common.FontInfo = ReadFontInformation();
             #region 设置字体
 
-            System.Drawing.Text.InstalledFontCollection MyFont = new System.Drawing.Text.InstalledFontCollection();
-            foreach (System.Drawing.FontFamily item in MyFont.Families)
+            System.Drawing.Text.InstalledFontCollection installedFonts = new System.Drawing.Text.InstalledFontCollection();
+            foreach (System.Drawing.FontFamily item in installedFonts.Families)
             {
                 try
                 {
@@ -225,17 +225,17 @@ namespace TelmeRa
             {
                 chk_Italic.IsChecked = false;
             }
-            bool flag = false;
+            bool underlined = false;
             foreach (TextDecoration td in currentTextBox.TextDecorations)
             {
                 switch (td.Location)
                 {
                     case System.Windows.TextDecorationLocation.Underline:
-                        flag = true;
+                        underlined = true;
                         break;
                 }
             }
-            chk_Under.IsChecked = flag;
+            chk_Under.IsChecked = underlined;
             switch (text.HorizontalContentAlignment)
             {
                 case System.Windows.HorizontalAlignment.Left:
@@ -263,8 +263,8 @@ namespace TelmeRa
                         System.Windows.Media.Imaging.BitmapImage bm = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"pack://application:,,,/Resource/rptVL2.png"));
                         img.Source = bm;
                         img.Focusable = true;
-                        img.SetValue(Canvas.TopProperty, (double)point.Y);
-                        img.SetValue(Canvas.LeftProperty, (double)point.X);
+                        img.SetValue(Canvas.TopProperty, point.Y);
+                        img.SetValue(Canvas.LeftProperty, point.X);
                         img.MouseLeftButtonDown += new MouseButtonEventHandler(img_MouseLeftButtonDown);
                         DesignerComponent comp = new DesignerComponent(img);
                         comp.CanMove = true;
@@ -278,8 +278,8 @@ namespace TelmeRa
                         text.MaxLength = 500;
                         text.Style = this.FindResource("ReportTextBoxStyle") as Style;
                         text.TextWrapping = TextWrapping.Wrap;
-                        text.SetValue(Canvas.TopProperty, (double)point.Y);
-                        text.SetValue(Canvas.LeftProperty, (double)point.X);
+                        text.SetValue(Canvas.TopProperty, point.Y);
+                        text.SetValue(Canvas.LeftProperty, point.X);
                         text.FontFamily = new System.Windows.Media.FontFamily("Arial");
                         text.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(text_PreviewMouseLeftButtonDown);
                         DesignerComponent comp2 = new DesignerComponent(text);
