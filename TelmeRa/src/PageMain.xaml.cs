@@ -788,18 +788,18 @@ namespace TelmeRa
                 {
                     foreach (ImageControl img in imglist)
                     {
-                        string filePath2 = img.Path;
-                        string filepath1 = Path.GetDirectoryName((filePath2))
-                        + "\\" + Path.GetFileNameWithoutExtension((filePath2)) + ".jpg";
-                        if (File.Exists(filepath1))
+                        string imagePath = img.Path;
+                        string jpgPath = Path.GetDirectoryName((imagePath))
+                        + "\\" + Path.GetFileNameWithoutExtension((imagePath)) + ".jpg";
+                        if (File.Exists(jpgPath))
                         {
-                            Microsoft.VisualBasic.FileIO.FileSystem.DeleteFile(filepath1, Microsoft.VisualBasic.FileIO.UIOption.OnlyErrorDialogs, Microsoft.VisualBasic.FileIO.RecycleOption.SendToRecycleBin);
-                            Console.WriteLine("删除文件完成" + filepath1);
+                            Microsoft.VisualBasic.FileIO.FileSystem.DeleteFile(jpgPath, Microsoft.VisualBasic.FileIO.UIOption.OnlyErrorDialogs, Microsoft.VisualBasic.FileIO.RecycleOption.SendToRecycleBin);
+                            Console.WriteLine("删除文件完成" + jpgPath);
                         }
-                        if (File.Exists(filePath2))
+                        if (File.Exists(imagePath))
                         {
-                            Microsoft.VisualBasic.FileIO.FileSystem.DeleteFile(filePath2, Microsoft.VisualBasic.FileIO.UIOption.OnlyErrorDialogs, Microsoft.VisualBasic.FileIO.RecycleOption.SendToRecycleBin);
-                            Console.WriteLine("删除文件完成" + filePath2);
+                            Microsoft.VisualBasic.FileIO.FileSystem.DeleteFile(imagePath, Microsoft.VisualBasic.FileIO.UIOption.OnlyErrorDialogs, Microsoft.VisualBasic.FileIO.RecycleOption.SendToRecycleBin);
+                            Console.WriteLine("删除文件完成" + imagePath);
                         }
                     }
                 }
@@ -1061,7 +1061,7 @@ namespace TelmeRa
                                                     {
                                                         this.Dispatcher.Invoke(new Action(() =>
                                                         {
-                                                            PageRpt2 item_ = null;
+                                                            PageRpt2 page = null;
                                                             if (photolist[key].controlXY != null)
                                                             {
                                                                 Dictionary<int, Rect> coords = new Dictionary<int, Rect>();
@@ -1069,25 +1069,25 @@ namespace TelmeRa
                                                                 {
                                                                     coords.Add(photolist[key].controlXY[i].Id, photolist[key].controlXY[i].coordinate);
                                                                 }
-                                                                item_ = new PageRpt2(str, coords);
+                                                                page = new PageRpt2(str, coords);
                                                             }
                                                             else
                                                             {
-                                                                item_ = new PageRpt2(str);
+                                                                page = new PageRpt2(str);
                                                             }
-                                                            item_.Comment = key.Comment;
-                                                            item_.chk_IR.IsChecked = key.IsShowIR;
-                                                            item_.chk_VL.IsChecked = key.IsShowVL;
-                                                            item_.chk_Data.IsChecked = key.IsShowData;
-                                                            item_.chk_INF.IsChecked = key.IsShowInfo;
-                                                            item_.chk_Comment.IsChecked = key.IsShowComment;
-                                                            item_.chk_Fuse.IsChecked = key.IsShowFuse;
+                                                            page.Comment = key.Comment;
+                                                            page.chk_IR.IsChecked = key.IsShowIR;
+                                                            page.chk_VL.IsChecked = key.IsShowVL;
+                                                            page.chk_Data.IsChecked = key.IsShowData;
+                                                            page.chk_INF.IsChecked = key.IsShowInfo;
+                                                            page.chk_Comment.IsChecked = key.IsShowComment;
+                                                            page.chk_Fuse.IsChecked = key.IsShowFuse;
 
-                                                            item_.Delete += main.pagelist.pageRpt2_Delete;
+                                                            page.Delete += main.pagelist.pageRpt2_Delete;
                                                             ImageControl img = new ImageControl();
                                                             img.FileName = key.Name;
                                                             img.Path = str;
-                                                            main.pagelist.PageContentList.Add(img, item_);
+                                                            main.pagelist.PageContentList.Add(img, page);
                                                             main.pagelist.lstImgList.Add(img);
                                                             main.pagelist.Progress(++count, photolist.Count);
                                                         }));
