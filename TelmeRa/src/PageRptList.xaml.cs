@@ -576,7 +576,7 @@ namespace TelmeRa
 
                 main.IndexPage = PageTypeEnum.Report;
 
-                List<string> imgControl = new List<string>();
+                List<string> imagePaths = new List<string>();
 
                 ///指定本地文件目录文件读取
                 if (!Directory.Exists(guidDir))
@@ -589,7 +589,7 @@ namespace TelmeRa
                 DirectoryInfo dir = new DirectoryInfo(guidDir);
                 foreach (FileInfo file in dir.GetFiles("*.Hir"))
                 {
-                    imgControl.Add(file.FullName);
+                    imagePaths.Add(file.FullName);
                 }
 
                 #region 解析对应封面至前端
@@ -794,9 +794,9 @@ namespace TelmeRa
                     }));
                     foreach (RPControl item in list.Keys)
                     {
-                        foreach (string str in imgControl)
+                        foreach (string imagePath in imagePaths)
                         {
-                            if (item.Name == Path.GetFileName(str))
+                            if (item.Name == Path.GetFileName(imagePath))
                             {
                                 this.Dispatcher.Invoke(new Action(() =>
                                 {
@@ -810,11 +810,11 @@ namespace TelmeRa
                                             {
                                                 dic.Add(list[item].controlXY[i].Id, list[item].controlXY[i].coordinate);
                                             }
-                                            p = new PageRpt2(str, dic);
+                                            p = new PageRpt2(imagePath, dic);
                                         }
                                         else
                                         {
-                                            p = new PageRpt2(str);
+                                            p = new PageRpt2(imagePath);
                                         }
 
                                         p.Comment = item.Comment;
@@ -825,7 +825,7 @@ namespace TelmeRa
                                         p.chk_Comment.IsChecked = item.IsShowComment;
                                         p.chk_Fuse.IsChecked = item.IsShowFuse;
                                         p.Delete += new PageRpt2.DeleteHandler(main.pagelist.pageRpt2_Delete);
-                                        ImageControl image = new ImageControl() { FileName = item.Name, Path = str };
+                                        ImageControl image = new ImageControl() { FileName = item.Name, Path = imagePath };
                                         main.pagelist.PageContentList.Add(image, p);
                                         main.pagelist.lstImgList.Add(image);
                                         main.pagelist.Progress(++count, list.Count);
