@@ -43,10 +43,10 @@ namespace TelmeRa
                 if (panel!=null)
                 {
 
-                    double refValue=1.3;
+                    double scale=1.3;
 
                     // An ItemWidth of 50 and an ItemHeight of 40 give a desired size of 65 by 52.
-                    data.DesiredSize = new Size(panel.ItemWidth * refValue, panel.ItemHeight * refValue);                  
+                    data.DesiredSize = new Size(panel.ItemWidth * scale, panel.ItemHeight * scale);                  
                 }
   
                 // DoDragDrop returns only when the drop ends; Handled stops the move event from
