@@ -417,7 +417,7 @@ namespace TelmeRa
         }
         /// <summary>
         /// Opens a path by its lower-cased extension, so `.HIR` and `.hir` act alike. An image
-        /// opens in the single-image editor, while a report package goes to `OpenHir`. Any other
+        /// opens in the single-image editor, while a report package goes to `OpenReport`. Any other
         /// extension does nothing.
         /// </summary>
         public void OpenFile(String arg)
@@ -469,9 +469,9 @@ namespace TelmeRa
                         UIVisibility();
                     }
                     break;
-                // Report packages use their own extension and are unpacked by `OpenHir`.
+                // Report packages use their own extension and are unpacked by `OpenReport`.
                 case ".rephir":
-                    OpenHir(arg);
+                    OpenReport(arg);
                     break;
             }
         }
@@ -482,7 +482,7 @@ namespace TelmeRa
         /// progress dialog is up. The confirmation prompt is skipped only for the first report of
         /// the session.
         /// </summary>
-        private void OpenHir(string path)
+        private void OpenReport(string path)
         {
 
             // A new GUID per open gives every package its own folder. For example,
@@ -811,7 +811,7 @@ namespace TelmeRa
         /// <summary>
         /// Opens a new report from the default template if one exists. It unpacks the template into
         /// a fresh temporary folder and rebuilds the cover from its `cover.xml` in the same way as
-        /// `OpenHir`. Unlike `OpenHir`, it adds no image pages and never asks for confirmation.
+        /// `OpenReport`. Unlike `OpenReport`, it adds no image pages and never asks for confirmation.
         /// </summary>
         public void OpenDefaultTemplate()
         {
@@ -834,7 +834,7 @@ namespace TelmeRa
             if (File.Exists(templatePath))
                 Common.ReadImg(templatePath, tempPath);
 
-            // The previous report list is disposed before it is replaced, as in `OpenHir`.
+            // The previous report list is disposed before it is replaced, as in `OpenReport`.
             if (this.pagelist != null)
             {
                 this.pagelist.Dispose();
@@ -844,7 +844,7 @@ namespace TelmeRa
             this.pagelist = new PageRptList();
             PageCover pageCover = new PageCover();
             // The cover controls are rebuilt only when the unpacked template supplied `cover.xml`.
-            // The parsing rules and fallbacks match those in `OpenHir`.
+            // The parsing rules and fallbacks match those in `OpenReport`.
             if (File.Exists(tempPath + "\\cover.xml"))
             {
                 pageCover.designer.Clear();
@@ -992,7 +992,7 @@ namespace TelmeRa
             {
                 String localAppData = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
                 string exeName = System.IO.Path.GetFileName(Assembly.GetEntryAssembly().GetName().Name);
-                // The folder path is rebuilt from the entry assembly name, the same way `OpenHir`
+                // The folder path is rebuilt from the entry assembly name, the same way `OpenReport`
                 // and `OpenDefaultTemplate` build their temporary paths, so it matches the folders
                 // they create.
                 string tempPath = localAppData + "\\Temp\\" + exeName + "\\";
