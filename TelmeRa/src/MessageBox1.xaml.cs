@@ -1,5 +1,4 @@
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Input;
 
 namespace TelmeRa
@@ -20,8 +19,7 @@ namespace TelmeRa
             MessageBox1 w = new MessageBox1();
             w.Title = title;
             w.Message = msg;
-            bool? bResult = w.ShowDialog();
-            return bResult;
+            return w.ShowDialog();
         }
         /// <summary>
         /// 标题属性

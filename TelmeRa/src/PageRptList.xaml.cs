@@ -7,13 +7,11 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.IO;
 using System.Xml;
-using System.Windows.Media.Animation;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using System.Data;
@@ -251,13 +249,12 @@ namespace TelmeRa
                             img_el.SetAttribute("Height", ((int)img.Height).ToString());
                             img_el.SetAttribute("Width", ((int)img.Width).ToString());
 
-                            MemoryStream i = Common.ImageSourceToStream((o as Image).Source);
-                            byte[] m = new byte[i.Length];
-                            i.Seek(0, SeekOrigin.Begin);
-                            i.Read(m, 0, Convert.ToInt32(i.Length));
+                            MemoryStream stream = Common.ImageSourceToStream((o as Image).Source);
+                            byte[] bytes = new byte[stream.Length];
+                            stream.Seek(0, SeekOrigin.Begin);
+                            stream.Read(bytes, 0, Convert.ToInt32(stream.Length));
 
-                            string len = Convert.ToBase64String(m);
-                            img_el.InnerText = len;
+                            img_el.InnerText = Convert.ToBase64String(bytes);
                             img_root.AppendChild(img_el);
                         }
                         if (type == typeof(TextBox))
@@ -370,13 +367,12 @@ namespace TelmeRa
                             img_el.SetAttribute("Height", ((int)img.Height).ToString());
                             img_el.SetAttribute("Width", ((int)img.Width).ToString());
 
-                            MemoryStream i = Common.ImageSourceToStream((o as Image).Source);
-                            byte[] m = new byte[i.Length];
-                            i.Seek(0, SeekOrigin.Begin);
-                            i.Read(m, 0, Convert.ToInt32(i.Length));
+                            MemoryStream stream = Common.ImageSourceToStream((o as Image).Source);
+                            byte[] bytes = new byte[stream.Length];
+                            stream.Seek(0, SeekOrigin.Begin);
+                            stream.Read(bytes, 0, Convert.ToInt32(stream.Length));
 
-                            string len = Convert.ToBase64String(m);
-                            img_el.InnerText = len;
+                            img_el.InnerText = Convert.ToBase64String(bytes);
                             img_root.AppendChild(img_el);
                         }
                         if (type == typeof(TextBox))
@@ -437,7 +433,7 @@ namespace TelmeRa
                             this.Dispatcher.Invoke(new Action(() =>
                             {
                                 PageRpt2 pageRpt;
-                                bool flag = false;
+                                bool createdHere = false;
                                 if (PageContentList.ContainsKey(lstImgList[i]))
                                 {
                                     pageRpt = PageContentList[lstImgList[i]] as PageRpt2;
@@ -446,7 +442,7 @@ namespace TelmeRa
                                 {
                                     ImageControl imgControl = lstImgList[i];
                                     pageRpt = new PageRpt2(imgControl.Path);
-                                    flag = true;
+                                    createdHere = true;
                                 }
 
                                 file.IsShowIR = pageRpt.chk_IR.IsChecked.Value;
@@ -490,7 +486,7 @@ namespace TelmeRa
 
                                 InsertRPControlXY(XY, sf.FileName, FileMode.Append);
 
-                                if (flag)
+                                if (createdHere)
                                 {
                                     pageRpt.Dispose();
                                     pageRpt = null;
@@ -580,7 +576,7 @@ namespace TelmeRa
 
                 main.IndexPage = PageTypeEnum.Report;
 
-                List<string> imgControl = new List<string>();
+                List<string> imagePaths = new List<string>();
 
                 ///指定本地文件目录文件读取
                 if (!Directory.Exists(guidDir))
@@ -589,12 +585,11 @@ namespace TelmeRa
                 }
 
                 list = Common.ReadImg(path, guidDir);
-                int rHeadSize = Marshal.SizeOf(typeof(RPPageControls));
 
                 DirectoryInfo dir = new DirectoryInfo(guidDir);
                 foreach (FileInfo file in dir.GetFiles("*.Hir"))
                 {
-                    imgControl.Add(file.FullName);
+                    imagePaths.Add(file.FullName);
                 }
 
                 #region 解析对应封面至前端
@@ -799,9 +794,9 @@ namespace TelmeRa
                     }));
                     foreach (RPControl item in list.Keys)
                     {
-                        foreach (string str in imgControl)
+                        foreach (string imagePath in imagePaths)
                         {
-                            if (item.Name == Path.GetFileName(str))
+                            if (item.Name == Path.GetFileName(imagePath))
                             {
                                 this.Dispatcher.Invoke(new Action(() =>
                                 {
@@ -815,11 +810,11 @@ namespace TelmeRa
                                             {
                                                 dic.Add(list[item].controlXY[i].Id, list[item].controlXY[i].coordinate);
                                             }
-                                            p = new PageRpt2(str, dic);
+                                            p = new PageRpt2(imagePath, dic);
                                         }
                                         else
                                         {
-                                            p = new PageRpt2(str);
+                                            p = new PageRpt2(imagePath);
                                         }
 
                                         p.Comment = item.Comment;
@@ -830,7 +825,7 @@ namespace TelmeRa
                                         p.chk_Comment.IsChecked = item.IsShowComment;
                                         p.chk_Fuse.IsChecked = item.IsShowFuse;
                                         p.Delete += new PageRpt2.DeleteHandler(main.pagelist.pageRpt2_Delete);
-                                        ImageControl image = new ImageControl() { FileName = item.Name, Path = str };
+                                        ImageControl image = new ImageControl() { FileName = item.Name, Path = imagePath };
                                         main.pagelist.PageContentList.Add(image, p);
                                         main.pagelist.lstImgList.Add(image);
                                         main.pagelist.Progress(++count, list.Count);
@@ -1070,7 +1065,6 @@ namespace TelmeRa
             {
                 try
                 {
-                    string fileName = files[i].Path;
                     string extention = Path.GetExtension(files[i].Path).ToLower();
                     if (extention == ".hir")
                     {
@@ -1097,9 +1091,8 @@ namespace TelmeRa
                     {
                         ctrl.Ico = Common.makeSmallImage(fileListCheck[count - 1].Path, 200, 200);
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        string s = ex.Message;
                         ctrl.Ico = new BitmapImage(new Uri("Resource\\Photo.png", UriKind.Relative));
                     }
                     ctrl.FileName = Path.GetFileName(fileListCheck[count - 1].Path);
@@ -1374,9 +1367,9 @@ namespace TelmeRa
                             string fromPath = System.IO.Path.GetDirectoryName(content.Path);
                             string fileName = System.IO.Path.GetFileNameWithoutExtension(content.Path);
 
-                            System.Drawing.Bitmap mp = pic.GetIRDrawImage().Clone() as System.Drawing.Bitmap;
+                            System.Drawing.Bitmap bitmap = pic.GetIRDrawImage().Clone() as System.Drawing.Bitmap;
                             string savePath = fromPath + "\\" + fileName + "_IR.jpg";
-                            mp.Save(savePath);
+                            bitmap.Save(savePath);
                             pic.CloseImage();
                             string msg = this.FindResource("msgSaveOK") as string;
                             MessageBox.Show(msg + "\r\n" + savePath);
@@ -1398,9 +1391,9 @@ namespace TelmeRa
                             string fileName = System.IO.Path.GetFileNameWithoutExtension(content.Path);
                             if (pic.VisibleImage != null)
                             {
-                                System.Drawing.Bitmap mp = pic.VisibleImage.Clone() as System.Drawing.Bitmap;
+                                System.Drawing.Bitmap bitmap = pic.VisibleImage.Clone() as System.Drawing.Bitmap;
                                 string savePath = fromPath + "\\" + fileName + "_DIG.jpg";
-                                mp.Save(savePath);
+                                bitmap.Save(savePath);
                                 pic.CloseImage();
                                 string msg = this.FindResource("msgSaveOK") as string;
                                 MessageBox.Show(msg + "\r\n" + savePath);
@@ -1483,9 +1476,8 @@ namespace TelmeRa
                         break;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string s = ex.Message;
                 string msg = this.FindResource("msgSaveNO") as string;
                 MessageBox.Show(msg, "", MessageBoxButton.OK, MessageBoxImage.Error);
             }
