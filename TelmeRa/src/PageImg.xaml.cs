@@ -98,14 +98,12 @@ namespace TelmeRa
             System.Windows.Point p = Mouse.GetPosition(rangeSlider);
 
             PopupRange.IsOpen = true;
-            Rect rect = PopupRange.PlacementRectangle;
             PopupRange.PlacementRectangle = new Rect(p.X, 0, 100, 100);
 
             float min = (float)bakRangSliderMinValue;
             float max = (float)bakRangSliderMaxValue;
-            float interval = 0f;
+            float interval = max - min;
 
-            interval = max - min;
             float lowerTemp = (float)(min + interval * rangeSlider.LowerValue * 0.01);
             float upperTemp = (float)(min + interval * rangeSlider.UpperValue * 0.01);
             if (thumbIndex == 0)
@@ -335,7 +333,7 @@ namespace TelmeRa
                         for (int x = 0; x < width; x++)
                         {
                             float temp = irImage.getPointTemp(x, y);
-                            dataRow[x] = Common.GetTemp((float)temp).ToString("F1") + Common.TempUnit;
+                            dataRow[x] = Common.GetTemp(temp).ToString("F1") + Common.TempUnit;
                         }
                         dt.Rows.Add(dataRow);
                     }
@@ -539,7 +537,6 @@ namespace TelmeRa
                 zedGraphControl.IsShowCopyMessage = false;
                 zedGraphControl.ContextMenuBuilder += ZedGraphControl_ContextMenuBuilder;
 
-                Back_IRPara = new IR160struct._IR_Para_Setup();
                 Back_IRPara = irPic.IRImageLibrary.IrParaSetupAll();
 
                 // The measurements saved in the file become rows of the object list.
@@ -580,8 +577,7 @@ namespace TelmeRa
         /// </summary>
         private void TextNumEmiss_numChange()
         {
-            IR160struct._IR_Para_Setup irPara = new IR160struct._IR_Para_Setup();
-            irPara = Back_IRPara;
+            IR160struct._IR_Para_Setup irPara = Back_IRPara;
 
             irPara.Dist = Common.GetLength(float.Parse((TextNum5.Num + 0.0001f).ToString("F2")), Common.LengthUnit, "m");
             irPara.Humid = TextNum4.Num / 100.0f;
@@ -613,15 +609,13 @@ namespace TelmeRa
             float[] a = new float[256];
             for (var i = 0; i < 256; i++)
             {
-                float b = (irPic.IRImageLibrary.RectMaxTempSrc - irPic.IRImageLibrary.RectMinTempSrc) / 255.0f * i + irPic.IRImageLibrary.RectMinTempSrc;
-                a[i] = b;
+                a[i] = (irPic.IRImageLibrary.RectMaxTempSrc - irPic.IRImageLibrary.RectMinTempSrc) / 255.0f * i + irPic.IRImageLibrary.RectMinTempSrc;
             }
 
             int[] d = new int[256];
             for (var i = 0; i < 256; i++)
             {
-                int m = irPic.IRImageLibrary.TempToAD(a[i]);
-                d[i] = (int)m;
+                d[i] = irPic.IRImageLibrary.TempToAD(a[i]);
             }
 
             int[] c = new int[256];
@@ -638,8 +632,7 @@ namespace TelmeRa
             }
             for (var i = 0; i < 256; i++)
             {
-                var newTemp = (int)((d[i] - level) * 255.0 / span);
-                c[i] = newTemp;
+                c[i] = (int)((d[i] - level) * 255.0 / span);
             }
             Console.WriteLine(String.Format("UserLevel:{0},UserSpan:{1}", level, span));
             var arrayColor = irPic.IRImageLibrary.ColorArray;
@@ -1013,7 +1006,6 @@ namespace TelmeRa
                         List<int> pflist = new List<int>();
                         for (var i = 0; i < pflist1.Length; i++)
                         {
-                            float x = pflist1[i].X;
                             pflist.Add(irImage.IRImageLibrary.PointToAD(Convert.ToInt32(pflist1[i].X), Convert.ToInt32(pflist1[i].Y)));
                         }
                         PageVideo.RectGraph(zedGraphControl, pflist, select1.Tempobj.MaxTemp, select1.Tempobj.MinTemp, colorarray, select1.Index, lblAxis);
@@ -1581,8 +1573,8 @@ namespace TelmeRa
             double min = bakRangSliderMinValue + (bakRangSliderMaxValue - bakRangSliderMinValue) * rangeSlider.LowerValue * 0.01;
             double max = bakRangSliderMinValue + (bakRangSliderMaxValue - bakRangSliderMinValue) * rangeSlider.UpperValue * 0.01;
 
-            TextNumMax.Num = (float)(Common.GetTemp((float)max));
-            TextNumMin.Num = (float)(Common.GetTemp((float)min));
+            TextNumMax.Num = Common.GetTemp((float)max);
+            TextNumMin.Num = Common.GetTemp((float)min);
             RangeSliderUpdate();
         }
 
@@ -1664,13 +1656,13 @@ namespace TelmeRa
                 rangeSlider.LowerValue = LowerSpanPec * 100 < 0 ? 0 : LowerSpanPec * 100;
                 rangeSlider.UpperValue = UpperSpanPec * 100 > 100 ? 100 : UpperSpanPec * 100;
 
-                float max = Common.SetTemp((float)TextNumMax.Num);
-                float min = Common.SetTemp((float)TextNumMin.Num);
+                float max = Common.SetTemp(TextNumMax.Num);
+                float min = Common.SetTemp(TextNumMin.Num);
 
                 if (IsAutoLevelSpan == false)
                 {
                     Console.WriteLine(string.Format("-----RangeSliderUpdate:ID:{0}max{1},{2}", System.Threading.Thread.CurrentThread.ManagedThreadId, max, DateTime.Now.ToString("HHmmss.fff")));
-                    irPic.IRImageLibrary.SetLevel_Span((float)min, (float)max);
+                    irPic.IRImageLibrary.SetLevel_Span(min, max);
                 }
 
 
@@ -1717,7 +1709,6 @@ namespace TelmeRa
         {
             System.Windows.Point p = e.GetPosition(color);
             PopupColor1.IsOpen = true;
-            Rect rect = PopupRange.PlacementRectangle;
             PopupColor1.PlacementRectangle = new Rect(0, p.Y - 25, 100, 100);
 
             double showtemp = TextNumMin.Num + (TextNumMax.Num - TextNumMin.Num) * (p.Y / color.ActualHeight);

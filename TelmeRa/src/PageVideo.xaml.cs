@@ -130,14 +130,12 @@ namespace TelmeRa
             System.Windows.Point p = Mouse.GetPosition(rangeSlider);
 
             PopupRange.IsOpen = true;
-            Rect rect = PopupRange.PlacementRectangle;
             PopupRange.PlacementRectangle = new Rect(p.X, 0, 100, 100);
 
             float min = (float)bakRangSliderMinValue;
             float max = (float)bakRangSliderMaxValue;
-            float interval = 0f;
+            float interval = max - min;
 
-            interval = max - min;
             float lowerTemp = (float)(min + interval * rangeSlider.LowerValue * 0.01);
             float upperTemp = (float)(min + interval * rangeSlider.UpperValue * 0.01);
             if (thumbIndex == 0)
@@ -452,8 +450,7 @@ namespace TelmeRa
             lblTempAxis.Text = "T[" + Common.TempUnit + "]";
             btn_Auto_Click(null, new RoutedEventArgs());
 
-            IR160struct._IR_Para_Setup irPara = new IR160struct._IR_Para_Setup();
-            irPara = irPic.IRImageLibrary.IrParaSetupAll();
+            IR160struct._IR_Para_Setup irPara = irPic.IRImageLibrary.IrParaSetupAll();
 
             UpdataListViewDataAll();
 
@@ -537,7 +534,7 @@ namespace TelmeRa
                         for (int x = 0; x < width; x++)
                         {
                             float temp = irImage.getPointTemp(x, y);
-                            dataRow[x] = Common.GetTemp((float)temp).ToString("F1") + Common.TempUnit;
+                            dataRow[x] = Common.GetTemp(temp).ToString("F1") + Common.TempUnit;
                         }
                         dt.Rows.Add(dataRow);
                     }
@@ -604,10 +601,10 @@ namespace TelmeRa
                 #endregion
 
                 #region 获取原大小img
-                double scalImg = (double)((double)imgWidth / (double)imgHeight);
+                double scalImg = (double)imgWidth / imgHeight;
                 int width = irPic.Width;
                 int height = irPic.Height;
-                double scal = (double)((double)(width) / (double)(height));
+                double scal = (double)width / height;
 
                 int imgNewWidth = 0;
                 int imgNewHeight = 0;
@@ -696,10 +693,10 @@ namespace TelmeRa
                     #endregion
 
                     #region 获取原大小img
-                    double scalImg = (double)((double)imgWidth / (double)imgHeight);
+                    double scalImg = (double)imgWidth / imgHeight;
                     int width = irPic.Width;
                     int height = irPic.Height;
-                    double scal = (double)((double)(width) / (double)(height));
+                    double scal = (double)width / height;
 
                     int imgNewWidth = 0;
                     int imgNewHeight = 0;
@@ -752,12 +749,11 @@ namespace TelmeRa
 
         public void GetControlImg(FrameworkElement frameworkElement)
         {
-            FrameworkElement element = frameworkElement;
             var width = (int)frameworkElement.ActualWidth;
             var height = (int)frameworkElement.ActualHeight;
             RenderTargetBitmap renderBitmap = new RenderTargetBitmap(width, height, 96d, 96d, PixelFormats.Pbgra32);
 
-            renderBitmap.Render(element);
+            renderBitmap.Render(frameworkElement);
 
             //用编码器生成图片  
             BitmapEncoder encoder = new PngBitmapEncoder();
@@ -936,7 +932,6 @@ namespace TelmeRa
                 zedMonitor.IsShowContextMenu = true;
                 zedMonitor.ContextMenuBuilder += ZedMonitor_ContextMenuBuilder;
 
-                Back_IRPara = new IR160struct._IR_Para_Setup();
                 Back_IRPara = irPic.IRImageLibrary.IrParaSetupAll();
 
                 UpdataListViewDataAll();
@@ -999,8 +994,7 @@ namespace TelmeRa
         /// </summary>
         private void TextNumEmiss_numChange()
         {
-            IR160struct._IR_Para_Setup irPara = new IR160struct._IR_Para_Setup();
-            irPara = Back_IRPara;
+            IR160struct._IR_Para_Setup irPara = Back_IRPara;
 
             irPara.Dist = Common.GetLength(float.Parse((TextNum5.Num + 0.0001f).ToString("F2")), Common.LengthUnit, "m");
             irPara.Humid = TextNum4.Num / 100.0f;
@@ -1051,15 +1045,13 @@ namespace TelmeRa
             float[] a = new float[256];
             for (var i = 0; i < 256; i++)
             {
-                float b = (irPic.IRImageLibrary.RectMaxTempSrc - irPic.IRImageLibrary.RectMinTempSrc) / 255.0f * i + irPic.IRImageLibrary.RectMinTempSrc;
-                a[i] = b;
+                a[i] = (irPic.IRImageLibrary.RectMaxTempSrc - irPic.IRImageLibrary.RectMinTempSrc) / 255.0f * i + irPic.IRImageLibrary.RectMinTempSrc;
             }
 
             int[] d = new int[256];
             for (var i = 0; i < 256; i++)
             {
-                int m = irPic.IRImageLibrary.TempToAD(a[i]);
-                d[i] = (int)m;
+                d[i] = irPic.IRImageLibrary.TempToAD(a[i]);
             }
 
             int[] c = new int[256];
@@ -1076,8 +1068,7 @@ namespace TelmeRa
             }
             for (var i = 0; i < 256; i++)
             {
-                var newTemp = (int)((d[i] - level) * 255.0 / span);
-                c[i] = newTemp;
+                c[i] = (int)((d[i] - level) * 255.0 / span);
             }
             Console.WriteLine(String.Format("UserLevel:{0},UserSpan:{1}", level, span));
             var arrayColor = irPic.IRImageLibrary.ColorArray;
@@ -1633,7 +1624,7 @@ namespace TelmeRa
             var span = (maxTemp1 - minTemp1) / 5.0f;
             var max1 = DataList.Max();
             var min1 = DataList.Min();
-            var num = (max1 - (int)min1) / 5;
+            var num = (max1 - min1) / 5;
             var low = 0;
             var lowMid1 = 0;
             var lowMid2 = 0;
@@ -1735,7 +1726,7 @@ namespace TelmeRa
             for (int i = 0; i < 5; i++)
             {
                 Text[i] = new TextObj();
-                Text[i].Text = Common.GetTemp((float)(minTemp1 + (span * i))).ToString("0.0");
+                Text[i].Text = Common.GetTemp(minTemp1 + (span * i)).ToString("0.0");
                 Text[i].FontSpec.Size = 24;
                 Text[i].FontSpec.Border.IsVisible = false;
                 Text[i].FontSpec.Fill = new ZedGraph.Fill(System.Drawing.Color.FromArgb(0, 225, 225, 225));
@@ -1888,7 +1879,6 @@ namespace TelmeRa
                         List<int> pflist = new List<int>();
                         for (var i = 0; i < pflist1.Length; i++)
                         {
-                            float x = pflist1[i].X;
                             pflist.Add(irImage.IRImageLibrary.PointToAD(Convert.ToInt32(pflist1[i].X), Convert.ToInt32(pflist1[i].Y)));
                         }
                         RectGraph(zedGraphControl, pflist, select1.Tempobj.MaxTemp, select1.Tempobj.MinTemp, colorarray, select1.Index, lblAxis);
@@ -2648,8 +2638,8 @@ namespace TelmeRa
             double min = bakRangSliderMinValue + (bakRangSliderMaxValue - bakRangSliderMinValue) * rangeSlider.LowerValue * 0.01;
             double max = bakRangSliderMinValue + (bakRangSliderMaxValue - bakRangSliderMinValue) * rangeSlider.UpperValue * 0.01;
 
-            TextNumMax.Num = (float)(Common.GetTemp((float)max));
-            TextNumMin.Num = (float)(Common.GetTemp((float)min));
+            TextNumMax.Num = Common.GetTemp((float)max);
+            TextNumMin.Num = Common.GetTemp((float)min);
             RangeSliderUpdate();
         }
 
@@ -2729,13 +2719,13 @@ namespace TelmeRa
                 rangeSlider.LowerValue = LowerSpanPec * 100 < 0 ? 0 : LowerSpanPec * 100;
                 rangeSlider.UpperValue = UpperSpanPec * 100 > 100 ? 100 : UpperSpanPec * 100;
 
-                float max = Common.SetTemp((float)TextNumMax.Num);
-                float min = Common.SetTemp((float)TextNumMin.Num);
+                float max = Common.SetTemp(TextNumMax.Num);
+                float min = Common.SetTemp(TextNumMin.Num);
 
                 if (IsAutoLevelSpan == false)
                 {
                     Console.WriteLine(string.Format("-----RangeSliderUpdate:ID:{0}max{1},{2}", System.Threading.Thread.CurrentThread.ManagedThreadId, max, DateTime.Now.ToString("HHmmss.fff")));
-                    irPic.IRImageLibrary.SetLevel_Span((float)min, (float)max);
+                    irPic.IRImageLibrary.SetLevel_Span(min, max);
                 }
 
 
@@ -2935,7 +2925,7 @@ namespace TelmeRa
                         for (var i = 0; i < maxlength; i++)
                         {
                             DataRow dr = dt.NewRow();
-                            dr[0] = new ZedGraph.XDate((double)zedMonitor.GraphPane.CurveList[dataMaxIndex].Points[i].X).ToString("HH:mm:ss.fff");
+                            dr[0] = new ZedGraph.XDate(zedMonitor.GraphPane.CurveList[dataMaxIndex].Points[i].X).ToString("HH:mm:ss.fff");
                             dr[1] = Common.TempUnit;
 
                             for (var j = 0; j < count; j++)
@@ -3216,7 +3206,6 @@ namespace TelmeRa
         {
             System.Windows.Point p = e.GetPosition(color);
             PopupColor1.IsOpen = true;
-            Rect rect = PopupRange.PlacementRectangle;
             PopupColor1.PlacementRectangle = new Rect(0, p.Y - 25, 100, 100);
 
             double showtemp = TextNumMin.Num + (TextNumMax.Num - TextNumMin.Num) * (p.Y / color.ActualHeight);
