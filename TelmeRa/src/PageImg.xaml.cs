@@ -606,19 +606,19 @@ namespace TelmeRa
 
         public void SetLabelColorSpan()
         {
-            float[] a = new float[256];
+            float[] temps = new float[256];
             for (var i = 0; i < 256; i++)
             {
-                a[i] = (irPic.IRImageLibrary.RectMaxTempSrc - irPic.IRImageLibrary.RectMinTempSrc) / 255.0f * i + irPic.IRImageLibrary.RectMinTempSrc;
+                temps[i] = (irPic.IRImageLibrary.RectMaxTempSrc - irPic.IRImageLibrary.RectMinTempSrc) / 255.0f * i + irPic.IRImageLibrary.RectMinTempSrc;
             }
 
-            int[] d = new int[256];
+            int[] ads = new int[256];
             for (var i = 0; i < 256; i++)
             {
-                d[i] = irPic.IRImageLibrary.TempToAD(a[i]);
+                ads[i] = irPic.IRImageLibrary.TempToAD(temps[i]);
             }
 
-            int[] c = new int[256];
+            int[] colorIndexes = new int[256];
             int level, span;
             if (irPic.IRImageLibrary.UserLevel == 0 && irPic.IRImageLibrary.UserSpan == 0)
             {
@@ -632,7 +632,7 @@ namespace TelmeRa
             }
             for (var i = 0; i < 256; i++)
             {
-                c[i] = (int)((d[i] - level) * 255.0 / span);
+                colorIndexes[i] = (int)((ads[i] - level) * 255.0 / span);
             }
             Console.WriteLine(String.Format("UserLevel:{0},UserSpan:{1}", level, span));
             var arrayColor = irPic.IRImageLibrary.ColorArray;
@@ -649,15 +649,15 @@ namespace TelmeRa
             for (var i = 0; i < 256; i++)
             {
                 //超出范围部分取最大值 255
-                if (c[i] > 255)
+                if (colorIndexes[i] > 255)
                 {
-                    c[i] = 255;
+                    colorIndexes[i] = 255;
                     Distemp++;//统计索引
 
                 }
-                if (c[i] < 0)
-                    c[i] = 0;
-                gscnew.Add(new GradientStop(colors[c[i]], i * 0.0039));
+                if (colorIndexes[i] < 0)
+                    colorIndexes[i] = 0;
+                gscnew.Add(new GradientStop(colors[colorIndexes[i]], i * 0.0039));
             }
             System.Windows.Media.Brush bnew = new System.Windows.Media.LinearGradientBrush(gscnew, 90);
             System.Windows.Media.RotateTransform myRotateTransform = new System.Windows.Media.RotateTransform(180);
@@ -1027,8 +1027,8 @@ namespace TelmeRa
         {
             // Popup1_Opened checks the current palette's button too, which is no edit.
             int oldColorType = irPic.ColorType;
-            var render = sender as RadioButton;
-            switch (render.Name)
+            var button = sender as RadioButton;
+            switch (button.Name)
             {
                 case "btnIron":
                     GrpAnalysis.Visibility = Visibility.Collapsed;

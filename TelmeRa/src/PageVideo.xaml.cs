@@ -784,8 +784,8 @@ namespace TelmeRa
 
             sliderVideoThumbProgress.sliderVideoProgress.ValueChanged += SliderVideoProgress_ValueChanged;
 
-            this.textNumChange += new TextNumChange(PageImg_textNumChange);
-            this.textNumReflChange += new TextNumReflChange(PageImg_textNumReflChange);
+            this.textNumChange += new TextNumChange(PageVideo_textNumChange);
+            this.textNumReflChange += new TextNumReflChange(PageVideo_textNumReflChange);
 
             irPic = new IRVideoPictureBox(VideoType, FileName);
             irPic.Width = 200;
@@ -1042,19 +1042,19 @@ namespace TelmeRa
 
         public void SetLabelColorSpan()
         {
-            float[] a = new float[256];
+            float[] temps = new float[256];
             for (var i = 0; i < 256; i++)
             {
-                a[i] = (irPic.IRImageLibrary.RectMaxTempSrc - irPic.IRImageLibrary.RectMinTempSrc) / 255.0f * i + irPic.IRImageLibrary.RectMinTempSrc;
+                temps[i] = (irPic.IRImageLibrary.RectMaxTempSrc - irPic.IRImageLibrary.RectMinTempSrc) / 255.0f * i + irPic.IRImageLibrary.RectMinTempSrc;
             }
 
-            int[] d = new int[256];
+            int[] ads = new int[256];
             for (var i = 0; i < 256; i++)
             {
-                d[i] = irPic.IRImageLibrary.TempToAD(a[i]);
+                ads[i] = irPic.IRImageLibrary.TempToAD(temps[i]);
             }
 
-            int[] c = new int[256];
+            int[] colorIndexes = new int[256];
             int level, span;
             if (irPic.IRImageLibrary.UserLevel == 0 && irPic.IRImageLibrary.UserSpan == 0)
             {
@@ -1068,7 +1068,7 @@ namespace TelmeRa
             }
             for (var i = 0; i < 256; i++)
             {
-                c[i] = (int)((d[i] - level) * 255.0 / span);
+                colorIndexes[i] = (int)((ads[i] - level) * 255.0 / span);
             }
             Console.WriteLine(String.Format("UserLevel:{0},UserSpan:{1}", level, span));
             var arrayColor = irPic.IRImageLibrary.ColorArray;
@@ -1085,15 +1085,15 @@ namespace TelmeRa
             for (var i = 0; i < 256; i++)
             {
                 //超出范围部分取最大值 255
-                if (c[i] > 255)
+                if (colorIndexes[i] > 255)
                 {
-                    c[i] = 255;
+                    colorIndexes[i] = 255;
                     Distemp++;//统计索引
 
                 }
-                if (c[i] < 0)
-                    c[i] = 0;
-                gscnew.Add(new GradientStop(colors[c[i]], i * 0.0039));
+                if (colorIndexes[i] < 0)
+                    colorIndexes[i] = 0;
+                gscnew.Add(new GradientStop(colors[colorIndexes[i]], i * 0.0039));
             }
             System.Windows.Media.Brush bnew = new System.Windows.Media.LinearGradientBrush(gscnew, 90);
             System.Windows.Media.RotateTransform myRotateTransform = new System.Windows.Media.RotateTransform(180);
@@ -1904,8 +1904,8 @@ namespace TelmeRa
         private void btnIron_Checked(object sender, RoutedEventArgs e)
         {
             IsSaved = false;
-            var render = sender as RadioButton;
-            switch (render.Name)
+            var button = sender as RadioButton;
+            switch (button.Name)
             {
                 case "btnIron":
                     GrpAnalysis.Visibility = Visibility.Collapsed;
@@ -2228,7 +2228,7 @@ namespace TelmeRa
             }
         }
 
-        private void PageImg_textNumReflChange(object sender)
+        private void PageVideo_textNumReflChange(object sender)
         {
             ListViewData itemData = (sender as FrameworkElement).DataContext as ListViewData;
             if (itemData == null || isRefreshingList)
@@ -2333,7 +2333,7 @@ namespace TelmeRa
 
         }
 
-        private void PageImg_textNumChange(object sender)
+        private void PageVideo_textNumChange(object sender)
         {
             ListViewData data = (sender as FrameworkElement).DataContext as ListViewData;
             if (data == null || isRefreshingList)
@@ -2347,10 +2347,10 @@ namespace TelmeRa
                     float tObj = obj.Tempobj.Offset;
                     float refl = Common.SetTemp(data.RefTemp);
                     float dist = Common.GetLength(float.Parse((data.DistNum + 0.0001f).ToString("F2")), Common.LengthUnit, "m");
-                    float humlm = obj.Tempobj.Env;
+                    float env = obj.Tempobj.Env;
                     float huml = data.HumNum;
                     //设置物体参数
-                    irPic.setObjParameter(obj, data.Emis, dist, tObj, humlm, huml, refl);
+                    irPic.setObjParameter(obj, data.Emis, dist, tObj, env, huml, refl);
                     data.AvgTemp = Common.GetTemp(obj.Tempobj.AvgTemp).ToString("0.0") + Common.TempUnit;
                     data.MaxTemp = Common.GetTemp(obj.Tempobj.MaxTemp).ToString("0.0") + Common.TempUnit;
                     data.MinTemp = Common.GetTemp(obj.Tempobj.MinTemp).ToString("0.0") + Common.TempUnit;
