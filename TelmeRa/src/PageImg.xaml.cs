@@ -776,8 +776,6 @@ namespace TelmeRa
         private void btn_All_Click_1(object sender, RoutedEventArgs e)
         {
             IRPictureBoxLibrary irImage = irPic;
-            List<IRObjShowType> irlist = new List<IRObjShowType>();
-            irlist.Add(IRObjShowType.GlobalTemperature);
             if (irImage.ShowIrObjType == IRObjShowType.GlobalTemperature)
             {
                 irImage.ShowIrObjType = IRObjShowType.CloseTemperature;

@@ -1120,32 +1120,6 @@ namespace TelmeRa
             newData.IrDrawObj = BaseObj;
 
             setListViewItem(ref newData);
-            int pointcount = irPic.ListPoint.Count;
-            int linecount = irPic.ListLine.Count;
-            int rectcount = irPic.ListRect.Count;
-            int diffcount = irPic.ListPointToPoint.Count;
-            int count = 0;
-            switch (BaseObj.Type)
-            {
-                case IRObjType.Point:
-                    count = pointcount;
-                    break;
-                case IRObjType.Line:
-                    count = pointcount + linecount;
-                    break;
-                case IRObjType.Rect:
-                    count = pointcount + linecount + rectcount;
-                    break;
-                case IRObjType.PointToPoint:
-                    count = pointcount + linecount + rectcount + diffcount;
-                    break;
-                default:
-                    break;
-            }
-            count = count - 1;
-
-
-
             itemsSource.Add(newData);
             if (irPic.ClickObj != null)
             {
@@ -1314,8 +1288,6 @@ namespace TelmeRa
         private void btn_All_Click_1(object sender, RoutedEventArgs e)
         {
             IRPictureBoxLibrary irImage = irPic;
-            List<IRObjShowType> irlist = new List<IRObjShowType>();
-            irlist.Add(IRObjShowType.GlobalTemperature);
             if (irImage.ShowIrObjType == IRObjShowType.GlobalTemperature)
             {
                 irImage.ShowIrObjType = IRObjShowType.CloseTemperature;
@@ -1611,17 +1583,14 @@ namespace TelmeRa
             PointPairList list3 = new PointPairList();
             PointPairList list4 = new PointPairList();
             PointPairList list5 = new PointPairList();
-            var colorArray1 = colorArray;
-            if (colorArray1 == null)
+            if (colorArray == null)
                 return;
             List<Color> colors = new List<Color>();
-            for (var i = 0; i < colorArray1.GetLength(0); i++)
+            for (var i = 0; i < colorArray.GetLength(0); i++)
             {
-                colors.Add(Color.FromArgb(colorArray1[i, 0], colorArray1[i, 1], colorArray1[i, 2]));
+                colors.Add(Color.FromArgb(colorArray[i, 0], colorArray[i, 1], colorArray[i, 2]));
             }
-            var maxTemp1 = maxTemp;
-            var minTemp1 = minTemp;
-            var span = (maxTemp1 - minTemp1) / 5.0f;
+            var span = (maxTemp - minTemp) / 5.0f;
             var max1 = DataList.Max();
             var min1 = DataList.Min();
             var num = (max1 - min1) / 5;
@@ -1659,11 +1628,11 @@ namespace TelmeRa
                     continue;
                 }
             }
-            list1.Add((double)minTemp1, (double)low);
-            list2.Add((double)(minTemp1 + span), (double)lowMid1);
-            list3.Add((double)(minTemp1 + (span * 2)), (double)lowMid2);
-            list4.Add((double)(minTemp1 + (span * 3)), (double)highMid1);
-            list5.Add((double)maxTemp1, (double)high);
+            list1.Add((double)minTemp, (double)low);
+            list2.Add((double)(minTemp + span), (double)lowMid1);
+            list3.Add((double)(minTemp + (span * 2)), (double)lowMid2);
+            list4.Add((double)(minTemp + (span * 3)), (double)highMid1);
+            list5.Add((double)maxTemp, (double)high);
 
             //灰线坐标轴字体
             Color color = Color.FromArgb(173, 175, 178);
@@ -1726,7 +1695,7 @@ namespace TelmeRa
             for (int i = 0; i < 5; i++)
             {
                 Text[i] = new TextObj();
-                Text[i].Text = Common.GetTemp(minTemp1 + (span * i)).ToString("0.0");
+                Text[i].Text = Common.GetTemp(minTemp + (span * i)).ToString("0.0");
                 Text[i].FontSpec.Size = 24;
                 Text[i].FontSpec.Border.IsVisible = false;
                 Text[i].FontSpec.Fill = new ZedGraph.Fill(System.Drawing.Color.FromArgb(0, 225, 225, 225));
@@ -1734,7 +1703,6 @@ namespace TelmeRa
                 Text[i].Location = new ZedGraph.Location(0.6 + (0.175) * i, -5, ZedGraph.CoordType.AxisXYScale);
                 myPanel.GraphObjList.Add(Text[i]);
             }
-            string[] interval = new string[] { "1", "2", "3", "4", "5" };
             myPanel.XAxis.Type = AxisType.Text; //彩色柱状图是200 300使用文本类型 
             myPanel.XAxis.Scale.FontSpec.FontColor = color;
             myPanel.XAxis.Title.IsVisible = false;
@@ -2242,7 +2210,6 @@ namespace TelmeRa
                     {
                         case IRObjType.Point:
                             IRPointObj pointobj = newObj as IRPointObj;
-                            float eObj = itemData.Emis;
                             float tObj = pointobj.Tempobj.Offset;
                             float refl = Common.SetTemp(itemData.RefTemp);
                             float dist = Common.GetLength(float.Parse((itemData.DistNum + 0.0001f).ToString("F2")), Common.LengthUnit, "m");
@@ -2256,7 +2223,6 @@ namespace TelmeRa
                             break;
                         case IRObjType.Line:
                             IRLineObj iRLine = newObj as IRLineObj;
-                            float eObjl = itemData.Emis;
                             float tObjl = iRLine.Tempobj.Offset;
                             float refll = Common.SetTemp(itemData.RefTemp);
                             float distl = Common.GetLength(float.Parse((itemData.DistNum + 0.0001f).ToString("F2")), Common.LengthUnit, "m");
@@ -2270,7 +2236,6 @@ namespace TelmeRa
                             break;
                         case IRObjType.Rect:
                             IRRectObj iRRect = newObj as IRRectObj;
-                            float eObjrR = itemData.Emis;
                             float tObjrR = iRRect.Tempobj.Offset;
                             float reflrR = Common.SetTemp(itemData.RefTemp);
                             float distrR = Common.GetLength(float.Parse((itemData.DistNum + 0.0001f).ToString("F2")), Common.LengthUnit, "m");
@@ -2284,7 +2249,6 @@ namespace TelmeRa
                             break;
                         case IRObjType.PointToPoint:
                             IRPointToPointObj iRDiff = newObj as IRPointToPointObj;
-                            float eObjiRdiff = itemData.Emis;
                             float tObjiRdiff = iRDiff.Tempobj.Offset;
                             float reflrRdiff = Common.SetTemp(itemData.RefTemp);
                             float distrRdiff = Common.GetLength(float.Parse((itemData.DistNum + 0.0001f).ToString("F2")), Common.LengthUnit, "m");
@@ -2343,7 +2307,6 @@ namespace TelmeRa
             {
                 if (data != null)
                 {
-                    float eObj = data.Emis;
                     float tObj = obj.Tempobj.Offset;
                     float refl = Common.SetTemp(data.RefTemp);
                     float dist = Common.GetLength(float.Parse((data.DistNum + 0.0001f).ToString("F2")), Common.LengthUnit, "m");
@@ -3067,18 +3030,18 @@ namespace TelmeRa
                             switch (item.Type)
                             {
                                 case 1:
-                                    LineItem monitorPointMax = zedMonitor.GraphPane.AddCurve(item.Name, new PointPairList(), Common.LineColor[Colorindex++], SymbolType.None);
+                                    zedMonitor.GraphPane.AddCurve(item.Name, new PointPairList(), Common.LineColor[Colorindex++], SymbolType.None);
                                     break;
                                 case 2:
-                                    LineItem monitorLineMax = zedMonitor.GraphPane.AddCurve(item.Name + " Max", new PointPairList(), Common.LineColor[Colorindex++], SymbolType.None);
-                                    LineItem monitorLineMin = zedMonitor.GraphPane.AddCurve(item.Name + " Min", new PointPairList(), Common.LineColor[Colorindex++], SymbolType.None);
+                                    zedMonitor.GraphPane.AddCurve(item.Name + " Max", new PointPairList(), Common.LineColor[Colorindex++], SymbolType.None);
+                                    zedMonitor.GraphPane.AddCurve(item.Name + " Min", new PointPairList(), Common.LineColor[Colorindex++], SymbolType.None);
                                     break;
                                 case 3:
-                                    LineItem monitorRrctMax = zedMonitor.GraphPane.AddCurve(item.Name + " Max", new PointPairList(), Common.LineColor[Colorindex++], SymbolType.None);
-                                    LineItem monitorRrctMin = zedMonitor.GraphPane.AddCurve(item.Name + " Min", new PointPairList(), Common.LineColor[Colorindex++], SymbolType.None);
+                                    zedMonitor.GraphPane.AddCurve(item.Name + " Max", new PointPairList(), Common.LineColor[Colorindex++], SymbolType.None);
+                                    zedMonitor.GraphPane.AddCurve(item.Name + " Min", new PointPairList(), Common.LineColor[Colorindex++], SymbolType.None);
                                     break;
                                 case 4:
-                                    LineItem monitorDiff = zedMonitor.GraphPane.AddCurve(item.Name + " Δ", new PointPairList(), Common.LineColor[Colorindex++], SymbolType.None);
+                                    zedMonitor.GraphPane.AddCurve(item.Name + " Δ", new PointPairList(), Common.LineColor[Colorindex++], SymbolType.None);
                                     break;
                                 default:
                                     break;
