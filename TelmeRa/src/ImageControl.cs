@@ -3,8 +3,6 @@
  * stores its value and then raises PropertyChanged with its own property name, so bound views
  * refresh straight away.
  */
-using System;
-
 using System.ComponentModel;
 using System.Windows.Media.Imaging;
 
