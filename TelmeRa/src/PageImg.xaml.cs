@@ -393,16 +393,16 @@ namespace TelmeRa
                 int imgNewWidth = imgWidth * irPic.Height / imgHeight;
                 source = new System.Drawing.Rectangle((irPic.Width - imgNewWidth) / 2, 0, imgNewWidth, irPic.Height);
             }
-            var v = new System.Drawing.Bitmap(irPic.Width, irPic.Height);
-            irPic.DrawToBitmap(v, new System.Drawing.Rectangle(0, 0, irPic.Width, irPic.Height));
-            var v1 = new System.Drawing.Bitmap(source.Width, source.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
-            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(v1))
+            var drawn = new System.Drawing.Bitmap(irPic.Width, irPic.Height);
+            irPic.DrawToBitmap(drawn, new System.Drawing.Rectangle(0, 0, irPic.Width, irPic.Height));
+            var image = new System.Drawing.Bitmap(source.Width, source.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(image))
             {
                 //把原始图像绘制成上面所设置宽高的缩小图
-                g.DrawImage(v, new System.Drawing.Rectangle(0, 0, source.Width, source.Height), source, System.Drawing.GraphicsUnit.Pixel);
+                g.DrawImage(drawn, new System.Drawing.Rectangle(0, 0, source.Width, source.Height), source, System.Drawing.GraphicsUnit.Pixel);
             }
-            v.Dispose();
-            return v1;
+            drawn.Dispose();
+            return image;
             #endregion
         }
 

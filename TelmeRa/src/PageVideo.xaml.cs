@@ -611,16 +611,16 @@ namespace TelmeRa
                     imgNewWidth = irPic.Width - edges * 2;
                     imgNewHeight = imgHeight * imgNewWidth / imgWidth - edges * 2;
 
-                    var v = new System.Drawing.Bitmap(irPic.Width, irPic.Height);
-                    irPic.DrawToBitmap(v, new System.Drawing.Rectangle(0, 0, irPic.Width, irPic.Height));
-                    var v1 = new System.Drawing.Bitmap(imgNewWidth, imgNewHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
-                    System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(v1);
+                    var drawn = new System.Drawing.Bitmap(irPic.Width, irPic.Height);
+                    irPic.DrawToBitmap(drawn, new System.Drawing.Rectangle(0, 0, irPic.Width, irPic.Height));
+                    var image = new System.Drawing.Bitmap(imgNewWidth, imgNewHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+                    System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(image);
                     //把原始图像绘制成上面所设置宽高的缩小图
-                    g.DrawImage(v, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle(0, (irPic.Height - imgNewHeight) / 2, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
+                    g.DrawImage(drawn, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle(0, (irPic.Height - imgNewHeight) / 2, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
                     g.Dispose();
-                    v.Dispose();
-                    System.Windows.Forms.Clipboard.SetImage(v1);
-                    v1.Dispose();
+                    drawn.Dispose();
+                    System.Windows.Forms.Clipboard.SetImage(image);
+                    image.Dispose();
                 }
                 else
                 {
@@ -628,16 +628,16 @@ namespace TelmeRa
                     imgNewHeight = irPic.Height - edges * 2;
                     imgNewWidth = imgWidth * imgNewHeight / imgHeight - edges * 2;
 
-                    var v = new System.Drawing.Bitmap(irPic.Width, irPic.Height);
-                    irPic.DrawToBitmap(v, new System.Drawing.Rectangle(0, 0, irPic.Width, irPic.Height));
-                    var v1 = new System.Drawing.Bitmap(imgNewWidth, imgNewHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
-                    System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(v1);
+                    var drawn = new System.Drawing.Bitmap(irPic.Width, irPic.Height);
+                    irPic.DrawToBitmap(drawn, new System.Drawing.Rectangle(0, 0, irPic.Width, irPic.Height));
+                    var image = new System.Drawing.Bitmap(imgNewWidth, imgNewHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+                    System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(image);
                     //把原始图像绘制成上面所设置宽高的缩小图
-                    g.DrawImage(v, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle((irPic.Width - imgNewWidth) / 2, 0, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
+                    g.DrawImage(drawn, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle((irPic.Width - imgNewWidth) / 2, 0, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
                     g.Dispose();
-                    v.Dispose();
-                    System.Windows.Forms.Clipboard.SetImage(v1);
-                    v1.Dispose();
+                    drawn.Dispose();
+                    System.Windows.Forms.Clipboard.SetImage(image);
+                    image.Dispose();
                 }
                 #endregion
             }
@@ -704,32 +704,32 @@ namespace TelmeRa
                         imgNewHeight = irPic.Height - edges * 2;
                         imgNewWidth = imgWidth * imgNewHeight / imgHeight - edges * 2;
 
-                        var v = new System.Drawing.Bitmap(irPic.Width, irPic.Height);
-                        irPic.DrawToBitmap(v, new System.Drawing.Rectangle(0, 0, irPic.Width, irPic.Height));
-                        var v1 = new System.Drawing.Bitmap(imgNewWidth, imgNewHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
-                        System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(v1);
+                        var drawn = new System.Drawing.Bitmap(irPic.Width, irPic.Height);
+                        irPic.DrawToBitmap(drawn, new System.Drawing.Rectangle(0, 0, irPic.Width, irPic.Height));
+                        var image = new System.Drawing.Bitmap(imgNewWidth, imgNewHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+                        System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(image);
                         //把原始图像绘制成上面所设置宽高的缩小图
-                        g.DrawImage(v, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle((irPic.Width - imgNewWidth) / 2, 0, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
+                        g.DrawImage(drawn, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle((irPic.Width - imgNewWidth) / 2, 0, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
                         g.Dispose();
-                        v.Dispose();
-                        v1.Save(sf.FileName, System.Drawing.Imaging.ImageFormat.Jpeg);
-                        v1.Dispose();
+                        drawn.Dispose();
+                        image.Save(sf.FileName, System.Drawing.Imaging.ImageFormat.Jpeg);
+                        image.Dispose();
                     }
                     else
                     {
                         imgNewWidth = irPic.Width - edges * 2;
                         imgNewHeight = imgHeight * imgNewWidth / imgWidth - edges * 2;
 
-                        var v = new System.Drawing.Bitmap(irPic.Width, irPic.Height);
-                        irPic.DrawToBitmap(v, new System.Drawing.Rectangle(0, 0, irPic.Width, irPic.Height));
-                        var v1 = new System.Drawing.Bitmap(imgNewWidth, imgNewHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
-                        System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(v1);
+                        var drawn = new System.Drawing.Bitmap(irPic.Width, irPic.Height);
+                        irPic.DrawToBitmap(drawn, new System.Drawing.Rectangle(0, 0, irPic.Width, irPic.Height));
+                        var image = new System.Drawing.Bitmap(imgNewWidth, imgNewHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+                        System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(image);
                         //把原始图像绘制成上面所设置宽高的缩小图
-                        g.DrawImage(v, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle(0, (irPic.Height - imgNewHeight) / 2, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
+                        g.DrawImage(drawn, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle(0, (irPic.Height - imgNewHeight) / 2, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
                         g.Dispose();
-                        v.Dispose();
-                        v1.Save(sf.FileName, System.Drawing.Imaging.ImageFormat.Jpeg);
-                        v1.Dispose();
+                        drawn.Dispose();
+                        image.Save(sf.FileName, System.Drawing.Imaging.ImageFormat.Jpeg);
+                        image.Dispose();
                     }
 
                     #endregion
