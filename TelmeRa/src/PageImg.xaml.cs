@@ -999,13 +999,12 @@ namespace TelmeRa
                         int[,] colorarray = irImage.IRImageLibrary.ColorArray;
                         IRRectObj select1 = (IRRectObj)selectObj;
                         List<System.Drawing.PointF> pfRect = select1.getAllPoint().Select(ap => (System.Drawing.PointF)ap).ToList();
-                        var pflist1 = pfRect.ToArray();
-                        List<int> pflist = new List<int>();
-                        for (var i = 0; i < pflist1.Length; i++)
+                        List<int> adList = new List<int>();
+                        for (var i = 0; i < pfRect.Count; i++)
                         {
-                            pflist.Add(irImage.IRImageLibrary.PointToAD(Convert.ToInt32(pflist1[i].X), Convert.ToInt32(pflist1[i].Y)));
+                            adList.Add(irImage.IRImageLibrary.PointToAD(Convert.ToInt32(pfRect[i].X), Convert.ToInt32(pfRect[i].Y)));
                         }
-                        PageVideo.RectGraph(zedGraphControl, pflist, select1.Tempobj.MaxTemp, select1.Tempobj.MinTemp, colorarray, select1.Index, lblAxis);
+                        PageVideo.RectGraph(zedGraphControl, adList, select1.Tempobj.MaxTemp, select1.Tempobj.MinTemp, colorarray, select1.Index, lblAxis);
                         break;
                     default:
                         break;

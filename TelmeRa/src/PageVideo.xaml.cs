@@ -1587,9 +1587,9 @@ namespace TelmeRa
                 colors.Add(Color.FromArgb(colorArray[i, 0], colorArray[i, 1], colorArray[i, 2]));
             }
             var span = (maxTemp - minTemp) / 5.0f;
-            var max1 = DataList.Max();
-            var min1 = DataList.Min();
-            var num = (max1 - min1) / 5;
+            var maxAD = DataList.Max();
+            var minAD = DataList.Min();
+            var step = (maxAD - minAD) / 5;
             var low = 0;
             var lowMid1 = 0;
             var lowMid2 = 0;
@@ -1598,22 +1598,22 @@ namespace TelmeRa
             foreach (var c in DataList)
             {
                 var value = (ushort)c;
-                if (min1 <= value && value < min1 + num)
+                if (minAD <= value && value < minAD + step)
                 {
                     low++;
                     continue;
                 }
-                else if (min1 + num <= value && value < min1 + num * 2)
+                else if (minAD + step <= value && value < minAD + step * 2)
                 {
                     lowMid1++;
                     continue;
                 }
-                else if (min1 + num * 2 <= value && value < min1 + num * 3)
+                else if (minAD + step * 2 <= value && value < minAD + step * 3)
                 {
                     lowMid2++;
                     continue;
                 }
-                else if (min1 + num * 3 <= value && value < min1 + num * 4)
+                else if (minAD + step * 3 <= value && value < minAD + step * 4)
                 {
                     highMid1++;
                     continue;
@@ -1839,13 +1839,12 @@ namespace TelmeRa
                         int[,] colorarray = irImage.IRImageLibrary.ColorArray;
                         IRRectObj select1 = (IRRectObj)selectObj;
                         List<System.Drawing.PointF> pfRect = select1.getAllPoint().Select(ap => (System.Drawing.PointF)ap).ToList();
-                        var pflist1 = pfRect.ToArray();
-                        List<int> pflist = new List<int>();
-                        for (var i = 0; i < pflist1.Length; i++)
+                        List<int> adList = new List<int>();
+                        for (var i = 0; i < pfRect.Count; i++)
                         {
-                            pflist.Add(irImage.IRImageLibrary.PointToAD(Convert.ToInt32(pflist1[i].X), Convert.ToInt32(pflist1[i].Y)));
+                            adList.Add(irImage.IRImageLibrary.PointToAD(Convert.ToInt32(pfRect[i].X), Convert.ToInt32(pfRect[i].Y)));
                         }
-                        RectGraph(zedGraphControl, pflist, select1.Tempobj.MaxTemp, select1.Tempobj.MinTemp, colorarray, select1.Index, lblAxis);
+                        RectGraph(zedGraphControl, adList, select1.Tempobj.MaxTemp, select1.Tempobj.MinTemp, colorarray, select1.Index, lblAxis);
                         break;
                     default:
                         break;
