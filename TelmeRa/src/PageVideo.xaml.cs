@@ -2890,8 +2890,7 @@ namespace TelmeRa
                             {
                                 if (zedMonitor.GraphPane.CurveList[j].Points.Count > i)
                                 {
-                                    double s = zedMonitor.GraphPane.CurveList[j].Points[i].Y;
-                                    dr[j + 2] = s.ToString("F1");
+                                    dr[j + 2] = zedMonitor.GraphPane.CurveList[j].Points[i].Y.ToString("F1");
                                 }
                             }
                             dt.Rows.Add(dr);
