@@ -14,7 +14,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Data;
-using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -98,14 +97,12 @@ namespace TelmeRa
             System.Windows.Point p = Mouse.GetPosition(rangeSlider);
 
             PopupRange.IsOpen = true;
-            Rect rect = PopupRange.PlacementRectangle;
             PopupRange.PlacementRectangle = new Rect(p.X, 0, 100, 100);
 
             float min = (float)bakRangSliderMinValue;
             float max = (float)bakRangSliderMaxValue;
-            float interval = 0f;
+            float interval = max - min;
 
-            interval = max - min;
             float lowerTemp = (float)(min + interval * rangeSlider.LowerValue * 0.01);
             float upperTemp = (float)(min + interval * rangeSlider.UpperValue * 0.01);
             if (thumbIndex == 0)
@@ -335,7 +332,7 @@ namespace TelmeRa
                         for (int x = 0; x < width; x++)
                         {
                             float temp = irImage.getPointTemp(x, y);
-                            dataRow[x] = Common.GetTemp((float)temp).ToString("F1") + Common.TempUnit;
+                            dataRow[x] = Common.GetTemp(temp).ToString("F1") + Common.TempUnit;
                         }
                         dt.Rows.Add(dataRow);
                     }
@@ -396,16 +393,16 @@ namespace TelmeRa
                 int imgNewWidth = imgWidth * irPic.Height / imgHeight;
                 source = new System.Drawing.Rectangle((irPic.Width - imgNewWidth) / 2, 0, imgNewWidth, irPic.Height);
             }
-            var v = new System.Drawing.Bitmap(irPic.Width, irPic.Height);
-            irPic.DrawToBitmap(v, new System.Drawing.Rectangle(0, 0, irPic.Width, irPic.Height));
-            var v1 = new System.Drawing.Bitmap(source.Width, source.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
-            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(v1))
+            var drawn = new System.Drawing.Bitmap(irPic.Width, irPic.Height);
+            irPic.DrawToBitmap(drawn, new System.Drawing.Rectangle(0, 0, irPic.Width, irPic.Height));
+            var image = new System.Drawing.Bitmap(source.Width, source.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(image))
             {
                 //把原始图像绘制成上面所设置宽高的缩小图
-                g.DrawImage(v, new System.Drawing.Rectangle(0, 0, source.Width, source.Height), source, System.Drawing.GraphicsUnit.Pixel);
+                g.DrawImage(drawn, new System.Drawing.Rectangle(0, 0, source.Width, source.Height), source, System.Drawing.GraphicsUnit.Pixel);
             }
-            v.Dispose();
-            return v1;
+            drawn.Dispose();
+            return image;
             #endregion
         }
 
@@ -539,7 +536,6 @@ namespace TelmeRa
                 zedGraphControl.IsShowCopyMessage = false;
                 zedGraphControl.ContextMenuBuilder += ZedGraphControl_ContextMenuBuilder;
 
-                Back_IRPara = new IR160struct._IR_Para_Setup();
                 Back_IRPara = irPic.IRImageLibrary.IrParaSetupAll();
 
                 // The measurements saved in the file become rows of the object list.
@@ -580,8 +576,7 @@ namespace TelmeRa
         /// </summary>
         private void TextNumEmiss_numChange()
         {
-            IR160struct._IR_Para_Setup irPara = new IR160struct._IR_Para_Setup();
-            irPara = Back_IRPara;
+            IR160struct._IR_Para_Setup irPara = Back_IRPara;
 
             irPara.Dist = Common.GetLength(float.Parse((TextNum5.Num + 0.0001f).ToString("F2")), Common.LengthUnit, "m");
             irPara.Humid = TextNum4.Num / 100.0f;
@@ -610,21 +605,19 @@ namespace TelmeRa
 
         public void SetLabelColorSpan()
         {
-            float[] a = new float[256];
+            float[] temps = new float[256];
             for (var i = 0; i < 256; i++)
             {
-                float b = (irPic.IRImageLibrary.RectMaxTempSrc - irPic.IRImageLibrary.RectMinTempSrc) / 255.0f * i + irPic.IRImageLibrary.RectMinTempSrc;
-                a[i] = b;
+                temps[i] = (irPic.IRImageLibrary.RectMaxTempSrc - irPic.IRImageLibrary.RectMinTempSrc) / 255.0f * i + irPic.IRImageLibrary.RectMinTempSrc;
             }
 
-            int[] d = new int[256];
+            int[] ads = new int[256];
             for (var i = 0; i < 256; i++)
             {
-                int m = irPic.IRImageLibrary.TempToAD(a[i]);
-                d[i] = (int)m;
+                ads[i] = irPic.IRImageLibrary.TempToAD(temps[i]);
             }
 
-            int[] c = new int[256];
+            int[] colorIndexes = new int[256];
             int level, span;
             if (irPic.IRImageLibrary.UserLevel == 0 && irPic.IRImageLibrary.UserSpan == 0)
             {
@@ -638,8 +631,7 @@ namespace TelmeRa
             }
             for (var i = 0; i < 256; i++)
             {
-                var newTemp = (int)((d[i] - level) * 255.0 / span);
-                c[i] = newTemp;
+                colorIndexes[i] = (int)((ads[i] - level) * 255.0 / span);
             }
             Console.WriteLine(String.Format("UserLevel:{0},UserSpan:{1}", level, span));
             var arrayColor = irPic.IRImageLibrary.ColorArray;
@@ -656,15 +648,15 @@ namespace TelmeRa
             for (var i = 0; i < 256; i++)
             {
                 //超出范围部分取最大值 255
-                if (c[i] > 255)
+                if (colorIndexes[i] > 255)
                 {
-                    c[i] = 255;
+                    colorIndexes[i] = 255;
                     Distemp++;//统计索引
 
                 }
-                if (c[i] < 0)
-                    c[i] = 0;
-                gscnew.Add(new GradientStop(colors[c[i]], i * 0.0039));
+                if (colorIndexes[i] < 0)
+                    colorIndexes[i] = 0;
+                gscnew.Add(new GradientStop(colors[colorIndexes[i]], i * 0.0039));
             }
             System.Windows.Media.Brush bnew = new System.Windows.Media.LinearGradientBrush(gscnew, 90);
             System.Windows.Media.RotateTransform myRotateTransform = new System.Windows.Media.RotateTransform(180);
@@ -783,8 +775,6 @@ namespace TelmeRa
         private void btn_All_Click_1(object sender, RoutedEventArgs e)
         {
             IRPictureBoxLibrary irImage = irPic;
-            List<IRObjShowType> irlist = new List<IRObjShowType>();
-            irlist.Add(IRObjShowType.GlobalTemperature);
             if (irImage.ShowIrObjType == IRObjShowType.GlobalTemperature)
             {
                 irImage.ShowIrObjType = IRObjShowType.CloseTemperature;
@@ -1009,14 +999,12 @@ namespace TelmeRa
                         int[,] colorarray = irImage.IRImageLibrary.ColorArray;
                         IRRectObj select1 = (IRRectObj)selectObj;
                         List<System.Drawing.PointF> pfRect = select1.getAllPoint().Select(ap => (System.Drawing.PointF)ap).ToList();
-                        var pflist1 = pfRect.ToArray();
-                        List<int> pflist = new List<int>();
-                        for (var i = 0; i < pflist1.Length; i++)
+                        List<int> adList = new List<int>();
+                        for (var i = 0; i < pfRect.Count; i++)
                         {
-                            float x = pflist1[i].X;
-                            pflist.Add(irImage.IRImageLibrary.PointToAD(Convert.ToInt32(pflist1[i].X), Convert.ToInt32(pflist1[i].Y)));
+                            adList.Add(irImage.IRImageLibrary.PointToAD(Convert.ToInt32(pfRect[i].X), Convert.ToInt32(pfRect[i].Y)));
                         }
-                        PageVideo.RectGraph(zedGraphControl, pflist, select1.Tempobj.MaxTemp, select1.Tempobj.MinTemp, colorarray, select1.Index, lblAxis);
+                        PageVideo.RectGraph(zedGraphControl, adList, select1.Tempobj.MaxTemp, select1.Tempobj.MinTemp, colorarray, select1.Index, lblAxis);
                         break;
                     default:
                         break;
@@ -1035,8 +1023,8 @@ namespace TelmeRa
         {
             // Popup1_Opened checks the current palette's button too, which is no edit.
             int oldColorType = irPic.ColorType;
-            var render = sender as RadioButton;
-            switch (render.Name)
+            var button = sender as RadioButton;
+            switch (button.Name)
             {
                 case "btnIron":
                     GrpAnalysis.Visibility = Visibility.Collapsed;
@@ -1581,8 +1569,8 @@ namespace TelmeRa
             double min = bakRangSliderMinValue + (bakRangSliderMaxValue - bakRangSliderMinValue) * rangeSlider.LowerValue * 0.01;
             double max = bakRangSliderMinValue + (bakRangSliderMaxValue - bakRangSliderMinValue) * rangeSlider.UpperValue * 0.01;
 
-            TextNumMax.Num = (float)(Common.GetTemp((float)max));
-            TextNumMin.Num = (float)(Common.GetTemp((float)min));
+            TextNumMax.Num = Common.GetTemp((float)max);
+            TextNumMin.Num = Common.GetTemp((float)min);
             RangeSliderUpdate();
         }
 
@@ -1664,13 +1652,13 @@ namespace TelmeRa
                 rangeSlider.LowerValue = LowerSpanPec * 100 < 0 ? 0 : LowerSpanPec * 100;
                 rangeSlider.UpperValue = UpperSpanPec * 100 > 100 ? 100 : UpperSpanPec * 100;
 
-                float max = Common.SetTemp((float)TextNumMax.Num);
-                float min = Common.SetTemp((float)TextNumMin.Num);
+                float max = Common.SetTemp(TextNumMax.Num);
+                float min = Common.SetTemp(TextNumMin.Num);
 
                 if (IsAutoLevelSpan == false)
                 {
                     Console.WriteLine(string.Format("-----RangeSliderUpdate:ID:{0}max{1},{2}", System.Threading.Thread.CurrentThread.ManagedThreadId, max, DateTime.Now.ToString("HHmmss.fff")));
-                    irPic.IRImageLibrary.SetLevel_Span((float)min, (float)max);
+                    irPic.IRImageLibrary.SetLevel_Span(min, max);
                 }
 
 
@@ -1717,7 +1705,6 @@ namespace TelmeRa
         {
             System.Windows.Point p = e.GetPosition(color);
             PopupColor1.IsOpen = true;
-            Rect rect = PopupRange.PlacementRectangle;
             PopupColor1.PlacementRectangle = new Rect(0, p.Y - 25, 100, 100);
 
             double showtemp = TextNumMin.Num + (TextNumMax.Num - TextNumMin.Num) * (p.Y / color.ActualHeight);

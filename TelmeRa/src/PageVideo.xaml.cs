@@ -3,22 +3,18 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Data;
 using System.Drawing;
-using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Media;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using System.Windows.Threading;
 using System.Windows.Forms.Integration;
 using ZedGraph;
 using System.Windows.Forms;
 
-using System.Xml.Serialization;
 using DBUtility;
 
 using System.Threading.Tasks;
@@ -130,14 +126,12 @@ namespace TelmeRa
             System.Windows.Point p = Mouse.GetPosition(rangeSlider);
 
             PopupRange.IsOpen = true;
-            Rect rect = PopupRange.PlacementRectangle;
             PopupRange.PlacementRectangle = new Rect(p.X, 0, 100, 100);
 
             float min = (float)bakRangSliderMinValue;
             float max = (float)bakRangSliderMaxValue;
-            float interval = 0f;
+            float interval = max - min;
 
-            interval = max - min;
             float lowerTemp = (float)(min + interval * rangeSlider.LowerValue * 0.01);
             float upperTemp = (float)(min + interval * rangeSlider.UpperValue * 0.01);
             if (thumbIndex == 0)
@@ -452,8 +446,7 @@ namespace TelmeRa
             lblTempAxis.Text = "T[" + Common.TempUnit + "]";
             btn_Auto_Click(null, new RoutedEventArgs());
 
-            IR160struct._IR_Para_Setup irPara = new IR160struct._IR_Para_Setup();
-            irPara = irPic.IRImageLibrary.IrParaSetupAll();
+            IR160struct._IR_Para_Setup irPara = irPic.IRImageLibrary.IrParaSetupAll();
 
             UpdataListViewDataAll();
 
@@ -537,7 +530,7 @@ namespace TelmeRa
                         for (int x = 0; x < width; x++)
                         {
                             float temp = irImage.getPointTemp(x, y);
-                            dataRow[x] = Common.GetTemp((float)temp).ToString("F1") + Common.TempUnit;
+                            dataRow[x] = Common.GetTemp(temp).ToString("F1") + Common.TempUnit;
                         }
                         dt.Rows.Add(dataRow);
                     }
@@ -604,10 +597,10 @@ namespace TelmeRa
                 #endregion
 
                 #region 获取原大小img
-                double scalImg = (double)((double)imgWidth / (double)imgHeight);
+                double scalImg = (double)imgWidth / imgHeight;
                 int width = irPic.Width;
                 int height = irPic.Height;
-                double scal = (double)((double)(width) / (double)(height));
+                double scal = (double)width / height;
 
                 int imgNewWidth = 0;
                 int imgNewHeight = 0;
@@ -618,16 +611,16 @@ namespace TelmeRa
                     imgNewWidth = irPic.Width - edges * 2;
                     imgNewHeight = imgHeight * imgNewWidth / imgWidth - edges * 2;
 
-                    var v = new System.Drawing.Bitmap(irPic.Width, irPic.Height);
-                    irPic.DrawToBitmap(v, new System.Drawing.Rectangle(0, 0, irPic.Width, irPic.Height));
-                    var v1 = new System.Drawing.Bitmap(imgNewWidth, imgNewHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
-                    System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(v1);
+                    var drawn = new System.Drawing.Bitmap(irPic.Width, irPic.Height);
+                    irPic.DrawToBitmap(drawn, new System.Drawing.Rectangle(0, 0, irPic.Width, irPic.Height));
+                    var image = new System.Drawing.Bitmap(imgNewWidth, imgNewHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+                    System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(image);
                     //把原始图像绘制成上面所设置宽高的缩小图
-                    g.DrawImage(v, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle(0, (irPic.Height - imgNewHeight) / 2, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
+                    g.DrawImage(drawn, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle(0, (irPic.Height - imgNewHeight) / 2, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
                     g.Dispose();
-                    v.Dispose();
-                    System.Windows.Forms.Clipboard.SetImage(v1);
-                    v1.Dispose();
+                    drawn.Dispose();
+                    System.Windows.Forms.Clipboard.SetImage(image);
+                    image.Dispose();
                 }
                 else
                 {
@@ -635,16 +628,16 @@ namespace TelmeRa
                     imgNewHeight = irPic.Height - edges * 2;
                     imgNewWidth = imgWidth * imgNewHeight / imgHeight - edges * 2;
 
-                    var v = new System.Drawing.Bitmap(irPic.Width, irPic.Height);
-                    irPic.DrawToBitmap(v, new System.Drawing.Rectangle(0, 0, irPic.Width, irPic.Height));
-                    var v1 = new System.Drawing.Bitmap(imgNewWidth, imgNewHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
-                    System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(v1);
+                    var drawn = new System.Drawing.Bitmap(irPic.Width, irPic.Height);
+                    irPic.DrawToBitmap(drawn, new System.Drawing.Rectangle(0, 0, irPic.Width, irPic.Height));
+                    var image = new System.Drawing.Bitmap(imgNewWidth, imgNewHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+                    System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(image);
                     //把原始图像绘制成上面所设置宽高的缩小图
-                    g.DrawImage(v, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle((irPic.Width - imgNewWidth) / 2, 0, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
+                    g.DrawImage(drawn, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle((irPic.Width - imgNewWidth) / 2, 0, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
                     g.Dispose();
-                    v.Dispose();
-                    System.Windows.Forms.Clipboard.SetImage(v1);
-                    v1.Dispose();
+                    drawn.Dispose();
+                    System.Windows.Forms.Clipboard.SetImage(image);
+                    image.Dispose();
                 }
                 #endregion
             }
@@ -696,10 +689,10 @@ namespace TelmeRa
                     #endregion
 
                     #region 获取原大小img
-                    double scalImg = (double)((double)imgWidth / (double)imgHeight);
+                    double scalImg = (double)imgWidth / imgHeight;
                     int width = irPic.Width;
                     int height = irPic.Height;
-                    double scal = (double)((double)(width) / (double)(height));
+                    double scal = (double)width / height;
 
                     int imgNewWidth = 0;
                     int imgNewHeight = 0;
@@ -711,32 +704,32 @@ namespace TelmeRa
                         imgNewHeight = irPic.Height - edges * 2;
                         imgNewWidth = imgWidth * imgNewHeight / imgHeight - edges * 2;
 
-                        var v = new System.Drawing.Bitmap(irPic.Width, irPic.Height);
-                        irPic.DrawToBitmap(v, new System.Drawing.Rectangle(0, 0, irPic.Width, irPic.Height));
-                        var v1 = new System.Drawing.Bitmap(imgNewWidth, imgNewHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
-                        System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(v1);
+                        var drawn = new System.Drawing.Bitmap(irPic.Width, irPic.Height);
+                        irPic.DrawToBitmap(drawn, new System.Drawing.Rectangle(0, 0, irPic.Width, irPic.Height));
+                        var image = new System.Drawing.Bitmap(imgNewWidth, imgNewHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+                        System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(image);
                         //把原始图像绘制成上面所设置宽高的缩小图
-                        g.DrawImage(v, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle((irPic.Width - imgNewWidth) / 2, 0, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
+                        g.DrawImage(drawn, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle((irPic.Width - imgNewWidth) / 2, 0, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
                         g.Dispose();
-                        v.Dispose();
-                        v1.Save(sf.FileName, System.Drawing.Imaging.ImageFormat.Jpeg);
-                        v1.Dispose();
+                        drawn.Dispose();
+                        image.Save(sf.FileName, System.Drawing.Imaging.ImageFormat.Jpeg);
+                        image.Dispose();
                     }
                     else
                     {
                         imgNewWidth = irPic.Width - edges * 2;
                         imgNewHeight = imgHeight * imgNewWidth / imgWidth - edges * 2;
 
-                        var v = new System.Drawing.Bitmap(irPic.Width, irPic.Height);
-                        irPic.DrawToBitmap(v, new System.Drawing.Rectangle(0, 0, irPic.Width, irPic.Height));
-                        var v1 = new System.Drawing.Bitmap(imgNewWidth, imgNewHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
-                        System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(v1);
+                        var drawn = new System.Drawing.Bitmap(irPic.Width, irPic.Height);
+                        irPic.DrawToBitmap(drawn, new System.Drawing.Rectangle(0, 0, irPic.Width, irPic.Height));
+                        var image = new System.Drawing.Bitmap(imgNewWidth, imgNewHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+                        System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(image);
                         //把原始图像绘制成上面所设置宽高的缩小图
-                        g.DrawImage(v, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle(0, (irPic.Height - imgNewHeight) / 2, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
+                        g.DrawImage(drawn, new System.Drawing.Rectangle(0, 0, imgNewWidth, imgNewHeight), new System.Drawing.Rectangle(0, (irPic.Height - imgNewHeight) / 2, imgNewWidth, imgNewHeight), System.Drawing.GraphicsUnit.Pixel);
                         g.Dispose();
-                        v.Dispose();
-                        v1.Save(sf.FileName, System.Drawing.Imaging.ImageFormat.Jpeg);
-                        v1.Dispose();
+                        drawn.Dispose();
+                        image.Save(sf.FileName, System.Drawing.Imaging.ImageFormat.Jpeg);
+                        image.Dispose();
                     }
 
                     #endregion
@@ -752,12 +745,11 @@ namespace TelmeRa
 
         public void GetControlImg(FrameworkElement frameworkElement)
         {
-            FrameworkElement element = frameworkElement;
             var width = (int)frameworkElement.ActualWidth;
             var height = (int)frameworkElement.ActualHeight;
             RenderTargetBitmap renderBitmap = new RenderTargetBitmap(width, height, 96d, 96d, PixelFormats.Pbgra32);
 
-            renderBitmap.Render(element);
+            renderBitmap.Render(frameworkElement);
 
             //用编码器生成图片  
             BitmapEncoder encoder = new PngBitmapEncoder();
@@ -788,8 +780,8 @@ namespace TelmeRa
 
             sliderVideoThumbProgress.sliderVideoProgress.ValueChanged += SliderVideoProgress_ValueChanged;
 
-            this.textNumChange += new TextNumChange(PageImg_textNumChange);
-            this.textNumReflChange += new TextNumReflChange(PageImg_textNumReflChange);
+            this.textNumChange += new TextNumChange(PageVideo_textNumChange);
+            this.textNumReflChange += new TextNumReflChange(PageVideo_textNumReflChange);
 
             irPic = new IRVideoPictureBox(VideoType, FileName);
             irPic.Width = 200;
@@ -936,7 +928,6 @@ namespace TelmeRa
                 zedMonitor.IsShowContextMenu = true;
                 zedMonitor.ContextMenuBuilder += ZedMonitor_ContextMenuBuilder;
 
-                Back_IRPara = new IR160struct._IR_Para_Setup();
                 Back_IRPara = irPic.IRImageLibrary.IrParaSetupAll();
 
                 UpdataListViewDataAll();
@@ -999,8 +990,7 @@ namespace TelmeRa
         /// </summary>
         private void TextNumEmiss_numChange()
         {
-            IR160struct._IR_Para_Setup irPara = new IR160struct._IR_Para_Setup();
-            irPara = Back_IRPara;
+            IR160struct._IR_Para_Setup irPara = Back_IRPara;
 
             irPara.Dist = Common.GetLength(float.Parse((TextNum5.Num + 0.0001f).ToString("F2")), Common.LengthUnit, "m");
             irPara.Humid = TextNum4.Num / 100.0f;
@@ -1048,21 +1038,19 @@ namespace TelmeRa
 
         public void SetLabelColorSpan()
         {
-            float[] a = new float[256];
+            float[] temps = new float[256];
             for (var i = 0; i < 256; i++)
             {
-                float b = (irPic.IRImageLibrary.RectMaxTempSrc - irPic.IRImageLibrary.RectMinTempSrc) / 255.0f * i + irPic.IRImageLibrary.RectMinTempSrc;
-                a[i] = b;
+                temps[i] = (irPic.IRImageLibrary.RectMaxTempSrc - irPic.IRImageLibrary.RectMinTempSrc) / 255.0f * i + irPic.IRImageLibrary.RectMinTempSrc;
             }
 
-            int[] d = new int[256];
+            int[] ads = new int[256];
             for (var i = 0; i < 256; i++)
             {
-                int m = irPic.IRImageLibrary.TempToAD(a[i]);
-                d[i] = (int)m;
+                ads[i] = irPic.IRImageLibrary.TempToAD(temps[i]);
             }
 
-            int[] c = new int[256];
+            int[] colorIndexes = new int[256];
             int level, span;
             if (irPic.IRImageLibrary.UserLevel == 0 && irPic.IRImageLibrary.UserSpan == 0)
             {
@@ -1076,8 +1064,7 @@ namespace TelmeRa
             }
             for (var i = 0; i < 256; i++)
             {
-                var newTemp = (int)((d[i] - level) * 255.0 / span);
-                c[i] = newTemp;
+                colorIndexes[i] = (int)((ads[i] - level) * 255.0 / span);
             }
             Console.WriteLine(String.Format("UserLevel:{0},UserSpan:{1}", level, span));
             var arrayColor = irPic.IRImageLibrary.ColorArray;
@@ -1094,15 +1081,15 @@ namespace TelmeRa
             for (var i = 0; i < 256; i++)
             {
                 //超出范围部分取最大值 255
-                if (c[i] > 255)
+                if (colorIndexes[i] > 255)
                 {
-                    c[i] = 255;
+                    colorIndexes[i] = 255;
                     Distemp++;//统计索引
 
                 }
-                if (c[i] < 0)
-                    c[i] = 0;
-                gscnew.Add(new GradientStop(colors[c[i]], i * 0.0039));
+                if (colorIndexes[i] < 0)
+                    colorIndexes[i] = 0;
+                gscnew.Add(new GradientStop(colors[colorIndexes[i]], i * 0.0039));
             }
             System.Windows.Media.Brush bnew = new System.Windows.Media.LinearGradientBrush(gscnew, 90);
             System.Windows.Media.RotateTransform myRotateTransform = new System.Windows.Media.RotateTransform(180);
@@ -1129,32 +1116,6 @@ namespace TelmeRa
             newData.IrDrawObj = BaseObj;
 
             setListViewItem(ref newData);
-            int pointcount = irPic.ListPoint.Count;
-            int linecount = irPic.ListLine.Count;
-            int rectcount = irPic.ListRect.Count;
-            int diffcount = irPic.ListPointToPoint.Count;
-            int count = 0;
-            switch (BaseObj.Type)
-            {
-                case IRObjType.Point:
-                    count = pointcount;
-                    break;
-                case IRObjType.Line:
-                    count = pointcount + linecount;
-                    break;
-                case IRObjType.Rect:
-                    count = pointcount + linecount + rectcount;
-                    break;
-                case IRObjType.PointToPoint:
-                    count = pointcount + linecount + rectcount + diffcount;
-                    break;
-                default:
-                    break;
-            }
-            count = count - 1;
-
-
-
             itemsSource.Add(newData);
             if (irPic.ClickObj != null)
             {
@@ -1323,8 +1284,6 @@ namespace TelmeRa
         private void btn_All_Click_1(object sender, RoutedEventArgs e)
         {
             IRPictureBoxLibrary irImage = irPic;
-            List<IRObjShowType> irlist = new List<IRObjShowType>();
-            irlist.Add(IRObjShowType.GlobalTemperature);
             if (irImage.ShowIrObjType == IRObjShowType.GlobalTemperature)
             {
                 irImage.ShowIrObjType = IRObjShowType.CloseTemperature;
@@ -1620,20 +1579,17 @@ namespace TelmeRa
             PointPairList list3 = new PointPairList();
             PointPairList list4 = new PointPairList();
             PointPairList list5 = new PointPairList();
-            var colorArray1 = colorArray;
-            if (colorArray1 == null)
+            if (colorArray == null)
                 return;
             List<Color> colors = new List<Color>();
-            for (var i = 0; i < colorArray1.GetLength(0); i++)
+            for (var i = 0; i < colorArray.GetLength(0); i++)
             {
-                colors.Add(Color.FromArgb(colorArray1[i, 0], colorArray1[i, 1], colorArray1[i, 2]));
+                colors.Add(Color.FromArgb(colorArray[i, 0], colorArray[i, 1], colorArray[i, 2]));
             }
-            var maxTemp1 = maxTemp;
-            var minTemp1 = minTemp;
-            var span = (maxTemp1 - minTemp1) / 5.0f;
-            var max1 = DataList.Max();
-            var min1 = DataList.Min();
-            var num = (max1 - (int)min1) / 5;
+            var span = (maxTemp - minTemp) / 5.0f;
+            var maxAD = DataList.Max();
+            var minAD = DataList.Min();
+            var step = (maxAD - minAD) / 5;
             var low = 0;
             var lowMid1 = 0;
             var lowMid2 = 0;
@@ -1642,22 +1598,22 @@ namespace TelmeRa
             foreach (var c in DataList)
             {
                 var value = (ushort)c;
-                if (min1 <= value && value < min1 + num)
+                if (minAD <= value && value < minAD + step)
                 {
                     low++;
                     continue;
                 }
-                else if (min1 + num <= value && value < min1 + num * 2)
+                else if (minAD + step <= value && value < minAD + step * 2)
                 {
                     lowMid1++;
                     continue;
                 }
-                else if (min1 + num * 2 <= value && value < min1 + num * 3)
+                else if (minAD + step * 2 <= value && value < minAD + step * 3)
                 {
                     lowMid2++;
                     continue;
                 }
-                else if (min1 + num * 3 <= value && value < min1 + num * 4)
+                else if (minAD + step * 3 <= value && value < minAD + step * 4)
                 {
                     highMid1++;
                     continue;
@@ -1668,11 +1624,11 @@ namespace TelmeRa
                     continue;
                 }
             }
-            list1.Add((double)minTemp1, (double)low);
-            list2.Add((double)(minTemp1 + span), (double)lowMid1);
-            list3.Add((double)(minTemp1 + (span * 2)), (double)lowMid2);
-            list4.Add((double)(minTemp1 + (span * 3)), (double)highMid1);
-            list5.Add((double)maxTemp1, (double)high);
+            list1.Add((double)minTemp, (double)low);
+            list2.Add((double)(minTemp + span), (double)lowMid1);
+            list3.Add((double)(minTemp + (span * 2)), (double)lowMid2);
+            list4.Add((double)(minTemp + (span * 3)), (double)highMid1);
+            list5.Add((double)maxTemp, (double)high);
 
             //灰线坐标轴字体
             Color color = Color.FromArgb(173, 175, 178);
@@ -1735,7 +1691,7 @@ namespace TelmeRa
             for (int i = 0; i < 5; i++)
             {
                 Text[i] = new TextObj();
-                Text[i].Text = Common.GetTemp((float)(minTemp1 + (span * i))).ToString("0.0");
+                Text[i].Text = Common.GetTemp(minTemp + (span * i)).ToString("0.0");
                 Text[i].FontSpec.Size = 24;
                 Text[i].FontSpec.Border.IsVisible = false;
                 Text[i].FontSpec.Fill = new ZedGraph.Fill(System.Drawing.Color.FromArgb(0, 225, 225, 225));
@@ -1743,7 +1699,6 @@ namespace TelmeRa
                 Text[i].Location = new ZedGraph.Location(0.6 + (0.175) * i, -5, ZedGraph.CoordType.AxisXYScale);
                 myPanel.GraphObjList.Add(Text[i]);
             }
-            string[] interval = new string[] { "1", "2", "3", "4", "5" };
             myPanel.XAxis.Type = AxisType.Text; //彩色柱状图是200 300使用文本类型 
             myPanel.XAxis.Scale.FontSpec.FontColor = color;
             myPanel.XAxis.Title.IsVisible = false;
@@ -1884,14 +1839,12 @@ namespace TelmeRa
                         int[,] colorarray = irImage.IRImageLibrary.ColorArray;
                         IRRectObj select1 = (IRRectObj)selectObj;
                         List<System.Drawing.PointF> pfRect = select1.getAllPoint().Select(ap => (System.Drawing.PointF)ap).ToList();
-                        var pflist1 = pfRect.ToArray();
-                        List<int> pflist = new List<int>();
-                        for (var i = 0; i < pflist1.Length; i++)
+                        List<int> adList = new List<int>();
+                        for (var i = 0; i < pfRect.Count; i++)
                         {
-                            float x = pflist1[i].X;
-                            pflist.Add(irImage.IRImageLibrary.PointToAD(Convert.ToInt32(pflist1[i].X), Convert.ToInt32(pflist1[i].Y)));
+                            adList.Add(irImage.IRImageLibrary.PointToAD(Convert.ToInt32(pfRect[i].X), Convert.ToInt32(pfRect[i].Y)));
                         }
-                        RectGraph(zedGraphControl, pflist, select1.Tempobj.MaxTemp, select1.Tempobj.MinTemp, colorarray, select1.Index, lblAxis);
+                        RectGraph(zedGraphControl, adList, select1.Tempobj.MaxTemp, select1.Tempobj.MinTemp, colorarray, select1.Index, lblAxis);
                         break;
                     default:
                         break;
@@ -1914,8 +1867,8 @@ namespace TelmeRa
         private void btnIron_Checked(object sender, RoutedEventArgs e)
         {
             IsSaved = false;
-            var render = sender as RadioButton;
-            switch (render.Name)
+            var button = sender as RadioButton;
+            switch (button.Name)
             {
                 case "btnIron":
                     GrpAnalysis.Visibility = Visibility.Collapsed;
@@ -2238,7 +2191,7 @@ namespace TelmeRa
             }
         }
 
-        private void PageImg_textNumReflChange(object sender)
+        private void PageVideo_textNumReflChange(object sender)
         {
             ListViewData itemData = (sender as FrameworkElement).DataContext as ListViewData;
             if (itemData == null || isRefreshingList)
@@ -2252,7 +2205,6 @@ namespace TelmeRa
                     {
                         case IRObjType.Point:
                             IRPointObj pointobj = newObj as IRPointObj;
-                            float eObj = itemData.Emis;
                             float tObj = pointobj.Tempobj.Offset;
                             float refl = Common.SetTemp(itemData.RefTemp);
                             float dist = Common.GetLength(float.Parse((itemData.DistNum + 0.0001f).ToString("F2")), Common.LengthUnit, "m");
@@ -2266,7 +2218,6 @@ namespace TelmeRa
                             break;
                         case IRObjType.Line:
                             IRLineObj iRLine = newObj as IRLineObj;
-                            float eObjl = itemData.Emis;
                             float tObjl = iRLine.Tempobj.Offset;
                             float refll = Common.SetTemp(itemData.RefTemp);
                             float distl = Common.GetLength(float.Parse((itemData.DistNum + 0.0001f).ToString("F2")), Common.LengthUnit, "m");
@@ -2280,7 +2231,6 @@ namespace TelmeRa
                             break;
                         case IRObjType.Rect:
                             IRRectObj iRRect = newObj as IRRectObj;
-                            float eObjrR = itemData.Emis;
                             float tObjrR = iRRect.Tempobj.Offset;
                             float reflrR = Common.SetTemp(itemData.RefTemp);
                             float distrR = Common.GetLength(float.Parse((itemData.DistNum + 0.0001f).ToString("F2")), Common.LengthUnit, "m");
@@ -2294,7 +2244,6 @@ namespace TelmeRa
                             break;
                         case IRObjType.PointToPoint:
                             IRPointToPointObj iRDiff = newObj as IRPointToPointObj;
-                            float eObjiRdiff = itemData.Emis;
                             float tObjiRdiff = iRDiff.Tempobj.Offset;
                             float reflrRdiff = Common.SetTemp(itemData.RefTemp);
                             float distrRdiff = Common.GetLength(float.Parse((itemData.DistNum + 0.0001f).ToString("F2")), Common.LengthUnit, "m");
@@ -2343,7 +2292,7 @@ namespace TelmeRa
 
         }
 
-        private void PageImg_textNumChange(object sender)
+        private void PageVideo_textNumChange(object sender)
         {
             ListViewData data = (sender as FrameworkElement).DataContext as ListViewData;
             if (data == null || isRefreshingList)
@@ -2353,14 +2302,13 @@ namespace TelmeRa
             {
                 if (data != null)
                 {
-                    float eObj = data.Emis;
                     float tObj = obj.Tempobj.Offset;
                     float refl = Common.SetTemp(data.RefTemp);
                     float dist = Common.GetLength(float.Parse((data.DistNum + 0.0001f).ToString("F2")), Common.LengthUnit, "m");
-                    float humlm = obj.Tempobj.Env;
+                    float env = obj.Tempobj.Env;
                     float huml = data.HumNum;
                     //设置物体参数
-                    irPic.setObjParameter(obj, data.Emis, dist, tObj, humlm, huml, refl);
+                    irPic.setObjParameter(obj, data.Emis, dist, tObj, env, huml, refl);
                     data.AvgTemp = Common.GetTemp(obj.Tempobj.AvgTemp).ToString("0.0") + Common.TempUnit;
                     data.MaxTemp = Common.GetTemp(obj.Tempobj.MaxTemp).ToString("0.0") + Common.TempUnit;
                     data.MinTemp = Common.GetTemp(obj.Tempobj.MinTemp).ToString("0.0") + Common.TempUnit;
@@ -2648,8 +2596,8 @@ namespace TelmeRa
             double min = bakRangSliderMinValue + (bakRangSliderMaxValue - bakRangSliderMinValue) * rangeSlider.LowerValue * 0.01;
             double max = bakRangSliderMinValue + (bakRangSliderMaxValue - bakRangSliderMinValue) * rangeSlider.UpperValue * 0.01;
 
-            TextNumMax.Num = (float)(Common.GetTemp((float)max));
-            TextNumMin.Num = (float)(Common.GetTemp((float)min));
+            TextNumMax.Num = Common.GetTemp((float)max);
+            TextNumMin.Num = Common.GetTemp((float)min);
             RangeSliderUpdate();
         }
 
@@ -2729,13 +2677,13 @@ namespace TelmeRa
                 rangeSlider.LowerValue = LowerSpanPec * 100 < 0 ? 0 : LowerSpanPec * 100;
                 rangeSlider.UpperValue = UpperSpanPec * 100 > 100 ? 100 : UpperSpanPec * 100;
 
-                float max = Common.SetTemp((float)TextNumMax.Num);
-                float min = Common.SetTemp((float)TextNumMin.Num);
+                float max = Common.SetTemp(TextNumMax.Num);
+                float min = Common.SetTemp(TextNumMin.Num);
 
                 if (IsAutoLevelSpan == false)
                 {
                     Console.WriteLine(string.Format("-----RangeSliderUpdate:ID:{0}max{1},{2}", System.Threading.Thread.CurrentThread.ManagedThreadId, max, DateTime.Now.ToString("HHmmss.fff")));
-                    irPic.IRImageLibrary.SetLevel_Span((float)min, (float)max);
+                    irPic.IRImageLibrary.SetLevel_Span(min, max);
                 }
 
 
@@ -2935,15 +2883,14 @@ namespace TelmeRa
                         for (var i = 0; i < maxlength; i++)
                         {
                             DataRow dr = dt.NewRow();
-                            dr[0] = new ZedGraph.XDate((double)zedMonitor.GraphPane.CurveList[dataMaxIndex].Points[i].X).ToString("HH:mm:ss.fff");
+                            dr[0] = new ZedGraph.XDate(zedMonitor.GraphPane.CurveList[dataMaxIndex].Points[i].X).ToString("HH:mm:ss.fff");
                             dr[1] = Common.TempUnit;
 
                             for (var j = 0; j < count; j++)
                             {
                                 if (zedMonitor.GraphPane.CurveList[j].Points.Count > i)
                                 {
-                                    double s = zedMonitor.GraphPane.CurveList[j].Points[i].Y;
-                                    dr[j + 2] = s.ToString("F1");
+                                    dr[j + 2] = zedMonitor.GraphPane.CurveList[j].Points[i].Y.ToString("F1");
                                 }
                             }
                             dt.Rows.Add(dr);
@@ -3077,18 +3024,18 @@ namespace TelmeRa
                             switch (item.Type)
                             {
                                 case 1:
-                                    LineItem monitorPointMax = zedMonitor.GraphPane.AddCurve(item.Name, new PointPairList(), Common.LineColor[Colorindex++], SymbolType.None);
+                                    zedMonitor.GraphPane.AddCurve(item.Name, new PointPairList(), Common.LineColor[Colorindex++], SymbolType.None);
                                     break;
                                 case 2:
-                                    LineItem monitorLineMax = zedMonitor.GraphPane.AddCurve(item.Name + " Max", new PointPairList(), Common.LineColor[Colorindex++], SymbolType.None);
-                                    LineItem monitorLineMin = zedMonitor.GraphPane.AddCurve(item.Name + " Min", new PointPairList(), Common.LineColor[Colorindex++], SymbolType.None);
+                                    zedMonitor.GraphPane.AddCurve(item.Name + " Max", new PointPairList(), Common.LineColor[Colorindex++], SymbolType.None);
+                                    zedMonitor.GraphPane.AddCurve(item.Name + " Min", new PointPairList(), Common.LineColor[Colorindex++], SymbolType.None);
                                     break;
                                 case 3:
-                                    LineItem monitorRrctMax = zedMonitor.GraphPane.AddCurve(item.Name + " Max", new PointPairList(), Common.LineColor[Colorindex++], SymbolType.None);
-                                    LineItem monitorRrctMin = zedMonitor.GraphPane.AddCurve(item.Name + " Min", new PointPairList(), Common.LineColor[Colorindex++], SymbolType.None);
+                                    zedMonitor.GraphPane.AddCurve(item.Name + " Max", new PointPairList(), Common.LineColor[Colorindex++], SymbolType.None);
+                                    zedMonitor.GraphPane.AddCurve(item.Name + " Min", new PointPairList(), Common.LineColor[Colorindex++], SymbolType.None);
                                     break;
                                 case 4:
-                                    LineItem monitorDiff = zedMonitor.GraphPane.AddCurve(item.Name + " Δ", new PointPairList(), Common.LineColor[Colorindex++], SymbolType.None);
+                                    zedMonitor.GraphPane.AddCurve(item.Name + " Δ", new PointPairList(), Common.LineColor[Colorindex++], SymbolType.None);
                                     break;
                                 default:
                                     break;
@@ -3216,7 +3163,6 @@ namespace TelmeRa
         {
             System.Windows.Point p = e.GetPosition(color);
             PopupColor1.IsOpen = true;
-            Rect rect = PopupRange.PlacementRectangle;
             PopupColor1.PlacementRectangle = new Rect(0, p.Y - 25, 100, 100);
 
             double showtemp = TextNumMin.Num + (TextNumMax.Num - TextNumMin.Num) * (p.Y / color.ActualHeight);
