@@ -6,7 +6,6 @@ using NPOI.SS.UserModel;
 using System.Windows;
 using System.Drawing;
 using System.IO;
-using WPFDesigner.CoverDet.Model;
 using System.Drawing.Imaging;
 using IRMeterLibrary;
 using IRMeterLibrary.IR160struct;

@@ -11,7 +11,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using TelmeRa.Parameter;
 using System.Threading.Tasks;
 using System.Windows.Threading;
 using System.Threading;
