@@ -35,7 +35,7 @@ namespace TelmeRa
 
         public IRPictureBoxLibrary irbox;
         public string Path;
-        private _IR_Para_Setup IRHeaderDistancePatch;
+        private _IR_Para_Setup IRParaSetup;
         private IR_Header_t IRHeader;
         private File_Para_t FilePara;
         private IWorkbook workbook;
@@ -200,7 +200,7 @@ namespace TelmeRa
                             {
                                 pr = new PageRpt2(mainWindow.pagelist.lstImgList[i].Path);
                             }
-                            IRHeaderDistancePatch = irbox.IRImageLibrary.IrParaSetupAll();
+                            IRParaSetup = irbox.IRImageLibrary.IrParaSetupAll();
                             IRHeader = irbox.IRImageLibrary.IRHeader;
                             FilePara = irbox.IRImageLibrary.FilePara;
                             //每写新的一页，先创建工作表
@@ -671,7 +671,7 @@ namespace TelmeRa
             row.GetCell(2).CellStyle = centerStyle;
             row.CreateCell(4).SetCellValue(strDistance);
             row.GetCell(4).CellStyle = centerGrey;
-            row.CreateCell(6).SetCellValue(string.Format("{0}{1}", Common.GetLength(IRHeaderDistancePatch.Dist).ToString("0.0"),Common.LengthUnit)); 
+            row.CreateCell(6).SetCellValue(string.Format("{0}{1}", Common.GetLength(IRParaSetup.Dist).ToString("0.0"),Common.LengthUnit)); 
             row.GetCell(6).CellStyle = centerStyle;
             for (int i = 0; i < 8; i += 2)
             {

@@ -47,7 +47,7 @@ namespace TelmeRa
         public IRPictureBoxLibrary irbox;
 
         public string Path;
-        IR160struct._IR_Para_Setup IRHeaderDistancePatch;
+        IR160struct._IR_Para_Setup IRParaSetup;
         IR160struct.IR_Header_t IRHeader;
         IR160struct.File_Para_t FilePara;
 
@@ -198,7 +198,7 @@ namespace TelmeRa
                             }
                         }
 
-                        IRHeaderDistancePatch = irbox.IRImageLibrary.IrParaSetupAll();
+                        IRParaSetup = irbox.IRImageLibrary.IrParaSetupAll();
                         IRHeader = irbox.IRImageLibrary.IRHeader;
                         FilePara = irbox.IRImageLibrary.FilePara;
                         string strDate = Common.GetTime(FilePara.Save_Time);
@@ -296,7 +296,7 @@ namespace TelmeRa
                                         imageObj.Y = (double)enumerator.Current.GetValue(Canvas.TopProperty);
                                         imageObj.Height = image.ActualHeight;
                                         double count = Math.Ceiling((imageObj.Y * 46 / 842) - 3);
-                                        this.page((int)count);
+                                        this.AddBlankLines((int)count);
                                     }
                                 }
                             }
@@ -322,7 +322,7 @@ namespace TelmeRa
                                     InsertImage(writerPdf, imageObj.Image, (int)imageObj.Width, (int)imageObj.Height, (int)imageObj.X, (int)imageObj.Y);
                                     imageObj.Image.Dispose();
                                     double count = Math.Ceiling((imageObj.Height * 46 / 842));
-                                    this.page((int)count);
+                                    this.AddBlankLines((int)count);
                                 }
                             }
                         }
@@ -453,7 +453,7 @@ namespace TelmeRa
 
             PdfContentByte cb = writer.DirectContent;
             BaseFont bf = null;
-            bf = GetFontPath(TextObj.Text, TextObj.FontName);
+            bf = GetFont(TextObj.Text, TextObj.FontName);
             cb.SetFontAndSize(bf, (float)TextObj.FontSize);
             cb.SetCharacterSpacing(0f);
             int fontStyle = 0;
@@ -493,7 +493,7 @@ namespace TelmeRa
         }
 
 
-        public void page(int Line)
+        public void AddBlankLines(int Line)
         {
             for (int i = 0; i < Line; i++)
             {
@@ -504,7 +504,7 @@ namespace TelmeRa
         public void InsertComment(string comment)
         {
             Paragraph p1;
-            BaseFont bf = GetFontPath(comment);
+            BaseFont bf = GetFont(comment);
             p1 = new Paragraph();
             Chunk c1 = new Chunk(strComment, baseFont);
             Chunk c2 = new Chunk(comment, new iTextSharp.text.Font(bf));
@@ -519,7 +519,7 @@ namespace TelmeRa
 
             Phrase phrase_FileName = new Phrase(strFileName, baseFont);
             string fileName = path.Split('\\')[path.Split('\\').Length - 1];
-            Phrase phrase_FileName_desc = new Phrase(fileName, new iTextSharp.text.Font(GetFontPath(fileName)));
+            Phrase phrase_FileName_desc = new Phrase(fileName, new iTextSharp.text.Font(GetFont(fileName)));
             Phrase phrase_Ambient = new Phrase(strAmbient, baseFont);
             Phrase phrase_Ambient_desc;
             if (IRHeader.Env == 0)
@@ -566,7 +566,7 @@ namespace TelmeRa
             Phrase phrase_Emis = new Phrase(strEmis, baseFont);
             Phrase phrase_Emis_desc = new Phrase(string.Format("{0}", IRHeader.Emiss / 100f));
             Phrase phrase_Distance = new Phrase(strDistance, baseFont);
-            Phrase phrase_Distance_desc = new Phrase(string.Format("{0}{1}", Common.GetLength(IRHeaderDistancePatch.Dist).ToString("0.0"), Common.LengthUnit));
+            Phrase phrase_Distance_desc = new Phrase(string.Format("{0}{1}", Common.GetLength(IRParaSetup.Dist).ToString("0.0"), Common.LengthUnit));
 
             PdfPCell cell1 = new PdfPCell(phrase_FileName);
             PdfPCell cell2 = new PdfPCell(phrase_FileName_desc);
@@ -751,7 +751,7 @@ namespace TelmeRa
                 pdfTable.DeleteBodyRows();
             }
         }
-        BaseFont GetFontPath(string text, string fontName = null)
+        BaseFont GetFont(string text, string fontName = null)
         {
             if (HasChinese(text))
             {

@@ -19,7 +19,7 @@ namespace TelmeRa
         public BaseFont fontSimsun;
         public IRImageView.IRPictureBoxLibrary irbox;
         public string Path;
-        private IRMeterLibrary.IR160struct._IR_Para_Setup IRHeaderDistancePatch;
+        private IRMeterLibrary.IR160struct._IR_Para_Setup IRParaSetup;
         private IRMeterLibrary.IR160struct.IR_Header_t IRHeader;
         private IRMeterLibrary.IR160struct.File_Para_t FilePara;
 
@@ -180,7 +180,7 @@ namespace TelmeRa
                         {
                             resultSubPage = new PageRpt2(mainWindow.pagelist.lstImgList[i].Path);
                         }
-                        IRHeaderDistancePatch = irbox.IRImageLibrary.IrParaSetupAll();
+                        IRParaSetup = irbox.IRImageLibrary.IrParaSetupAll();
                         IRHeader = irbox.IRImageLibrary.IRHeader;
                         FilePara = irbox.IRImageLibrary.FilePara;
                         var irimage = Common.makeSmallBitmap((System.Drawing.Bitmap)irbox.GetIRDrawImage().Clone(), 200, 200);
@@ -207,7 +207,7 @@ namespace TelmeRa
                         {
                             if (pageType == 1)
                             {
-                                page();
+                                AddBlankLines();
                             }
                             pageType = 3;
                             InsertTableInfo(writerRtf, imgPath);
@@ -216,7 +216,7 @@ namespace TelmeRa
                         {
                             if (pageType == 1)
                             {
-                                page();
+                                AddBlankLines();
                             }
                             pageType = 4;
                             var enumerator = resultSubPage.designer.GetEnumerator();
@@ -236,7 +236,7 @@ namespace TelmeRa
                         {
                             if (pageType == 1)
                             {
-                                page();
+                                AddBlankLines();
                             }
                             pageType = 5;
                             InsertTableObject(writerRtf);
@@ -351,7 +351,7 @@ namespace TelmeRa
             float xPage = x;
             float yPage = page.Height - y;
             BaseFont font = null;
-            font = GetFontPath(TextObj.Text, TextObj.FontName);
+            font = GetFont(TextObj.Text, TextObj.FontName);
 
             int fontStyle = 0;
             if (TextObj.IsBold)
@@ -375,7 +375,7 @@ namespace TelmeRa
             tableImg.AddCell(textCell);
             doc.Add(tableImg);
         }
-        public void page()
+        public void AddBlankLines()
         {
             doc.Add(new Paragraph(" "));
             doc.Add(new Paragraph(" "));
@@ -393,11 +393,11 @@ namespace TelmeRa
         public void InsertComment(string comment)
         {
             Paragraph p;
-            BaseFont fontSimsun = GetFontPath(comment);
+            BaseFont font = GetFont(comment);
             p = new Paragraph();
-            var file = new Chunk(strComment, baseFont);
-            var comm = new Chunk(comment, new Font(fontSimsun));
-            p.Add(file);
+            var label = new Chunk(strComment, baseFont);
+            var comm = new Chunk(comment, new Font(font));
+            p.Add(label);
             p.Add(comm);
             doc.Add(p);
 
@@ -408,7 +408,7 @@ namespace TelmeRa
             var fileName = new Phrase(strFileName, baseFont);
             string[] arr = path.Split('\\');
             string fileNameGet = arr[arr.Length - 1];
-            var fileNameVal = new Phrase(fileNameGet, new Font(GetFontPath(fileNameGet)));
+            var fileNameVal = new Phrase(fileNameGet, new Font(GetFont(fileNameGet)));
 
             var ambientName = new Phrase(strAmbient, baseFont);
             Phrase ambientVal;
@@ -463,7 +463,7 @@ namespace TelmeRa
             var emisVal = new Phrase(string.Format("{0}", IRHeader.Emiss / 100F));
 
             var distance = new Phrase(strDistance, baseFont);
-            var distanceVal = new Phrase(string.Format("{0}{1}", Common.GetLength(IRHeaderDistancePatch.Dist).ToString("0.0"), Common.LengthUnit));
+            var distanceVal = new Phrase(string.Format("{0}{1}", Common.GetLength(IRParaSetup.Dist).ToString("0.0"), Common.LengthUnit));
 
             Cell cellFileName = new Cell(fileName);
             Cell cellFileNameVal = new Cell(fileNameVal);
@@ -523,13 +523,13 @@ namespace TelmeRa
         public void InsertTableObject(RtfWriter2 writer)
         {
             doc.Add(new Paragraph(" "));
-            var mkList = irbox.ListPoint;
+            var pointList = irbox.ListPoint;
             var lineList = irbox.ListLine;
             var recList = irbox.ListRect;
-            var poiList = irbox.ListPointToPoint;
+            var pointToPointList = irbox.ListPointToPoint;
 
 
-            mkList.Sort(new Comparison<IRImageView.DrawIRObj.IRPointObj>((IRImageView.DrawIRObj.IRPointObj a, IRImageView.DrawIRObj.IRPointObj b) =>
+            pointList.Sort(new Comparison<IRImageView.DrawIRObj.IRPointObj>((IRImageView.DrawIRObj.IRPointObj a, IRImageView.DrawIRObj.IRPointObj b) =>
              {
                  int orderA = Convert.ToInt32(a.Index);
                  int orderB = Convert.ToInt32(b.Index);
@@ -547,13 +547,13 @@ namespace TelmeRa
                 int orderB = Convert.ToInt32(b.Index);
                 return orderA.CompareTo(orderB);
             }));
-            poiList.Sort(new Comparison<IRImageView.DrawIRObj.IRPointToPointObj>((IRImageView.DrawIRObj.IRPointToPointObj a, IRImageView.DrawIRObj.IRPointToPointObj b) =>
+            pointToPointList.Sort(new Comparison<IRImageView.DrawIRObj.IRPointToPointObj>((IRImageView.DrawIRObj.IRPointToPointObj a, IRImageView.DrawIRObj.IRPointToPointObj b) =>
             {
                 int orderA = Convert.ToInt32(a.Index);
                 int orderB = Convert.ToInt32(b.Index);
                 return orderA.CompareTo(orderB);
             }));
-            if (!(mkList.Count == 0 && recList.Count == 0 && lineList.Count == 0 && poiList.Count == 0))
+            if (!(pointList.Count == 0 && recList.Count == 0 && lineList.Count == 0 && pointToPointList.Count == 0))
             {
                 iTextSharp.text.Table mTable = new iTextSharp.text.Table(8);
                 int[] widths = new int[] { 10, 14, 14, 14, 10, 14, 12, 12 };
@@ -570,23 +570,23 @@ namespace TelmeRa
                 mTable.AddCell(new Phrase(strRefTemp, baseFont));
                 mTable.AddCell(new Phrase(strHum, baseFont));
                 mTable.AddCell(new Phrase(strDistance, baseFont));
-                foreach (var mk in mkList)
+                foreach (var point in pointList)
                 {
-                    mTable.AddCell(new Phrase(string.Format("{0} {1}", "P", mk.Index)));
-                    mTable.AddCell(new Phrase(string.Format("{0}{1}", Common.GetTemp(mk.Tempobj.MaxTemp).ToString("0.0"), Common.TempUnit)));
-                    mTable.AddCell(new Phrase(string.Format("{0}{1}", Common.GetTemp(mk.Tempobj.MinTemp).ToString("0.0"), Common.TempUnit)));
-                    mTable.AddCell(new Phrase(string.Format("{0}{1}", Common.GetTemp(mk.Tempobj.AvgTemp).ToString("0.0"), Common.TempUnit)));
-                    mTable.AddCell(new Phrase(mk.Tempobj.Eess.ToString("0.0#")));
-                    mTable.AddCell(new Phrase(string.Format("{0}{1}", Common.GetTemp(mk.Tempobj.Reflec).ToString("0.0"), Common.TempUnit)));
-                    if (mk.Tempobj.Humid == 0)
+                    mTable.AddCell(new Phrase(string.Format("{0} {1}", "P", point.Index)));
+                    mTable.AddCell(new Phrase(string.Format("{0}{1}", Common.GetTemp(point.Tempobj.MaxTemp).ToString("0.0"), Common.TempUnit)));
+                    mTable.AddCell(new Phrase(string.Format("{0}{1}", Common.GetTemp(point.Tempobj.MinTemp).ToString("0.0"), Common.TempUnit)));
+                    mTable.AddCell(new Phrase(string.Format("{0}{1}", Common.GetTemp(point.Tempobj.AvgTemp).ToString("0.0"), Common.TempUnit)));
+                    mTable.AddCell(new Phrase(point.Tempobj.Eess.ToString("0.0#")));
+                    mTable.AddCell(new Phrase(string.Format("{0}{1}", Common.GetTemp(point.Tempobj.Reflec).ToString("0.0"), Common.TempUnit)));
+                    if (point.Tempobj.Humid == 0)
                     {
                         mTable.AddCell(new Phrase("-"));
                     }
                     else
                     {
-                        mTable.AddCell(new Phrase(string.Format("{0}%", mk.Tempobj.Humid.ToString("F0"))));
+                        mTable.AddCell(new Phrase(string.Format("{0}%", point.Tempobj.Humid.ToString("F0"))));
                     }
-                    mTable.AddCell(new Phrase(string.Format("{0}{1}", Common.GetLength(mk.Tempobj.Dist).ToString("0.0"), Common.LengthUnit)));
+                    mTable.AddCell(new Phrase(string.Format("{0}{1}", Common.GetLength(point.Tempobj.Dist).ToString("0.0"), Common.LengthUnit)));
                 }
                 foreach (var line in lineList)
                 {
@@ -607,23 +607,23 @@ namespace TelmeRa
                     mTable.AddCell(new Phrase(string.Format("{0}{1}", Common.GetLength(line.Tempobj.Dist).ToString("0.0"), Common.LengthUnit)));
                 }
 
-                foreach (var poi in poiList)
+                foreach (var pointToPoint in pointToPointList)
                 {
-                    mTable.AddCell(new Phrase(string.Format("{0} {1}", "D", poi.Index)));
-                    mTable.AddCell(new Phrase(string.Format("{0}{1}", Common.GetTemp(poi.Tempobj.MaxTemp).ToString("0.0"), Common.TempUnit)));
-                    mTable.AddCell(new Phrase(string.Format("{0}{1}", Common.GetTemp(poi.Tempobj.MinTemp).ToString("0.0"), Common.TempUnit)));
-                    mTable.AddCell(new Phrase(string.Format("{0}{1}", Common.GetTemp(poi.Tempobj.AvgTemp).ToString("0.0"), Common.TempUnit)));
-                    mTable.AddCell(new Phrase(poi.Tempobj.Eess.ToString("0.0#")));
-                    mTable.AddCell(new Phrase(string.Format("{0}{1}", Common.GetTemp(poi.Tempobj.Reflec).ToString("0.0"), Common.TempUnit)));
-                    if (poi.Tempobj.Humid == 0)
+                    mTable.AddCell(new Phrase(string.Format("{0} {1}", "D", pointToPoint.Index)));
+                    mTable.AddCell(new Phrase(string.Format("{0}{1}", Common.GetTemp(pointToPoint.Tempobj.MaxTemp).ToString("0.0"), Common.TempUnit)));
+                    mTable.AddCell(new Phrase(string.Format("{0}{1}", Common.GetTemp(pointToPoint.Tempobj.MinTemp).ToString("0.0"), Common.TempUnit)));
+                    mTable.AddCell(new Phrase(string.Format("{0}{1}", Common.GetTemp(pointToPoint.Tempobj.AvgTemp).ToString("0.0"), Common.TempUnit)));
+                    mTable.AddCell(new Phrase(pointToPoint.Tempobj.Eess.ToString("0.0#")));
+                    mTable.AddCell(new Phrase(string.Format("{0}{1}", Common.GetTemp(pointToPoint.Tempobj.Reflec).ToString("0.0"), Common.TempUnit)));
+                    if (pointToPoint.Tempobj.Humid == 0)
                     {
                         mTable.AddCell(new Phrase("-"));
                     }
                     else
                     {
-                        mTable.AddCell(new Phrase(string.Format("{0}%", poi.Tempobj.Humid.ToString("F0"))));
+                        mTable.AddCell(new Phrase(string.Format("{0}%", pointToPoint.Tempobj.Humid.ToString("F0"))));
                     }
-                    mTable.AddCell(new Phrase(string.Format("{0}{1}", Common.GetLength(poi.Tempobj.Dist).ToString("0.0"), Common.LengthUnit)));
+                    mTable.AddCell(new Phrase(string.Format("{0}{1}", Common.GetLength(pointToPoint.Tempobj.Dist).ToString("0.0"), Common.LengthUnit)));
 
                 }
 
@@ -649,7 +649,7 @@ namespace TelmeRa
             }
         }
 
-        private BaseFont GetFontPath(string text, string fontName = null)
+        private BaseFont GetFont(string text, string fontName = null)
         {
             if (HasChinese(text))
             {
