@@ -5,10 +5,8 @@ using System.Collections.Generic;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Runtime.InteropServices;
-using System.Windows.Interop;
 using System.Media;
 using System.Windows.Threading;
-using TelmeRa;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
@@ -525,15 +523,13 @@ namespace TelmeRa
             {
                 RPControl rpCtrl = new RPControl();
                 RPPageControls rpPage = new RPPageControls();
-                int rpc1 = System.Runtime.InteropServices.Marshal.SizeOf(typeof(RPControl));
-                int rpc2 = System.Runtime.InteropServices.Marshal.SizeOf(typeof(RPControlTest));
 
                 byte[] buffer = r.ReadBytes(Marshal.SizeOf(rpCtrl));
                 if (buffer.Length < Marshal.SizeOf(rpCtrl))
                 {
                     break;
                 }
-                fileLen -= (int)buffer.Length;
+                fileLen -= buffer.Length;
 
                 rpCtrl = (RPControl)ByteToStruct(buffer, rpCtrl.GetType());
 
@@ -676,7 +672,7 @@ namespace TelmeRa
             return new Bitmap(bitmapImage.StreamSource);
         }
 
-        private static BitmapSource Bitmap2BitmapImage(Bitmap bitmap)
+        private static BitmapSource BitmapToBitmapSource(Bitmap bitmap)
         {
             IntPtr hBitmap = bitmap.GetHbitmap();
             BitmapSource wpfBitmap = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
@@ -791,7 +787,7 @@ namespace TelmeRa
                     }
                     using (bitmap)
                     {
-                        return Bitmap2BitmapImage(bitmap);
+                        return BitmapToBitmapSource(bitmap);
                     }
                 }
             }
@@ -840,7 +836,7 @@ namespace TelmeRa
 
                         graph.Dispose();
                     }
-                    return Bitmap2BitmapImage(bitmap);
+                    return BitmapToBitmapSource(bitmap);
                 }
             }
             catch
@@ -859,7 +855,7 @@ namespace TelmeRa
         /// <param name="multiple"></param>
         public static void RaiseVolume(byte[] buf, int size, int multiple)
         {
-            int isClip = 0;
+            int clipCount = 0;
             for (int i = 44; i < size; i += 2)
             {
                 int MAX = 32767;
@@ -869,10 +865,10 @@ namespace TelmeRa
                 temp *= multiple;
                 if (temp > MAX || temp < -32768)
                 {
-                    isClip++;
+                    clipCount++;
                 }
             }
-            if (isClip < 100)
+            if (clipCount < 100)
             {
                 for (int i = 44; i < size; i += 2)
                 {
@@ -983,8 +979,7 @@ namespace TelmeRa
             }
             #endregion
 
-            BitmapSource source = bmp;
-            return source;
+            return bmp;
         }
         /// <summary>
         /// 以红外摄像头的比例设置截图
@@ -1003,20 +998,20 @@ namespace TelmeRa
             int temp_width = b.Width;
             int temp_height = b.Height;
 
-            double bit = IrWidth * 1.00 / IrHeight;
+            double ratio = IrWidth * 1.00 / IrHeight;
 
-            if (bit >= 1.00)
+            if (ratio >= 1.00)
             {
                 StartX = 0;
                 Width = temp_width;
-                Height = (int)(temp_width * 1.00 / bit);
+                Height = (int)(temp_width * 1.00 / ratio);
                 StartY = (temp_height - Height) / 2;
             }
             else
             {
                 StartY = 0;
                 Height = temp_height;
-                Width = (int)(temp_height * 1.00 * bit);
+                Width = (int)(temp_height * 1.00 * ratio);
                 StartX = (temp_width - Width) / 2;
             }
 
@@ -1245,12 +1240,12 @@ namespace TelmeRa
             ZedGraph.XDate xDateValue = new ZedGraph.XDate(DateTime.Now);
             xDateValue.AddSeconds(-1);
 
-            ZedGraph.XDate tt = new ZedGraph.XDate(DateTime.Now);
+            ZedGraph.XDate xDateMin = new ZedGraph.XDate(DateTime.Now);
             xDateValue.AddSeconds(61);
             //X轴范围 
 
             zg.XAxis.Scale.Max = xDateValue;
-            zg.XAxis.Scale.Min = tt;
+            zg.XAxis.Scale.Min = xDateMin;
             zg.YAxis.Color = bgColor;
             zg.Y2Axis.Color = bgColor;
             zg.X2Axis.Color = bgColor;
