@@ -3,10 +3,8 @@
  * reads comma-separated lines into rows of a table the caller supplies. Neither method quotes nor
  * escapes separators, so a value that holds a tab or comma shifts the fields after it.
  */
-using System;
 using System.IO;
 using System.Text;
-using System.Timers;
 using System.Data;
 
 namespace TelmeRa

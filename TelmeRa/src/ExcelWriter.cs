@@ -1,19 +1,15 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using NPOI.XSSF.UserModel;
 using NPOI.SS.UserModel;
 using System.Windows;
 using System.Drawing;
 using System.IO;
 using System.Drawing.Imaging;
-using IRMeterLibrary;
 using IRMeterLibrary.IR160struct;
 using System.Windows.Controls;
-using WPFDesigner;
 using IRImageView;
 using IRImageView.DrawIRObj;
-using NPOI.SS;
 using NPOI.SS.Util;
 namespace TelmeRa
 {

@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.IO;
 using System.Windows.Controls;
 using System.Windows;

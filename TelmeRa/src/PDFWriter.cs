@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading;
 using System.Windows;
-using IRMeterLibrary;
 using IRImageView;
 using IRImageView.DrawIRObj;
-using iTextSharp;
 using System.IO;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
@@ -15,7 +12,6 @@ using System.Windows.Media;
 using System.Drawing;
 using System.Text.RegularExpressions;
 using WPFDesigner;
-using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
 
 namespace TelmeRa

@@ -7,7 +7,6 @@
  * tables. An existing file reports the newest row of its Version table.
  */
 using System;
-using System.Linq;
 using System.IO;
 using DBUtility;
 using System.Data.SQLite;

@@ -7,11 +7,9 @@
  * loses focus. A first click selects all the text by focusing the box and swallowing the click.
  */
 using System;
-using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using System.Windows.Media.Animation;
 using System.Windows.Controls.Primitives;
 namespace TelmeRa
 {
