@@ -16,7 +16,6 @@ namespace TelmeRa
             try
             {
                 string strline = "";
-                Encoding encoding = System.Text.Encoding.Default;
                 // This overwrites any existing file, and Encoding.Unicode writes UTF-16 with a
                 // byte-order mark.
                 StreamWriter sw = new StreamWriter(strFilePath, false, System.Text.Encoding.Unicode);

@@ -404,7 +404,6 @@ namespace TelmeRa
             {
                 //插入融合图像
                 byte[] byteFusion = null;
-                bool isOriImg = true;
 
                 byteFusion = this.ImageToByte(bitmapFusion);
                 int pictureIndexFusion = 0;
@@ -550,7 +549,7 @@ namespace TelmeRa
             row.GetCell(6).CellStyle = centerStyle;
             for (int i = 0; i < 8; i+=2)
             {
-                CellRangeAddress cellRangeN = new CellRangeAddress(RowCount, RowCount, i, i + 1); ;
+                CellRangeAddress cellRangeN = new CellRangeAddress(RowCount, RowCount, i, i + 1);
                 this.sheet.AddMergedRegion(cellRangeN); 
             }
             RowCount++;
@@ -588,7 +587,7 @@ namespace TelmeRa
             row.GetCell(6).CellStyle = centerStyle;
             for (int i = 0; i < 8; i += 2)
             {
-                CellRangeAddress cellRangeN = new CellRangeAddress(RowCount, RowCount, i, i + 1); ;
+                CellRangeAddress cellRangeN = new CellRangeAddress(RowCount, RowCount, i, i + 1);
                 this.sheet.AddMergedRegion(cellRangeN);
             }
             RowCount++;
@@ -618,7 +617,7 @@ namespace TelmeRa
             row.GetCell(6).CellStyle = centerStyle;
             for (int i = 0; i < 8; i += 2)
             {
-                CellRangeAddress cellRangeN = new CellRangeAddress(RowCount, RowCount, i, i + 1); ;
+                CellRangeAddress cellRangeN = new CellRangeAddress(RowCount, RowCount, i, i + 1);
                 this.sheet.AddMergedRegion(cellRangeN);
             }
             RowCount++;
@@ -648,7 +647,7 @@ namespace TelmeRa
             row.GetCell(6).CellStyle = centerStyle;
             for (int i = 0; i < 8; i += 2)
             {
-                CellRangeAddress cellRangeN = new CellRangeAddress(RowCount, RowCount, i, i + 1); ;
+                CellRangeAddress cellRangeN = new CellRangeAddress(RowCount, RowCount, i, i + 1);
                 this.sheet.AddMergedRegion(cellRangeN);
             }
             RowCount++;
@@ -671,7 +670,7 @@ namespace TelmeRa
             row.GetCell(6).CellStyle = centerStyle;
             for (int i = 0; i < 8; i += 2)
             {
-                CellRangeAddress cellRangeN = new CellRangeAddress(RowCount, RowCount, i, i + 1); ;
+                CellRangeAddress cellRangeN = new CellRangeAddress(RowCount, RowCount, i, i + 1);
                 this.sheet.AddMergedRegion(cellRangeN);
             }
             RowCount++;
@@ -907,7 +906,6 @@ namespace TelmeRa
             byte[] smallPictureBin;
 
             Bitmap img = bitmap;
-            double paperRate = (double)img.Width / (double)img.Height;
             int width = 0;
             int height = 0;
             height = img.Height;

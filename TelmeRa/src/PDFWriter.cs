@@ -84,13 +84,10 @@ namespace TelmeRa
             {
                 Document document = new Document(PageSize.A4, 50, 50, 50, 50);
                 doc = document;
-                float width = PageSize.A4.Width;
-                float height = PageSize.A4.Height;
 
                 // Document.Close flushes the stream but does not close it, so it is closed below.
                 fileStream = new FileStream(SavePath, FileMode.Create);
                 PdfWriter writerPdf = PdfWriter.GetInstance(document, fileStream);
-                Phrase phrase = new Phrase("");
 
                 document.Open();
                 document.NewPage();
@@ -180,7 +177,6 @@ namespace TelmeRa
                         }
                         else
                         {
-                            Bitmap png = irbox.IrImage;
                             page = new PageRpt2(mainWindow.pagelist.lstImgList[i].Path);
                             create = true;
                         }
@@ -376,8 +372,6 @@ namespace TelmeRa
         {
             Document document = new Document(PageSize.A4, 50, 50, 50, 50);
             doc = document;
-            float width = PageSize.A4.Width;
-            float height = PageSize.A4.Height;
             FileStream fileStream = null;
             try
             {

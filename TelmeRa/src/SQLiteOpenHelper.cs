@@ -66,12 +66,12 @@ namespace TelmeRa
             string query = "select * from Version Order by ID desc";
             try
             {
-                SQLiteDataReader dt = DbHelperSQLite.ExecuteReader(query);
-                if (dt.Read())
+                SQLiteDataReader reader = DbHelperSQLite.ExecuteReader(query);
+                if (reader.Read())
                 {
-                    ver = (int)dt["Version"];
+                    ver = (int)reader["Version"];
                 }
-                dt.Close();
+                reader.Close();
             }
             catch (System.Exception ex)
             {

@@ -67,15 +67,12 @@ namespace TelmeRa
                 Document doc = new Document(PageSize.A4, 50, 50, 50, 50);
                 this.doc = doc;
 
-                float w = PageSize.A4.Width;
-                float h = PageSize.A4.Height;
                 RtfWriter2 writerRtf = null;
 
                 // Document.Close flushes the stream but does not close it, so it is closed below.
                 fileStream = new FileStream(SavePath, FileMode.Create);
                 writerRtf = RtfWriter2.GetInstance(doc, fileStream);
                 writerRtf.GetDocumentSettings().SetDataCacheStyle(1);
-                Phrase pTmp = new Phrase("");
                 doc.Open();
 
                 doc.NewPage();
@@ -287,8 +284,6 @@ namespace TelmeRa
             Document doc = new Document(PageSize.A4, 50, 50, 50, 50);
             this.doc = doc;
 
-            float w = PageSize.A4.Width;
-            float h = PageSize.A4.Height;
             RtfWriter2 writerRtf = null;
             FileStream fileStream = null;
             try

@@ -94,8 +94,8 @@ namespace TelmeRa
         /// <param name="e"></param>
         static void DisabledLowerValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            RangeSlider UserControl1 = (RangeSlider)d;
-            UserControl1.SetLowerValueVisibility();
+            RangeSlider slider = (RangeSlider)d;
+            slider.SetLowerValueVisibility();
         }
 
         private static void PropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
