@@ -87,7 +87,7 @@ namespace TelmeRa
             // Windows matches these patterns without regard to case. A three-letter extension
             // pattern such as *.jpg also matches longer extensions that begin with it, such as
             // .jpeg. Each Add raises CollectionChanged.
-            foreach (FileInfo file in _directory.GetFiles("*" + ".jpg"))
+            foreach (FileInfo file in _directory.GetFiles("*" + Common.FileJpg))
             {
                 Add(new ImageFile(file.FullName));
             }
@@ -102,7 +102,7 @@ namespace TelmeRa
                 Add(new ImageFile(file.FullName));
             }
 
-            foreach (FileInfo file in _directory.GetFiles("*" + ".vir"))
+            foreach (FileInfo file in _directory.GetFiles("*" + Common.FileVideo))
             {
                 Add(new ImageFile(file.FullName));
             }
