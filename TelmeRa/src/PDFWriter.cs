@@ -413,8 +413,8 @@ namespace TelmeRa
         {
 
             iTextSharp.text.Rectangle pagesize = PageSize.A4;
-            float a = x;
-            float b = pagesize.Height - y;
+            float xPage = x;
+            float yPage = pagesize.Height - y;
 
 
             iTextSharp.text.Image image = iTextSharp.text.Image.GetInstance(Common.ImageToBytes(img, System.Drawing.Imaging.ImageFormat.Png));
@@ -431,15 +431,15 @@ namespace TelmeRa
             PdfContentByte cb = writer.DirectContent;
             pdfPTable.TotalWidth = width;
             pdfPTable.LockedWidth = true;
-            pdfPTable.WriteSelectedRows(0, 1, a, b, cb);
+            pdfPTable.WriteSelectedRows(0, 1, xPage, yPage, cb);
             pdfPTable.DeleteBodyRows();
         }
 
         public void InsetText(PdfWriter writer, TextBoxObj TextObj, int width, int height, int x, int y, int pageNum = 1)
         {
             iTextSharp.text.Rectangle pagesize = iTextSharp.text.PageSize.A4;
-            float a = x;
-            float b = pagesize.Height - y;
+            float xPage = x;
+            float yPage = pagesize.Height - y;
 
             PdfContentByte cb = writer.DirectContent;
             BaseFont bf = null;
@@ -470,7 +470,7 @@ namespace TelmeRa
             pdfPTable.SplitLate = true;
             pdfPTable.TotalWidth = width;
             pdfPTable.LockedWidth = true;
-            pdfPTable.WriteSelectedRows(0, 1, a, b, cb);
+            pdfPTable.WriteSelectedRows(0, 1, xPage, yPage, cb);
             int border = 400;
             int pageBorder = 50;
             PdfContentByte canvas = writer.DirectContent;
