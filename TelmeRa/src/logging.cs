@@ -69,14 +69,14 @@ namespace TelmeRa
                 if (logFilePath != String.Empty)
                 {
                     // When append is false, the file's contents are replaced rather than added to.
-                    using (System.IO.StreamWriter _logFileStream = new System.IO.StreamWriter(logFilePath, append, Encoding.UTF8))
+                    using (System.IO.StreamWriter logWriter = new System.IO.StreamWriter(logFilePath, append, Encoding.UTF8))
                     {
                         text = text + "\r\n";
                         try
                         {
-                            if (_logFileStream != null)
+                            if (logWriter != null)
                             {
-                                _logFileStream.Write(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss] ") + text);
+                                logWriter.Write(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss] ") + text);
                             }
                         }
                         catch (Exception ex)
