@@ -448,13 +448,13 @@ namespace TelmeRa
             int dx2add = (int)System.Math.Ceiling(w * Cm / A4Width);
             int dy2add = (int)System.Math.Ceiling(h * Em / A4Height);
 
-            byte[] byteIR = this.ImageToByte(bitmap);
-            int pictureIndexIR = workbook.AddPicture(byteIR, PictureType.PNG);
-            IDrawing drawingIR = sheet.CreateDrawingPatriarch();  
-            IClientAnchor anchorIR = drawingIR.CreateAnchor(dx1add * pow, dy1add * pow, dx1add * pow, dy1add * pow, currentColumnsX, currentColumnsY, currentColumnsX + dx2add, currentColumnsY + dy2add);
-            anchorIR.AnchorType = AnchorType.MoveAndResize;
-            IPicture pictIR = drawingIR.CreatePicture(anchorIR, pictureIndexIR);
-            pictIR.Resize(1);
+            byte[] imageBytes = this.ImageToByte(bitmap);
+            int pictureIndex = workbook.AddPicture(imageBytes, PictureType.PNG);
+            IDrawing drawing = sheet.CreateDrawingPatriarch();  
+            IClientAnchor anchor = drawing.CreateAnchor(dx1add * pow, dy1add * pow, dx1add * pow, dy1add * pow, currentColumnsX, currentColumnsY, currentColumnsX + dx2add, currentColumnsY + dy2add);
+            anchor.AnchorType = AnchorType.MoveAndResize;
+            IPicture picture = drawing.CreatePicture(anchor, pictureIndex);
+            picture.Resize(1);
         }
         private void InsertText(TextBoxObj TextObj, int w, int h, int x, int y)
         {
