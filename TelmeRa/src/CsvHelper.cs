@@ -3,10 +3,8 @@
  * reads comma-separated lines into rows of a table the caller supplies. Neither method quotes nor
  * escapes separators, so a value that holds a tab or comma shifts the fields after it.
  */
-using System;
 using System.IO;
 using System.Text;
-using System.Timers;
 using System.Data;
 
 namespace TelmeRa
@@ -18,7 +16,6 @@ namespace TelmeRa
             try
             {
                 string strline = "";
-                Encoding encoding = System.Text.Encoding.Default;
                 // This overwrites any existing file, and Encoding.Unicode writes UTF-16 with a
                 // byte-order mark.
                 StreamWriter sw = new StreamWriter(strFilePath, false, System.Text.Encoding.Unicode);

@@ -1,20 +1,15 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using NPOI.XSSF.UserModel;
 using NPOI.SS.UserModel;
 using System.Windows;
 using System.Drawing;
 using System.IO;
-using WPFDesigner.CoverDet.Model;
 using System.Drawing.Imaging;
-using IRMeterLibrary;
 using IRMeterLibrary.IR160struct;
 using System.Windows.Controls;
-using WPFDesigner;
 using IRImageView;
 using IRImageView.DrawIRObj;
-using NPOI.SS;
 using NPOI.SS.Util;
 namespace TelmeRa
 {
@@ -36,7 +31,7 @@ namespace TelmeRa
 
         public IRPictureBoxLibrary irbox;
         public string Path;
-        private _IR_Para_Setup IRHeaderDistancePatch;
+        private _IR_Para_Setup IRParaSetup;
         private IR_Header_t IRHeader;
         private File_Para_t FilePara;
         private IWorkbook workbook;
@@ -201,7 +196,7 @@ namespace TelmeRa
                             {
                                 pr = new PageRpt2(mainWindow.pagelist.lstImgList[i].Path);
                             }
-                            IRHeaderDistancePatch = irbox.IRImageLibrary.IrParaSetupAll();
+                            IRParaSetup = irbox.IRImageLibrary.IrParaSetupAll();
                             IRHeader = irbox.IRImageLibrary.IRHeader;
                             FilePara = irbox.IRImageLibrary.FilePara;
                             //每写新的一页，先创建工作表
@@ -409,7 +404,6 @@ namespace TelmeRa
             {
                 //插入融合图像
                 byte[] byteFusion = null;
-                bool isOriImg = true;
 
                 byteFusion = this.ImageToByte(bitmapFusion);
                 int pictureIndexFusion = 0;
@@ -454,13 +448,13 @@ namespace TelmeRa
             int dx2add = (int)System.Math.Ceiling(w * Cm / A4Width);
             int dy2add = (int)System.Math.Ceiling(h * Em / A4Height);
 
-            byte[] byteIR = this.ImageToByte(bitmap);
-            int pictureIndexIR = workbook.AddPicture(byteIR, PictureType.PNG);
-            IDrawing drawingIR = sheet.CreateDrawingPatriarch();  
-            IClientAnchor anchorIR = drawingIR.CreateAnchor(dx1add * pow, dy1add * pow, dx1add * pow, dy1add * pow, currentColumnsX, currentColumnsY, currentColumnsX + dx2add, currentColumnsY + dy2add);
-            anchorIR.AnchorType = AnchorType.MoveAndResize;
-            IPicture pictIR = drawingIR.CreatePicture(anchorIR, pictureIndexIR);
-            pictIR.Resize(1);
+            byte[] imageBytes = this.ImageToByte(bitmap);
+            int pictureIndex = workbook.AddPicture(imageBytes, PictureType.PNG);
+            IDrawing drawing = sheet.CreateDrawingPatriarch();  
+            IClientAnchor anchor = drawing.CreateAnchor(dx1add * pow, dy1add * pow, dx1add * pow, dy1add * pow, currentColumnsX, currentColumnsY, currentColumnsX + dx2add, currentColumnsY + dy2add);
+            anchor.AnchorType = AnchorType.MoveAndResize;
+            IPicture picture = drawing.CreatePicture(anchor, pictureIndex);
+            picture.Resize(1);
         }
         private void InsertText(TextBoxObj TextObj, int w, int h, int x, int y)
         {
@@ -555,7 +549,7 @@ namespace TelmeRa
             row.GetCell(6).CellStyle = centerStyle;
             for (int i = 0; i < 8; i+=2)
             {
-                CellRangeAddress cellRangeN = new CellRangeAddress(RowCount, RowCount, i, i + 1); ;
+                CellRangeAddress cellRangeN = new CellRangeAddress(RowCount, RowCount, i, i + 1);
                 this.sheet.AddMergedRegion(cellRangeN); 
             }
             RowCount++;
@@ -593,7 +587,7 @@ namespace TelmeRa
             row.GetCell(6).CellStyle = centerStyle;
             for (int i = 0; i < 8; i += 2)
             {
-                CellRangeAddress cellRangeN = new CellRangeAddress(RowCount, RowCount, i, i + 1); ;
+                CellRangeAddress cellRangeN = new CellRangeAddress(RowCount, RowCount, i, i + 1);
                 this.sheet.AddMergedRegion(cellRangeN);
             }
             RowCount++;
@@ -623,7 +617,7 @@ namespace TelmeRa
             row.GetCell(6).CellStyle = centerStyle;
             for (int i = 0; i < 8; i += 2)
             {
-                CellRangeAddress cellRangeN = new CellRangeAddress(RowCount, RowCount, i, i + 1); ;
+                CellRangeAddress cellRangeN = new CellRangeAddress(RowCount, RowCount, i, i + 1);
                 this.sheet.AddMergedRegion(cellRangeN);
             }
             RowCount++;
@@ -653,7 +647,7 @@ namespace TelmeRa
             row.GetCell(6).CellStyle = centerStyle;
             for (int i = 0; i < 8; i += 2)
             {
-                CellRangeAddress cellRangeN = new CellRangeAddress(RowCount, RowCount, i, i + 1); ;
+                CellRangeAddress cellRangeN = new CellRangeAddress(RowCount, RowCount, i, i + 1);
                 this.sheet.AddMergedRegion(cellRangeN);
             }
             RowCount++;
@@ -672,11 +666,11 @@ namespace TelmeRa
             row.GetCell(2).CellStyle = centerStyle;
             row.CreateCell(4).SetCellValue(strDistance);
             row.GetCell(4).CellStyle = centerGrey;
-            row.CreateCell(6).SetCellValue(string.Format("{0}{1}", Common.GetLength(IRHeaderDistancePatch.Dist).ToString("0.0"),Common.LengthUnit)); 
+            row.CreateCell(6).SetCellValue(string.Format("{0}{1}", Common.GetLength(IRParaSetup.Dist).ToString("0.0"),Common.LengthUnit)); 
             row.GetCell(6).CellStyle = centerStyle;
             for (int i = 0; i < 8; i += 2)
             {
-                CellRangeAddress cellRangeN = new CellRangeAddress(RowCount, RowCount, i, i + 1); ;
+                CellRangeAddress cellRangeN = new CellRangeAddress(RowCount, RowCount, i, i + 1);
                 this.sheet.AddMergedRegion(cellRangeN);
             }
             RowCount++;
@@ -912,7 +906,6 @@ namespace TelmeRa
             byte[] smallPictureBin;
 
             Bitmap img = bitmap;
-            double paperRate = (double)img.Width / (double)img.Height;
             int width = 0;
             int height = 0;
             height = img.Height;

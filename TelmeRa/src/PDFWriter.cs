@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading;
 using System.Windows;
-using IRMeterLibrary;
 using IRImageView;
 using IRImageView.DrawIRObj;
-using iTextSharp;
 using System.IO;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
@@ -15,7 +12,6 @@ using System.Windows.Media;
 using System.Drawing;
 using System.Text.RegularExpressions;
 using WPFDesigner;
-using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
 
 namespace TelmeRa
@@ -47,7 +43,7 @@ namespace TelmeRa
         public IRPictureBoxLibrary irbox;
 
         public string Path;
-        IR160struct._IR_Para_Setup IRHeaderDistancePatch;
+        IR160struct._IR_Para_Setup IRParaSetup;
         IR160struct.IR_Header_t IRHeader;
         IR160struct.File_Para_t FilePara;
 
@@ -88,13 +84,10 @@ namespace TelmeRa
             {
                 Document document = new Document(PageSize.A4, 50, 50, 50, 50);
                 doc = document;
-                float width = PageSize.A4.Width;
-                float height = PageSize.A4.Height;
 
                 // Document.Close flushes the stream but does not close it, so it is closed below.
                 fileStream = new FileStream(SavePath, FileMode.Create);
                 PdfWriter writerPdf = PdfWriter.GetInstance(document, fileStream);
-                Phrase phrase = new Phrase("");
 
                 document.Open();
                 document.NewPage();
@@ -184,7 +177,6 @@ namespace TelmeRa
                         }
                         else
                         {
-                            Bitmap png = irbox.IrImage;
                             page = new PageRpt2(mainWindow.pagelist.lstImgList[i].Path);
                             create = true;
                         }
@@ -198,7 +190,7 @@ namespace TelmeRa
                             }
                         }
 
-                        IRHeaderDistancePatch = irbox.IRImageLibrary.IrParaSetupAll();
+                        IRParaSetup = irbox.IRImageLibrary.IrParaSetupAll();
                         IRHeader = irbox.IRImageLibrary.IRHeader;
                         FilePara = irbox.IRImageLibrary.FilePara;
                         string strDate = Common.GetTime(FilePara.Save_Time);
@@ -296,7 +288,7 @@ namespace TelmeRa
                                         imageObj.Y = (double)enumerator.Current.GetValue(Canvas.TopProperty);
                                         imageObj.Height = image.ActualHeight;
                                         double count = Math.Ceiling((imageObj.Y * 46 / 842) - 3);
-                                        this.page((int)count);
+                                        this.AddBlankLines((int)count);
                                     }
                                 }
                             }
@@ -322,7 +314,7 @@ namespace TelmeRa
                                     InsertImage(writerPdf, imageObj.Image, (int)imageObj.Width, (int)imageObj.Height, (int)imageObj.X, (int)imageObj.Y);
                                     imageObj.Image.Dispose();
                                     double count = Math.Ceiling((imageObj.Height * 46 / 842));
-                                    this.page((int)count);
+                                    this.AddBlankLines((int)count);
                                 }
                             }
                         }
@@ -380,8 +372,6 @@ namespace TelmeRa
         {
             Document document = new Document(PageSize.A4, 50, 50, 50, 50);
             doc = document;
-            float width = PageSize.A4.Width;
-            float height = PageSize.A4.Height;
             FileStream fileStream = null;
             try
             {
@@ -423,8 +413,8 @@ namespace TelmeRa
         {
 
             iTextSharp.text.Rectangle pagesize = PageSize.A4;
-            float a = x;
-            float b = pagesize.Height - y;
+            float xPage = x;
+            float yPage = pagesize.Height - y;
 
 
             iTextSharp.text.Image image = iTextSharp.text.Image.GetInstance(Common.ImageToBytes(img, System.Drawing.Imaging.ImageFormat.Png));
@@ -441,19 +431,19 @@ namespace TelmeRa
             PdfContentByte cb = writer.DirectContent;
             pdfPTable.TotalWidth = width;
             pdfPTable.LockedWidth = true;
-            pdfPTable.WriteSelectedRows(0, 1, a, b, cb);
+            pdfPTable.WriteSelectedRows(0, 1, xPage, yPage, cb);
             pdfPTable.DeleteBodyRows();
         }
 
         public void InsetText(PdfWriter writer, TextBoxObj TextObj, int width, int height, int x, int y, int pageNum = 1)
         {
             iTextSharp.text.Rectangle pagesize = iTextSharp.text.PageSize.A4;
-            float a = x;
-            float b = pagesize.Height - y;
+            float xPage = x;
+            float yPage = pagesize.Height - y;
 
             PdfContentByte cb = writer.DirectContent;
             BaseFont bf = null;
-            bf = GetFontPath(TextObj.Text, TextObj.FontName);
+            bf = GetFont(TextObj.Text, TextObj.FontName);
             cb.SetFontAndSize(bf, (float)TextObj.FontSize);
             cb.SetCharacterSpacing(0f);
             int fontStyle = 0;
@@ -480,7 +470,7 @@ namespace TelmeRa
             pdfPTable.SplitLate = true;
             pdfPTable.TotalWidth = width;
             pdfPTable.LockedWidth = true;
-            pdfPTable.WriteSelectedRows(0, 1, a, b, cb);
+            pdfPTable.WriteSelectedRows(0, 1, xPage, yPage, cb);
             int border = 400;
             int pageBorder = 50;
             PdfContentByte canvas = writer.DirectContent;
@@ -493,7 +483,7 @@ namespace TelmeRa
         }
 
 
-        public void page(int Line)
+        public void AddBlankLines(int Line)
         {
             for (int i = 0; i < Line; i++)
             {
@@ -504,7 +494,7 @@ namespace TelmeRa
         public void InsertComment(string comment)
         {
             Paragraph p1;
-            BaseFont bf = GetFontPath(comment);
+            BaseFont bf = GetFont(comment);
             p1 = new Paragraph();
             Chunk c1 = new Chunk(strComment, baseFont);
             Chunk c2 = new Chunk(comment, new iTextSharp.text.Font(bf));
@@ -519,7 +509,7 @@ namespace TelmeRa
 
             Phrase phrase_FileName = new Phrase(strFileName, baseFont);
             string fileName = path.Split('\\')[path.Split('\\').Length - 1];
-            Phrase phrase_FileName_desc = new Phrase(fileName, new iTextSharp.text.Font(GetFontPath(fileName)));
+            Phrase phrase_FileName_desc = new Phrase(fileName, new iTextSharp.text.Font(GetFont(fileName)));
             Phrase phrase_Ambient = new Phrase(strAmbient, baseFont);
             Phrase phrase_Ambient_desc;
             if (IRHeader.Env == 0)
@@ -566,7 +556,7 @@ namespace TelmeRa
             Phrase phrase_Emis = new Phrase(strEmis, baseFont);
             Phrase phrase_Emis_desc = new Phrase(string.Format("{0}", IRHeader.Emiss / 100f));
             Phrase phrase_Distance = new Phrase(strDistance, baseFont);
-            Phrase phrase_Distance_desc = new Phrase(string.Format("{0}{1}", Common.GetLength(IRHeaderDistancePatch.Dist).ToString("0.0"), Common.LengthUnit));
+            Phrase phrase_Distance_desc = new Phrase(string.Format("{0}{1}", Common.GetLength(IRParaSetup.Dist).ToString("0.0"), Common.LengthUnit));
 
             PdfPCell cell1 = new PdfPCell(phrase_FileName);
             PdfPCell cell2 = new PdfPCell(phrase_FileName_desc);
@@ -751,7 +741,7 @@ namespace TelmeRa
                 pdfTable.DeleteBodyRows();
             }
         }
-        BaseFont GetFontPath(string text, string fontName = null)
+        BaseFont GetFont(string text, string fontName = null)
         {
             if (HasChinese(text))
             {

@@ -7,7 +7,6 @@
  * tables. An existing file reports the newest row of its Version table.
  */
 using System;
-using System.Linq;
 using System.IO;
 using DBUtility;
 using System.Data.SQLite;
@@ -67,12 +66,12 @@ namespace TelmeRa
             string query = "select * from Version Order by ID desc";
             try
             {
-                SQLiteDataReader dt = DbHelperSQLite.ExecuteReader(query);
-                if (dt.Read())
+                SQLiteDataReader reader = DbHelperSQLite.ExecuteReader(query);
+                if (reader.Read())
                 {
-                    ver = (int)dt["Version"];
+                    ver = (int)reader["Version"];
                 }
-                dt.Close();
+                reader.Close();
             }
             catch (System.Exception ex)
             {

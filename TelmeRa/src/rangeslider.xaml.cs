@@ -11,7 +11,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using System.Windows.Media.Animation;
 
 namespace TelmeRa
 {
@@ -95,8 +94,8 @@ namespace TelmeRa
         /// <param name="e"></param>
         static void DisabledLowerValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            RangeSlider UserControl1 = (RangeSlider)d;
-            UserControl1.SetLowerValueVisibility();
+            RangeSlider slider = (RangeSlider)d;
+            slider.SetLowerValueVisibility();
         }
 
         private static void PropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
