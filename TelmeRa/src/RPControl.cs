@@ -74,16 +74,4 @@ namespace TelmeRa
         public int Id;
         public Rect coordinate;
     }
-
-    /// <summary>
-    /// A header without payload fields, used only to compare record sizes.
-    /// </summary>
-    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
-    public struct RPControlTest
-    {
-        public int Id;
-        public int Length;
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
-        public string Name;
-    }
 }
