@@ -167,7 +167,7 @@ namespace IRMeterLibrary
             {
                 // A zoom of 0 or 65535 in either field counts as unset, so the image is reported
                 // as not merged.
-                if (headdata.Mix_IR_Zoom == 0 || headdata.Mix_Visible_Zoom == 0 || headdata.Mix_IR_Zoom == 65535 || headdata.Mix_Visible_Zoom == 65535)
+                if (headdata.Mix_IR_Zoom == 0 || headdata.Mix_Visible_Zoom == 0 || headdata.Mix_IR_Zoom == ushort.MaxValue || headdata.Mix_Visible_Zoom == ushort.MaxValue)
                 {
 
                     return false;
@@ -184,7 +184,7 @@ namespace IRMeterLibrary
         {
             // Uses the same unset test as isMerge; only 160x120, 384x288 and 80x80 sensors get
             // defaults, and other sizes keep their stored values.
-            if (headdata.Mix_IR_Zoom == 0 || headdata.Mix_Visible_Zoom == 0 || headdata.Mix_IR_Zoom == 65535 || headdata.Mix_Visible_Zoom == 65535)
+            if (headdata.Mix_IR_Zoom == 0 || headdata.Mix_Visible_Zoom == 0 || headdata.Mix_IR_Zoom == ushort.MaxValue || headdata.Mix_Visible_Zoom == ushort.MaxValue)
             {
                 if (headdata.IR_Width == 160 && headdata.IR_Height == 120)
                 {
