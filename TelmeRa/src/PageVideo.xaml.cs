@@ -2044,18 +2044,18 @@ namespace TelmeRa
                     case 0:
                         minAnalysis1.numChange -= minAnalysis1_NumChange;
                         maxAnalysis1.numChange -= maxAnalysis1_NumChange;
-                        minAnalysis1.MinNum = -0x7fffffff;
-                        minAnalysis1.MaxNum = 0x7fffffff;
+                        minAnalysis1.MinNum = -int.MaxValue;
+                        minAnalysis1.MaxNum = int.MaxValue;
                         maxAnalysis1.Visibility = Visibility.Collapsed;
                         minAnalysis1.Num = Common.GetTemp(irPic.IRImageLibrary.MinTempHead());
                         minAnalysis1.numChange += minAnalysis1_NumChange;
-                        maxAnalysis1.Num = 0x7fffffff;
+                        maxAnalysis1.Num = int.MaxValue;
                         break;
                     case 1:
                         minAnalysis1.numChange -= minAnalysis1_NumChange;
                         maxAnalysis1.numChange -= maxAnalysis1_NumChange;
-                        minAnalysis1.MinNum = -0x7fffffff;
-                        maxAnalysis1.MaxNum = 0x7fffffff;
+                        minAnalysis1.MinNum = -int.MaxValue;
+                        maxAnalysis1.MaxNum = int.MaxValue;
                         maxAnalysis1.Visibility = Visibility.Visible;
                         minAnalysis1.Num = Common.GetTemp(irPic.IRImageLibrary.MinTempHead());
                         maxAnalysis1.Num = Common.GetTemp(irPic.IRImageLibrary.MaxTempHead());
@@ -2065,12 +2065,12 @@ namespace TelmeRa
                     case 2:
                         minAnalysis1.numChange -= minAnalysis1_NumChange;
                         maxAnalysis1.numChange -= maxAnalysis1_NumChange;
-                        minAnalysis1.MinNum = -0x7fffffff;
-                        minAnalysis1.MaxNum = 0x7fffffff;
+                        minAnalysis1.MinNum = -int.MaxValue;
+                        minAnalysis1.MaxNum = int.MaxValue;
                         maxAnalysis1.Visibility = Visibility.Collapsed;
                         minAnalysis1.Num = Common.GetTemp(irPic.IRImageLibrary.MaxTempHead());
                         minAnalysis1.numChange += minAnalysis1_NumChange;
-                        maxAnalysis1.Num = 0x7fffffff;
+                        maxAnalysis1.Num = int.MaxValue;
                         break;
                 }
                 EquAnalysisUpdata();
